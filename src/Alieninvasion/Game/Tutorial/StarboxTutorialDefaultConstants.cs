@@ -1,0 +1,9 @@
+using System;
+
+namespace Alsanor.Adv5.Tutorial
+{
+  public class StarboxTutorialConstants
+  {
+    public const String SeasonalSetTutorialId = "tutorial";
+  }
+}

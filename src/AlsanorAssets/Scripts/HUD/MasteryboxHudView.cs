@@ -1,0 +1,6 @@
+namespace Alsanor.Adv5.Hud
+{
+    public class MasteryboxHudView : ResourceHudView
+    {
+    }
+}

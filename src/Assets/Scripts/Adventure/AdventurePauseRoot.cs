@@ -1,0 +1,8 @@
+using Alsanor.Adv5.Shared;
+
+namespace Alsanor.Adv5.Adventure
+{
+    public class AdventurePauseRoot : PauseRoot<AdventurePauseRoot, AdventurePauseController>
+    {
+    }
+}

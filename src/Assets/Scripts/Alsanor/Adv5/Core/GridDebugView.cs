@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Alsanor.Adv5.Core
+{
+    public class GridDebugView : MonoBehaviour {
+    }
+}

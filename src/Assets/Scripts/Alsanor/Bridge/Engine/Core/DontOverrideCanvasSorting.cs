@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Alsanor.Adv5.Core
+{
+	public class DontOverrideCanvasSorting : MonoBehaviour
+	{
+		
+	}
+}

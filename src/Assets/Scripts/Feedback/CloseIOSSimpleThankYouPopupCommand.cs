@@ -1,0 +1,13 @@
+namespace Alsanor.Adv5.Feedback
+{
+    public class CloseIOSSimpleThankYouPopupCommand : FeedbackFlowCommand
+    {
+        [Inject]
+        public FeedbackPopupController FeedbackPopupController { private get; set; }
+
+        public override void Execute()
+        {
+            FeedbackPopupController.Close();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+namespace Alsanor.Adv5.Island
+{
+	public class VisitFriendsBoatTooltipView : IslandTooltipView
+	{
+		public Button FriendsAvailableButton;
+	}
+}

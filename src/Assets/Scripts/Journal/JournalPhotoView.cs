@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class JournalPhotoView : MonoBehaviour
+{
+	public UnityEngine.UI.Image Image;
+}

@@ -1,0 +1,6 @@
+namespace Alsanor.Adv5.Island
+{
+    public class FunnelIsoItemDownloader : IsoItemDownloader
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using Alsanor.Adv5.Core;
+
+namespace Alsanor.Adv5.Adventure
+{
+    public class EnableHintCommand : ICommand
+    {
+        private readonly SceneItem item;
+
+        [Inject]
+        public AdventureSceneController AdventureSceneController { get; set; }
+
+        [Inject]
+        public AdventureHintController AdventureHintController { get; set; }
+
+        public EnableHintCommand(SceneItem item)
+        {
+            this.item = item;
+        }
+
+        public void Execute()
+        {
+            AdventureHintController.AddHint(AdventureSceneController.SceneLookup[item]);
+        }
+    }
+}

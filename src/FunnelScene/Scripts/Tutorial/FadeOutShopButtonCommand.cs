@@ -1,0 +1,15 @@
+using Alsanor.Adv5.Core;
+
+namespace Alsanor.Adv5.Tutorial
+{
+    public class FadeOutShopButtonCommand: ICommand
+    {
+        [Inject]
+        public FunnelIslandUIController FunnelIslandUIController { private get; set; }
+
+        public void Execute()
+        {
+            FunnelIslandUIController.FadeOutShopButton();
+        }
+    }
+}

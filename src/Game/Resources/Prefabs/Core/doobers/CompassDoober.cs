@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Alsanor.Adv5.Core
+{
+    public class CompassDoober : DooberViewBase
+    {
+	}
+}

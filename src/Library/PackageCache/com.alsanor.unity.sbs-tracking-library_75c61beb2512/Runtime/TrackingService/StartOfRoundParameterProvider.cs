@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using Alsanor.Adv5.Core;
+using Alsanor.Tracking.Parameters;
+
+namespace Alsanor.Adv5.Services
+{
+    public class StartOfRoundParameterProvider : IParameterProvider, IPrepareParameterProvider, IDisposable
+    {
+        [Inject]
+        public TrackingSession TrackingSession { private get; set; }
+        [Inject]
+        public EnergyStateService EnergyStateService { private get; set; }
+
+        string sourceScreen;
+
+        public StartOfRoundParameterProvider()
+        {
+            
+        }
+
+        public void Prepare(Dictionary<string, object> data)
+        {
+            sourceScreen = data[TrackingKeys.LSource].ToString();
+        }
+
+        public void AddParametersTo(Dictionary<string, object> data)
+        {
+            if (!sourceScreen.IsNullOrEmpty())
+            {
+                data.TryAdd(TrackingKeys.LSource, sourceScreen);
+            }
+            data[TrackingKeys.RoundId] = TrackingSession.RoundId;
+            data[TrackingKeys.EDiscount] = EnergyStateService.AreScenesDiscounted() 
+                                           ? 1 
+                                           : 0;
+        }
+
+        public void Dispose() 
+        {
+            sourceScreen = null;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Alsanor.Adv5.Feedback;
+using Alsanor.Adv5.Feedback.UI;
+
+namespace Alsanor.Adv5.Services
+{
+	public class NullFeedbackFlowService : IFeedbackFlowService
+    {
+        public bool IsFeedbackEnabled()
+        {
+            return false;
+        }
+
+        public void Evaluate(FeedbackFlowState state, FeedbackResponse response)
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using strange.extensions.command.api;
+using UnityEngine;
+using NLog;
+
+namespace Alsanor.Adv5.Dialogues
+{
+    using Core;
+    using Coroutines = Coroutines.Coroutines;
+
+	public class HideDialogueSceneCommand : ICommandAsync
+	{
+		readonly NLog.Log Log = NLog.Log.Logger<HideDialogueSceneCommand>();
+
+		public HideDialogueSceneCommand()
+		{
+		}
+
+		[Injection.Inject]
+		public DialogueUIController DialogueUIController { get; set; }
+
+		[Injection.Inject]
+		public DialogueSceneController DialogueSceneController { get; set; }
+
+		public IEnumerator Execute()
+		{
+			Log.Info("execute - hide ui and scene");
+			DialogueUIController.Hide();
+			DialogueSceneController.SceneRoot.gameObject.SetActive(false);
+			return Coroutines.Empty();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Alsanor.Adv5.SceneBrowser
+{
+    public class SceneBrowserStarView : MonoBehaviour
+    {
+        public Image StarImage;
+    }
+}

@@ -1,0 +1,15 @@
+namespace Alsanor.Adv5
+{
+    public class MigrateInitialHOHintTutorialState : IMigration
+    {
+        public MigrateInitialHOHintTutorialState()
+        {
+        }
+
+        public void Migrate(GameState gameState)
+        {
+            gameState.UserState.Tutorial.HasSeenHOHintTutorial = false;
+            gameState.UserState.Tutorial.HasSeenHOPenaltyTutorial = false;
+        }
+    }
+}

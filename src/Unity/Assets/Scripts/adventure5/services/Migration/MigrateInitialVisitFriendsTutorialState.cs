@@ -1,0 +1,14 @@
+namespace Alsanor.Adv5
+{
+    public class MigrateInitialVisitFriendsTutorialState : IMigration
+    {
+        public MigrateInitialVisitFriendsTutorialState()
+        {
+        }
+
+        public void Migrate(GameState gameState)
+        {
+            gameState.UserState.Tutorial.HasSeenVisitFriendsTutorial = false;
+        }
+    }
+}

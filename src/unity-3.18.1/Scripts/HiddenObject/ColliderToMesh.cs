@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Alsanor.Adv5.HiddenObject
+{
+    public class ColliderToMesh : MonoBehaviour
+    {
+    }
+}
