@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using PsdParser;
-using Substance.Collections;
 using UnityEngine;
 
 namespace Alsanor.Adv5.Tools

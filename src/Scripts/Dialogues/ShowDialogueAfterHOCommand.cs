@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using strange.extensions.command.api;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Core;

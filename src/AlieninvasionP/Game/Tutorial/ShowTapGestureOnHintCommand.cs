@@ -1,4 +1,3 @@
-using Substance.Game;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

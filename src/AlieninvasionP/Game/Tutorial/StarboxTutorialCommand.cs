@@ -1,5 +1,4 @@
 using System.Collections;
-using Substance.Game;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Substance.Framework.GUI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Coroutines;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Features.SceneBrowser;
 using strange.extensions.injector.impl;
-using Substance.Game;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using NodeCanvas.Framework;
 using ParadoxNotion.Design;
-using Substance.Collections;
 using UnityEngine;
 
 namespace Alsanor.Adv5.Adventure

@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 
 namespace Alsanor.Adv5.Island {
-    using UnityEngine.Assertions;
 
     public class CharacterPanelView : MonoBehaviour {
         [Header("Title")]

@@ -7,7 +7,6 @@ using Alsanor.Adv5.Core;
 namespace Alsanor.Adv5.Island {
     using Coroutines;
     using Core.UI;
-    using UnityEngine.Assertions;
 
     public class PageFlipController : IDisposable {
         const float PageFlipDuration = 0.25f;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Alsanor.Adv5.Core;
-using Alsanor.JsonDotNetNode;
 
 namespace Alsanor.Adv5.Services
 {

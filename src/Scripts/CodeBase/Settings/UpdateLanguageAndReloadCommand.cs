@@ -1,5 +1,4 @@
 using NLog;
-using Substance.Adv.Startup.Commands;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.HardReload;
 using Alsanor.Adv5.Services;

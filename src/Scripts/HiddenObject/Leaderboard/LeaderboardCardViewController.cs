@@ -1,11 +1,9 @@
 using DG.Tweening;
-using Substance.Game;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.Lambda;
 
 namespace Alsanor.Adv5.HiddenObject
 {

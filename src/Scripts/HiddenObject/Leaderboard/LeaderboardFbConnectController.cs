@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using Substance.Game;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Substance.Game;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;

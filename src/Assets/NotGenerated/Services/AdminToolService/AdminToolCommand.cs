@@ -3,7 +3,6 @@ using NLog;
 using UnityEngine;
 using Alsanor.Coroutines;
 using Alsanor.Adv5.Core;
-using NLog.Config;
 using Object = UnityEngine.Object;
 using Newtonsoft.Json;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Substance.Game;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Tasks = System.Threading.Tasks;

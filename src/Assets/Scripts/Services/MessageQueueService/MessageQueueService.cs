@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Substance.Game;
 using Alsanor.Adv5.Game.Profile;
 using Alsanor.Adv5.Overlay;
 using Alsanor.Adv5.Tracking;

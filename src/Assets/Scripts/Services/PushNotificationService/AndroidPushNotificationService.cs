@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prime31;
-using Alsanor.ThreadSafe;
 using Alsanor.Adv5.Core;
 
 namespace Alsanor.Adv5.Services

@@ -10,7 +10,6 @@ using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Story;
 using Alsanor.Adv5.Story.CustomNarrativeStreamPopup;
 using Alsanor.Coroutines;
-using Alsanor.SimpleConfig;
 
 namespace Alsanor.Adv5.Start
 {

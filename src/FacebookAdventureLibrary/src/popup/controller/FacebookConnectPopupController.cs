@@ -1,5 +1,4 @@
 using System.Collections;
-using UnityEngine.Assertions;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Services.Commands;

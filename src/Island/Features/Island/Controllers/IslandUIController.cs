@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.Slots.Api;
 using Alsanor.Adv5.Hud;
 
 namespace Alsanor.Adv5.Island

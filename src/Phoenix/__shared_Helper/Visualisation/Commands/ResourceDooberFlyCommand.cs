@@ -1,8 +1,6 @@
 using Constants;
 using Alsanor.Adv5.Hud;
 using Alsanor.Coroutines;
-using Zenject;
-using Substance.Game;
 using System.Collections;
 using System;
 using UnityEngine;

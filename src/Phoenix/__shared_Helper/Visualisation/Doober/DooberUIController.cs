@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Adv5.Hud;
 using PathologicalGames;
-using Zenject;
 using System.Linq;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Alsanor.Adv5.Core;
-using Alsanor.Substance.Collections;
 
 namespace Alsanor.Adv5.Services
 {

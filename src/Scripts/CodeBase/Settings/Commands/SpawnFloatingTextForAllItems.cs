@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Substance.Adv.Startup.Commands;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;

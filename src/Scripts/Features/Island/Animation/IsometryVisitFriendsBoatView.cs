@@ -1,5 +1,4 @@
 using UnityEngine;
-using Alsanor.Unity;
 
 namespace Alsanor.Adv5.Island
 {

@@ -4,7 +4,6 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Alsanor.Services.AssetBundleManager;
-using Alsanor.Utilities;
 
 namespace Alsanor.Adv5.Island
 {

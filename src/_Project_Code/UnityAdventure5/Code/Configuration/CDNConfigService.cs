@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using Substance.Collections;
 using Alsanor.Adv5.Core;
 using Alsanor.Foundation.Json;
 using Alsanor.Services.AssetBundleManager;

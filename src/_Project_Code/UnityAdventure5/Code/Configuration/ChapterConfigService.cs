@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using Substance.Collections;
 using Alsanor.Coroutines;
 using Alsanor.Foundation.Json;
 using Alsanor.Adv5.Core;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Substance.Collections;
 using Alsanor.Adv5.Core;
 using Alsanor.Foundation.Json;
 

@@ -2,7 +2,6 @@ using TMPro;
 using Alsanor.Adv5.Services;
 using UnityEngine;
 using UnityEngine.UI;
-using Alsanor.Signals;
 
 namespace Alsanor.Adv5.HiddenObject{
     public class LeaderboardView : MonoBehaviour {

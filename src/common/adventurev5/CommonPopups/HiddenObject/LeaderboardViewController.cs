@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.Signals;
 using Alsanor.UnityFramework;
 
 namespace Alsanor.Adv5.HiddenObject {

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Purchasing.MiniJSON;
 using Alsanor.Adv5.Services;
 using Alsanor.UnityFramework;
 using Object = UnityEngine.Object;

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using DG.Tweening.Plugins;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

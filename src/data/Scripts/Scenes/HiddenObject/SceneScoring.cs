@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Substance.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Substance.Game;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Substance.Collections.Generic;
 using NLog;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Data;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Substance.Collections;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;

@@ -1,4 +1,3 @@
-using Substance.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Substance.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;

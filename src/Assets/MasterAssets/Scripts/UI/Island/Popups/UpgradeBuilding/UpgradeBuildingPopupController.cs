@@ -7,8 +7,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using DG.Tweening;
-using Alsanor.Unity;
-using Alsanor.Unity.Mattsworld;
 using UnityEngine;
 
 namespace Alsanor.Adv5.Island

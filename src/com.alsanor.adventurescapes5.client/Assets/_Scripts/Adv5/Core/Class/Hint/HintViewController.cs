@@ -7,7 +7,6 @@ namespace Alsanor.Adv5.Core
     using Alsanor.Adv5.Core.Util.Extensions;
     using Alsanor.Adv5.RoomScene;
     using Alsanor.Adv5.Services;
-    using Alsanor.Lambda.Helper;
 
     public class HintViewController
     {

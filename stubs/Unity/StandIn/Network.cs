@@ -1,0 +1,36 @@
+// Stand-in for the network of the Unity player: there is none here. A request goes to the in-process stand-ins
+// that registered for its address (backend, CDN); any other fails as a network error would.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.StandIn
+{
+    public class NetworkResponse
+    {
+        public long Status;
+        public byte[] Body;
+    }
+
+    public static class Network
+    {
+        // A handler answers the requests it knows, and returns null for the others.
+        private static readonly List<Func<string, string, byte[], NetworkResponse>> Handlers =
+            new List<Func<string, string, byte[], NetworkResponse>>();
+
+        public static void Register(Func<string, string, byte[], NetworkResponse> handler)
+        {
+            Handlers.Add(handler);
+        }
+
+        // Returns null when nothing answers: the caller reports a network error.
+        public static NetworkResponse Send(string url, string method, byte[] body)
+        {
+            foreach (var handler in Handlers)
+            {
+                var response = handler(url, method, body);
+                if (response != null) return response;
+            }
+            return null;
+        }
+    }
+}
