@@ -21,7 +21,7 @@ namespace Alsanor.Adv5.Island
 
         public override System.Collections.IEnumerator Init()
         {
-            LoadingController.RegisterLoadingProgressReporter(Island, SubSceneLoadProgress);
+            LoadingController.RegisterLoadingProgressReporter(LoadingID.Island, SubSceneLoadProgress);
 
             return VisitFriendsStateService.GetFriendsIsoItems().ContinueWith(
                        isoItems =>

@@ -4,7 +4,7 @@ using Helpshift;
 using Helpshift.Campaigns;
 using UnityEngine;
 using Alsanor.Adv5.Core;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using NLog;
 
 namespace Alsanor.Adv5.Services

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using UnityEngine;
 using Alsanor.Services.Extensions;
 
@@ -273,7 +273,7 @@ namespace Alsanor.Adv5.Services
 		{
 			if (gameStateCache.TryGetValue(RemoteSbsId, out friendGameState))
 			{
-				return Coroutines.Empty();
+				return Coroutines.Coroutines.Empty();
 			}
 			return PersistenceStoreProxy.LoadRemoteGameState(RemoteSbsId)
 				.ContinueWith((result) =>

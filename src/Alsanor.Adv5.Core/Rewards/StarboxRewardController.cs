@@ -23,7 +23,7 @@ namespace Alsanor.Adv5.Core
 
         public override System.Collections.Generic.IEnumerator<Sprite> GetSprite(DownloadMonitor monitor = null)
         {
-            return Coroutines.Yield(spriteLibraryController.GetSprite("ic_energy"));
+            return Coroutines.Coroutines.Yield(spriteLibraryController.GetSprite("ic_energy"));
         }
 
         public override string GetTitleText()

@@ -10,7 +10,7 @@ namespace Alsanor.Adv5.Dialogues
 		{
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public LoadingController LoadingController { private get; set; }
 
 		public override IEnumerator ContinueWithChildLoading()

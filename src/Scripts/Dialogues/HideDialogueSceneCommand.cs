@@ -15,10 +15,10 @@ namespace Alsanor.Adv5.Dialogues
 		{
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueUIController DialogueUIController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSceneController DialogueSceneController { get; set; }
 
 		public IEnumerator Execute()

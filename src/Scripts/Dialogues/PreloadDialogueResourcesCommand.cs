@@ -11,16 +11,16 @@ namespace Alsanor.Adv5.Dialogues
 	{
 		LoadSceneMode loadMode;
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueResourceLoader DialogueResourceLoader { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueConfigService DialogueConfigService { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public SceneLoader SceneLoader { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public InjectionFactory InjectionFactory { get; set; }
 
 		public PreloadDialogueResourcesCommand(LoadSceneMode loadMode = LoadSceneMode.Additive)

@@ -13,7 +13,7 @@ namespace Alsanor.Adv5.Dialogues
 			this.backgrounds = backgrounds;
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSession DialogueSession { private get; set; }
 
 		public void Execute()

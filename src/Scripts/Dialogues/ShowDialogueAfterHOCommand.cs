@@ -21,13 +21,13 @@ namespace Alsanor.Adv5.Dialogues
 		{
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public HiddenObjectSession HiddenObjectSession { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public HiddenObjectSceneController HiddenObjectSceneController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public ClueImageService ClueImageService { get; set; }
 
 		public override IEnumerator Execute()

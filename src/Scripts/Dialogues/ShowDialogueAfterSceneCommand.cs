@@ -18,16 +18,16 @@ namespace Alsanor.Adv5.Dialogues
 		{
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueConfigService DialogueConfigService { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public InjectionFactory InjectionFactory { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSession DialogueSession { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public IErrorAnalyticsService ErrorAnalyticsService { private get; set; }
 
 		public virtual IEnumerator Execute()

@@ -20,19 +20,19 @@ namespace Alsanor.Adv5.Dialogues
 		{
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public HiddenObjectSession HiddenObjectSession { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public HiddenObjectUIController HiddenObjectUIController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public HiddenObjectSceneController HiddenObjectSceneController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public ClueImageService ClueImageService { get; set; }
 
-	    [Injection.Inject]
+	    [Inject]
 	    public ITrackingService TrackingService { private get; set; }
 
 		public override IEnumerator Execute()

@@ -21,19 +21,19 @@ namespace Alsanor.Adv5.Dialogues
 		readonly NLog.Log Log = NLog.Log.Logger<ShowDialogueBeforeSceneCommand>();
 		protected GameObject scene;
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueConfigService DialogueConfigService { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSession DialogueSession { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public LoadingController LoadingController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public InjectionFactory InjectionFactory { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public IErrorAnalyticsService ErrorAnalyticsService { private get; set; }
 
 		public virtual IEnumerator Execute()

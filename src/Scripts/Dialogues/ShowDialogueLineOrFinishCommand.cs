@@ -13,16 +13,16 @@ namespace Alsanor.Adv5.Dialogues
 		{
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueUIController DialogueUIController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSceneController DialogueSceneController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSession DialogueSession { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public ITrackingService TrackingService { private get; set; }
 
 		public void Execute()

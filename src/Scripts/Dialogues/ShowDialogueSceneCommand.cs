@@ -22,22 +22,22 @@ namespace Alsanor.Adv5.Dialogues
 			ClueSprite = clueSprite;
 		}
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueResourceLoader DialogueResourceLoader { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public InjectionFactory InjectionFactory { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public LoadingController LoadingController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSceneController DialogueSceneController { get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueUIController DialogueUIController { protected get; set; }
 
-		[Injection.Inject]
+		[Inject]
 		public DialogueSession DialogueSession { protected get; set; }
 
 		public virtual IEnumerator Execute()

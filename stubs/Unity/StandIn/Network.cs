@@ -9,6 +9,7 @@ namespace UnityEngine.StandIn
     {
         public long Status;
         public byte[] Body;
+        public Dictionary<string, string> Headers = new Dictionary<string, string>();
     }
 
     public static class Network

@@ -6,7 +6,7 @@ using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.KeyValueStore;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Newtonsoft.Json;
 using Alsanor.Services.Core.Exceptions;
 

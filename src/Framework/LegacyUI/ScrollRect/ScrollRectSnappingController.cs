@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Alsanor.Coroutines;
-using Alsanor.Coroutines.Unity;
 
 namespace Alsanor.Adv5.Core
 {

@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Services.SceneChestConfig;
+using static Alsanor.Adv5.Services.SceneChestConfig;
 
 namespace Alsanor.Adv5.HiddenObject
 {

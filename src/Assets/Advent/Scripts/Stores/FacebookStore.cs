@@ -9,7 +9,7 @@ using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
 using Alsanor.Foundation.Json;
 using Alsanor.Services.Core.Network;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Services
 {

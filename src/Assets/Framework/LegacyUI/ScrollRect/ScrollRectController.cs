@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Alsanor.Coroutines.Unity;
 
 namespace Alsanor.Adv5.Core
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Coroutines;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Alsanor.Adv5.Core;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.KeyValueStore;

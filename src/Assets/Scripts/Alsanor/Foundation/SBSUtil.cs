@@ -1,5 +1,5 @@
 using System.Text.RegularExpressions;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Core
 {

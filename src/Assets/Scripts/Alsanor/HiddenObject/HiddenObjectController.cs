@@ -5,7 +5,6 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.Dialogues;
-using Alsanor.Adv5.Tracking;
 using Alsanor.Coroutines;
 using Alsanor.UnityFramework;
 

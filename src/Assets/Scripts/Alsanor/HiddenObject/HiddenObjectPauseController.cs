@@ -3,7 +3,6 @@ using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Shared;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Tracking;
 
 namespace Alsanor.Adv5.HiddenObject {
 

@@ -9,7 +9,6 @@ using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Adv5.HardReload;
 using Alsanor.Adv5.Options;
 using Alsanor.Adv5.Shared;
-using Alsanor.Adv5.Tracking;
 using Alsanor.Adv5.Tutorial;
 using Alsanor.Adv5.UI;
 using Alsanor.Coroutines;

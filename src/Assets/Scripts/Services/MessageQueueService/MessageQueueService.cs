@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Adv5.Game.Profile;
 using Alsanor.Adv5.Overlay;
-using Alsanor.Adv5.Tracking;
 using Alsanor.Adv5.Tutorial;
 using Alsanor.Adv5.UI;
 using Alsanor.Coroutines;

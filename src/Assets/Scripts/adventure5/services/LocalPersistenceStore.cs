@@ -1,6 +1,7 @@
 namespace Alsanor.Adv5
 {
     using System;
+    using Alsanor.Adv5.Services;
     using System.Collections.Generic;
     using System.IO;
     using Coroutines;

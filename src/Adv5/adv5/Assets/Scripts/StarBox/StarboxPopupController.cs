@@ -161,8 +161,8 @@ namespace Alsanor.Adv5.Island
             SceneRoot.ScreenAnimator.SetInteger(BoxTypeParameter, -1);
             starBoxShakeController.SafeDispose();
             masteryBoxShakeController.SafeDispose();
-            starBoxShakeController = Coroutines.Start(ShakeBoxLidController(BoxType.StarBox));
-            masteryBoxShakeController = Coroutines.Start(ShakeBoxLidController(BoxType.MasteryBox));
+            starBoxShakeController = Coroutines.Coroutines.Start(ShakeBoxLidController(BoxType.StarBox));
+            masteryBoxShakeController = Coroutines.Coroutines.Start(ShakeBoxLidController(BoxType.MasteryBox));
             Track(TrackingId.StarBox, TrackingValues.StarBox.UI, TrackingValues.StarBox.OpenScreen);
             SetFlareActive(true);
             if(ShouldFireTutorial())
@@ -235,7 +235,7 @@ namespace Alsanor.Adv5.Island
             var audioId = type == BoxType.StarBox ? AudioId.starbox_sbox_confetti : AudioId.starbox_mbox_confetti;
 
             HudViewControllerService.PreventUpdates();
-            Coroutines.Start(DissolveCards());
+            Coroutines.Coroutines.Start(DissolveCards());
 
             return InjectionFactory.Create<ConsumeStarBoxCommand>(type)
                 .Execute()
@@ -248,7 +248,7 @@ namespace Alsanor.Adv5.Island
                 .ContinueWith(() => SceneRoot.CardContainerAnimator.SetTrigger(GetCardsFromBoxTrigger))
                 .ContinueWith(() =>
                     HudController.CurrentHudType() == HudGroupType.StarboxPopup
-                        ? Coroutines.Empty()
+                        ? Coroutines.Coroutines.Empty()
                         : HudController.Display(HudGroupType.StarboxPopup).Await())
                 .ContinueWith<UnityEngine.WaitForSeconds>(() => AwaitConstants.WaitQuaterSecond)
                 .ContinueWith(() => ChangeButtonSorting())
@@ -366,9 +366,9 @@ namespace Alsanor.Adv5.Island
                     controller.Dissolve(dissolveFX.GetComponent<PlaygroundParticlesC>());
                 }
                 cardViews.Clear();
-                return Coroutines.Yield(AwaitConstants.WaitOneSecond);
+                return Coroutines.Coroutines.Yield(AwaitConstants.WaitOneSecond);
             }
-            return Coroutines.Empty();
+            return Coroutines.Coroutines.Empty();
         }
 
         private void UpdateRevealButton()
@@ -419,7 +419,7 @@ namespace Alsanor.Adv5.Island
             UpdateButtonState(true);
             FlipCards();
             return WaitForAllCardsFlipped()
-                .ContinueWith<WaitForEndOfFrame>(() => Coroutines.Yield(AwaitConstants.WaitForEndOfFrame))
+                .ContinueWith<WaitForEndOfFrame>(() => Coroutines.Coroutines.Yield(AwaitConstants.WaitForEndOfFrame))
                 .ContinueWith(() => DooberUIController.CompleteAllDooberAnimations())
                 .ContinueWith(() => DooberUIController.AwaitDooberAnimationsComplete())
                 .ContinueWith(() => DissolveCards())

@@ -4,7 +4,7 @@ using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
 using NLog;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Services
 {

@@ -27,13 +27,13 @@ namespace Alsanor.Adv5.Services
 		[JsonProperty("loca_button")]
 		public string ButtonLocalisationKey;
 
-		[JsonIgnore]
+		[Newtonsoft.Json.JsonIgnore]
 		public Sprite Icon;
 
-		[JsonIgnore]
+		[Newtonsoft.Json.JsonIgnore]
 		public Sprite Banner;
 
-		[JsonIgnore]
+		[Newtonsoft.Json.JsonIgnore]
 		public Sprite Logo;
 	}
 

@@ -184,7 +184,7 @@ namespace Alsanor.Adv5.Island
 
         private void OnPhotoSelected(string photoId)
         {
-            Coroutines.Empty()
+            Coroutines.Coroutines.Empty()
                 .ContinueWith(() => AwaitConstants.WaitTenthSecond)
                 .ContinueWith(() =>
                 {

@@ -6,7 +6,6 @@ using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Tracking;
 using Alsanor.Coroutines;
 using Alsanor.UnityFramework;
 using UnityEngine;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Coroutines;
 using Alsanor.Adv5.Services;
 
 namespace Alsanor.Adv5.Landmark

@@ -1,6 +1,7 @@
 namespace Alsanor.Adv5
 {
     using Core;
+    using Services;
 
     public class MigrateInitialFacebookState : IMigration
     {

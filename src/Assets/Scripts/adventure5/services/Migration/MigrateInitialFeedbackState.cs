@@ -1,5 +1,6 @@
 namespace Alsanor.Adv5
 {
+    using Services;
     using Adv5.Feedback;
 
     public class MigrateInitialFeedbackState : IMigration

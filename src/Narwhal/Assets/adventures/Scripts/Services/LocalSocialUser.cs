@@ -1,5 +1,5 @@
 using Alsanor.Semver;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Services
 {

@@ -1,6 +1,7 @@
 namespace Alsanor.Adv5
 {
     using System.Collections.Generic;
+    using Alsanor.Adv5.Services;
     using Core;
     using strange.extensions.injector.api;
 

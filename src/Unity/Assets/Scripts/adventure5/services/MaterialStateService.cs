@@ -1,6 +1,7 @@
 namespace Alsanor.Adv5
 {
     using System.Collections.Generic;
+    using Alsanor.Adv5.Services;
     using System.Linq;
     using UnityEngine;
 

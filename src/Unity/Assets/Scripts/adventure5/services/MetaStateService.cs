@@ -2,6 +2,7 @@ namespace Alsanor.Adv5
 {
     using System;
     using Core;
+    using Services;
 
     public class MetaStateService
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Alsanor.Adv5.Core;
 using Alsanor.Services.Authentication;
 using Alsanor.Services.Core.Network;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Alsanor.Foundation.Json;
 
 namespace Alsanor.Adv5.Services

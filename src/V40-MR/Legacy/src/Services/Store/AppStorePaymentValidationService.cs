@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 using Alsanor.Coroutines;
 using Alsanor.Services.Payment;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Alsanor.Foundation.Json;
 
 namespace Alsanor.Adv5.Services

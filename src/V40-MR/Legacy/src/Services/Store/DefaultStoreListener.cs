@@ -12,8 +12,8 @@ using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
 using Alsanor.Foundation.Json;
 using Alsanor.Services.ErrorAnalytics;
-using Alsanor.Services.SBS;
-using Alsanor.Services.SBS.Networking;
+using static Alsanor.Services.SBS;
+using Alsanor.Services.Core.Network;
 
 namespace Alsanor.Adv5.Services
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Alsanor.Coroutines;
 using Alsanor.Foundation.Json;
 using Alsanor.Services.Payment;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Services
 {

@@ -1,5 +1,6 @@
 using System.Collections;
 using Alsanor.Adv5.Core;
+using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.PurchaseFailed
 {

@@ -188,7 +188,7 @@ namespace Alsanor.Adv5.Island
                 ScheduleRefreshAction(nextConfig.Value.GetTimeTillStart(Scheduler.UtcNow));
             }
 
-            return Coroutines.Empty();
+            return Coroutines.Coroutines.Empty();
         }
 
         private void ScheduleTimerUpdate()

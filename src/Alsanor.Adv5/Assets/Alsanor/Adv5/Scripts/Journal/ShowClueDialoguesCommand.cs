@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;
+using Alsanor.Coroutines;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Loading;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 
@@ -47,7 +48,7 @@ namespace Alsanor.Adv5.Island
 
 		private IEnumerator SpawnDoobers()
 		{
-			var enumerator = Coroutines.Empty();
+			var enumerator = Coroutines.Coroutines.Empty();
 
 			var rewardsUsingDoobers = GetRewardsUsingDoobers();
 

@@ -23,17 +23,17 @@ namespace Alsanor.Adv5.Services
 
         public IEnumerator<bool> Contains(string bundleName)
         {
-            return ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.Contains(bundleName));
+            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.Contains(bundleName));
         }
 
         public IEnumerator<IBundleInfo> Resolve(string bundleName)
         {
-            return ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.Resolve(bundleName));
+            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.Resolve(bundleName));
         }
 
         public IEnumerator<OptionalResult<IBundleInfo>> TryResolve(string bundleName)
         {
-            return ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.TryResolve(bundleName));
+            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.TryResolve(bundleName));
         }
 
         public IEnumerator<IList<string>> GetDependencies(string bundleName)
@@ -77,7 +77,7 @@ namespace Alsanor.Adv5.Services
             for (int i = 1; i < resolvers.Count; i++)
             {
                 var nextResolver = resolvers[i];
-                it = ContinueWith(it, possibleResolver =>
+                it = Coroutines.ContinueWith(it, possibleResolver =>
                     {
                         if (!possibleResolver.HasValue)
                         {
@@ -88,12 +88,12 @@ namespace Alsanor.Adv5.Services
                     });
             }
 
-            return ContinueWith(it, responsibleResolver => responsibleResolver.Value);
+            return Coroutines.ContinueWith(it, responsibleResolver => responsibleResolver.Value);
         }
 
         private IEnumerator<OptionalResult<IAssetBundleResolver>> ContainsOptional(IAssetBundleResolver resolver, string bundleName)
         {
-            return ContinueWith(
+            return Coroutines.ContinueWith(
                 resolver.Contains(bundleName),
                 contains => contains
                     ? OptionalResult<IAssetBundleResolver>.Some(resolver)

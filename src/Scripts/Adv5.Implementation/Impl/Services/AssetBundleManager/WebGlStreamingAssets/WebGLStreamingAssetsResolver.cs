@@ -43,8 +43,8 @@ namespace Alsanor.Adv5.Services
                 return Yield(OptionalResult<IBundleInfo>.None);
             }
 
-            return Catch(
-                ContinueWith(Resolve(bundleName), OptionalResult.Create<IBundleInfo>),
+            return Coroutines.Catch(
+                Coroutines.ContinueWith(Resolve(bundleName), OptionalResult.Create<IBundleInfo>),
                 exception =>
                 {
                     return OptionalResult<IBundleInfo>.None;

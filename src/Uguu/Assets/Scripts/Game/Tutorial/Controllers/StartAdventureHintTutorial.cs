@@ -10,7 +10,6 @@ using Alsanor.Utils;
 using Alsanor.Adv5.Services;
 using TaskStackEvents = Alsanor.Adv5.Events.TaskStackEvents;
 using RewardFieldsEvents = Alsanor.Adv5.Events.RewardFieldsEvents;
-using TaskController = Alsanor.Adv5.Core.TaskController;
 
 namespace Alsanor.Adv5.Tutorial
 {

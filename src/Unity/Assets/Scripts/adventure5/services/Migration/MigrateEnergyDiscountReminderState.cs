@@ -1,5 +1,6 @@
 namespace Alsanor.Adv5
 {
+    using Services;
     using System;
     using Adv5.Tutorial;
 

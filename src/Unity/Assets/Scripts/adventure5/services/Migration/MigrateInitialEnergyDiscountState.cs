@@ -1,5 +1,6 @@
 namespace Alsanor.Adv5
 {
+    using Services;
     using Adv5.Tutorial;
 
     public class MigrateInitialEnergyDiscountState : IMigration

@@ -1,5 +1,7 @@
 namespace Alsanor.Adv5
 {
+    using Services;
+
     public class MigrateInitialHOHintTutorialState : IMigration
     {
         public MigrateInitialHOHintTutorialState()

@@ -2,6 +2,7 @@ namespace Alsanor.Adv5
 {
     using System.Linq;
     using Core;
+    using Services;
 
     public class MigrateInitialPhotobookState : IMigration
     {

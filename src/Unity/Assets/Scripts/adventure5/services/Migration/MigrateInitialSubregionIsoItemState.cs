@@ -1,5 +1,7 @@
 namespace Alsanor.Adv5
 {
+    using Services;
+
     public class MigrateInitialSubregionIsoItemState : IMigration
     {
         public MigrateInitialSubregionIsoItemState()

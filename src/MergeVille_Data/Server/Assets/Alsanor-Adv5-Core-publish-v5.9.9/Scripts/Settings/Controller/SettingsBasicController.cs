@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 

@@ -1,0 +1,70 @@
+// Sound effects and music tracks by name; AudioService plays an effect by its name (id.ToString()),
+// AssetBundleConstants names the music bundles after the tracks.
+namespace Alsanor.Adv5.Core
+{
+    public enum AudioId
+    {
+        ACO_MG_GEM_TAP_01,
+        adv_button_generic,
+        adv_combine_items,
+        adv_find_item,
+        adv_found_item_arrives,
+        adv_item_position_invalid,
+        adv_item_position_valid,
+        adv_manipulate_scene,
+        end_round_bonus_counter,
+        end_round_bonus_fadein,
+        end_round_bonus_move_to_stars,
+        end_round_bonus_particles,
+        end_round_clue_found,
+        end_round_perfect,
+        end_round_reward_coins,
+        end_round_reward_coins_perfect,
+        end_round_reward_coins_perfect_add,
+        end_round_reward_scene_chest,
+        end_round_scene_finish,
+        end_round_score_fadein,
+        high_score_counter_end,
+        high_score_counter_loop,
+        high_score_first_glow,
+        high_score_first_hat,
+        high_score_personal_best,
+        highscore_highscore_mastery_star_reward,
+        highscore_highscore_star_reward,
+        ho_hint_arrive,
+        ho_hint_tap,
+        iso_construction_finish,
+        iso_construction_instant_complete,
+        iso_construction_start,
+        iso_construction_start_timer,
+        iso_item_place,
+        iso_item_select,
+        iso_ui_popup_close,
+        iso_ui_popup_open,
+        photobook_match_puzzle_pieces,
+        photobook_open,
+        photobook_puzzle_done,
+        photobook_turn_page_left,
+        photobook_turn_page_right,
+        scenebrowser_dealing_of_cards,
+        scenebrowser_new_chapter_unlocked,
+        scenebrowser_new_clue_found,
+        scenebrowser_pay_energy,
+        starbox_card_collect_all,
+        starbox_card_turn_common,
+        starbox_card_turn_marvelous,
+        starbox_card_turn_rare,
+        starbox_card_turn_special,
+        starbox_mbox_confetti,
+        starbox_open_popup,
+        starbox_sbox_confetti,
+        starbox_wiggle_five_starbox,
+        starbox_wiggle_starbox
+    }
+
+    public enum Music
+    {
+        intro,
+        island
+    }
+}

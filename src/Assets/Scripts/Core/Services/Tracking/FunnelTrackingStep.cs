@@ -1,0 +1,77 @@
+// Funnel tracking steps; FunnelTrackingStepExtensions indexes its step table by the value, so the order here
+// is the order of that table, and FeedbackFunnelTrackingStepExtensions does the same for the feedback funnel.
+namespace Alsanor.Adv5.Services
+{
+    public enum FunnelTrackingStep
+    {
+        GameStarted,
+        EndLoadingScreen,
+        StartVideo,
+        EndVideo,
+        JuneIntroDialog_1,
+        JuneIntroDialog_2,
+        JuneIntroDialog_3,
+        JuneIntroDialog_4,
+        JuneIntroDialog_5,
+        StartLoadingScreen_2,
+        EndLoadingScreen_2,
+        JuneMansionDialog_1,
+        JuneMansionDialog_2,
+        FirstHoSceneStart,
+        FirstHoSceneEnd,
+        FirstClue,
+        JuneTalbotDialog_1,
+        JuneTalbotDialog_2,
+        JuneTalbotDialog_3,
+        JuneTalbotDialog_4,
+        EorAnimationStart,
+        EorAnimationSkip,
+        EorAnimationEnd,
+        FirstStarBox,
+        GoToIsland,
+        EndLoadingScreen_3,
+        IslandOpened,
+        ShopOpened,
+        BuyChairs,
+        PlaceChairs,
+        FadeToBlack,
+        SecondJuneTalbotDialog_1,
+        SecondJuneTalbotDialog_2,
+        SecondJuneTalbotDialog_3,
+        SecondJuneTalbotDialog_4,
+        WaitChairs,
+        FinishChairs,
+        JuneLevelUp,
+        CloseLevelUpPopup,
+        SceneBrowserOpened,
+        SecondHoSceneEnd,
+        UpgradeEstateStart,
+        UpgradeEstateMainScreen,
+        UpgradeEstateTimer,
+        UpgradeEstateComplete,
+        ThirdHoSceneUnlock,
+        ThirdHoSceneEnd,
+        FourthHoSceneUnlock,
+        FourthHoSceneEnd,
+        FifthHoSceneUnlock,
+        FifthHoSceneEnd,
+        FirstAdvSceneUnlock,
+        FirstAdvSceneEnd,
+        SixthHoSceneUnlock,
+        SixthHoSceneEnd,
+        JournalOpened,
+        JournalContinue
+    }
+
+    public enum FeedbackFunnelTrackingStep
+    {
+        PopupEnjoy,
+        JuneLovesYou,
+        RateGame,
+        Submit,
+        MaybeLater,
+        ThankYou,
+        WeAreSorry,
+        FeedbackForm
+    }
+}

@@ -1,0 +1,21 @@
+// Tutorial progress values kept in TutorialState: the energy-discount funnel in the order it is passed,
+// and the step of the visit-friends tutorial.
+namespace Alsanor.Adv5.Tutorial
+{
+    public enum FunnelEnergyDiscountState
+    {
+        None,
+        NewSession,
+        HasSeenTutorial,
+        HasWatchedAd
+    }
+}
+
+namespace Alsanor.Adv5.Services
+{
+    public enum VisitFriendsTutorialState
+    {
+        VisitFriend,
+        PlaceShrub
+    }
+}

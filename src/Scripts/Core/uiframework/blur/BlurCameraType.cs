@@ -1,0 +1,11 @@
+// Which camera(s) BlurController blurs.
+namespace Alsanor.Adv5.Core
+{
+    public enum BlurCamera
+    {
+        None,
+        Isometry,
+        UI,
+        All
+    }
+}

@@ -1,0 +1,95 @@
+// Replacement for the maker's SBS key-value store client (Alsanor.Services.KeyValueStore, Alsanor.Services.Core.Data):
+// buckets of the in-process backend, one JSON file each; a write made against a version older than the backend's
+// goes through the caller's merge handler.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Alsanor.Services.Core.Data;
+using Alsanor.Services.StandIn;
+
+namespace Alsanor.Services.Core.Data
+{
+    public interface ISbsData
+    {
+        string Data { get; }
+    }
+
+    public class SbsData : ISbsData
+    {
+        public string Data { get; set; }
+        public int Version { get; set; }
+        public int FormatVersion { get; set; }
+    }
+}
+
+namespace Alsanor.Services.KeyValueStore
+{
+    public class SbsReadResult
+    {
+        public ISbsData Data;
+
+        public bool IsEmpty()
+        {
+            return Data == null;
+        }
+    }
+
+    public class SbsWriteResult
+    {
+        public bool Success;
+    }
+
+    public class SbsKeyValueStore
+    {
+        // The backend's version of each bucket of the own user as last read or written here.
+        private readonly Dictionary<string, int> knownVersions = new Dictionary<string, int>();
+
+        public IEnumerator<SbsReadResult> ReadFromBucket(string bucket, string userId, int timeOutInSeconds)
+        {
+            return new SbsCall<SbsReadResult>(Read(bucket, userId));
+        }
+
+        public IEnumerator<SbsWriteResult> WriteJsonToBucket(string bucket, string json, int formatVersion,
+            Func<ISbsData, ISbsData, ISbsData> mergeConflictHandler)
+        {
+            return new SbsCall<SbsWriteResult>(Write(bucket, json, formatVersion, mergeConflictHandler));
+        }
+
+        private IEnumerator Read(string bucket, string userId)
+        {
+            yield return null;
+            var data = SbsServer.ReadBucket(userId, bucket);
+            if (userId == OwnUserId()) knownVersions[Key(userId, bucket)] = data == null ? 0 : data.Version;
+            yield return new SbsReadResult { Data = data };
+        }
+
+        private IEnumerator Write(string bucket, string json, int formatVersion, Func<ISbsData, ISbsData, ISbsData> merge)
+        {
+            yield return null;
+            var userId = OwnUserId();
+            if (userId == null) throw new InvalidOperationException("not authenticated with SBS");
+            var key = Key(userId, bucket);
+            knownVersions.TryGetValue(key, out var known);
+            var server = SbsServer.ReadBucket(userId, bucket);
+            ISbsData mine = new SbsData { Data = json, Version = known, FormatVersion = formatVersion };
+            if (server != null && server.Version != known)
+            {
+                mine = merge(mine, server);
+            }
+            var version = (server == null ? 0 : server.Version) + 1;
+            SbsServer.WriteBucket(userId, bucket, new SbsData { Data = mine.Data, Version = version, FormatVersion = formatVersion });
+            knownVersions[key] = version;
+            yield return new SbsWriteResult { Success = true };
+        }
+
+        private static string OwnUserId()
+        {
+            return SBS.Authentication.GetUserContext()?.user_id;
+        }
+
+        private static string Key(string userId, string bucket)
+        {
+            return userId + "/" + bucket;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+// Stand-in for the pointer input that Unity's EventSystem turns into UI events: the host and the tests click or drag an
+// object, and the events reach its handlers through ExecuteEvents as the event system would send them.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.StandIn
+{
+    public static class Pointer
+    {
+        private const int DragSteps = 5;
+
+        // Sends pointer down, up and click to the handlers of the target; false when nothing could take the click
+        // (the object is inactive, a canvas group above it blocks it, or no handler is there).
+        public static bool Click(GameObject target)
+        {
+            if (!Reachable(target))
+            {
+                return false;
+            }
+            var data = Press(target, ScreenPoint(target));
+            var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            if (data.pointerPress == null)
+            {
+                data.pointerPress = clickHandler;
+            }
+            if (data.pointerPress == null)
+            {
+                return false;
+            }
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            if (data.pointerPress == clickHandler)
+            {
+                ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
+            }
+            return true;
+        }
+
+        // Presses at `from`, drags in a few moves to `to` and releases: begin drag, drag and end drag go to the drag
+        // handler of the target; no click follows a drag.
+        public static bool Drag(GameObject target, Vector2 from, Vector2 to)
+        {
+            if (!Reachable(target))
+            {
+                return false;
+            }
+            var data = Press(target, from);
+            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
+            if (data.pointerDrag != null)
+            {
+                var step = (to - from) / DragSteps;
+                data.dragging = true;
+                for (var i = 0; i < DragSteps; i++)
+                {
+                    data.delta = step;
+                    data.position += step;
+                    if (i == 0)
+                    {
+                        ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+                    }
+                    ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+                }
+            }
+            if (data.pointerPress != null)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            }
+            if (data.pointerDrag != null)
+            {
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            }
+            return data.pointerPress != null || data.pointerDrag != null;
+        }
+
+        private static bool Reachable(GameObject target)
+        {
+            return target != null && target.activeInHierarchy
+                && CanvasGroup.Allows(target, true) && CanvasGroup.Allows(target, false);
+        }
+
+        private static Vector2 ScreenPoint(GameObject target)
+        {
+            var canvas = target.GetComponentInParent<Canvas>();
+            return RectTransformUtility.WorldToScreenPoint(canvas != null ? canvas.worldCamera : null, target.transform.position);
+        }
+
+        private static PointerEventData Press(GameObject target, Vector2 position)
+        {
+            var hit = new RaycastResult { gameObject = target };
+            var data = new PointerEventData(EventSystem.current)
+            {
+                position = position,
+                pressPosition = position,
+                pointerCurrentRaycast = hit,
+                pointerPressRaycast = hit,
+            };
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            return data;
+        }
+    }
+}
