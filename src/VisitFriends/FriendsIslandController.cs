@@ -66,7 +66,7 @@ namespace Alsanor.Adv5.Island
         {
             EventSystemService.DisableEventSystem();
 
-            Start(SceneLoader.Load<VisitingFriendsTutorialController>(
+            Coroutines.Coroutines.Start(SceneLoader.Load<VisitingFriendsTutorialController>(
                     typeof(VisitingFriendsTutorialRoot),
                     UnityEngine.SceneManagement.LoadSceneMode.Additive,
                     true)

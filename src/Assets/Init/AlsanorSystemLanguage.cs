@@ -159,7 +159,7 @@ namespace Alsanor.Adv5.Core
 
 		private static AlsanorSystemLanguage DetermineApplicationLanguage ()
 		{
-			return Application.systemLanguage;
+			return System.Enum.TryParse(Application.systemLanguage.ToString(), out AlsanorSystemLanguage language) ? language : AlsanorSystemLanguage.English;
 		}
 
 	}

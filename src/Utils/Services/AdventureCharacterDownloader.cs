@@ -11,7 +11,6 @@ using Alsanor.Coroutines;
 
 using Alsanor.Services.AssetBundleManager;
 
-using Alsanor.Utils.Logging;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Core;
 

@@ -1,5 +1,5 @@
-// Replacement for the maker's Alsanor.Services.AssetBundleManager (AssetBundleManager, IAssetBundleResolver,
-// IBundleInfo, BundledScene). The game's resolver names each bundle's URL; a "download" takes a frame. Bundles are
+// Replacement for the maker's Alsanor.Services.AssetBundleManager (AssetBundleManager, IAssetBundleManager,
+// IAssetBundleResolver, IBundleInfo, BundledScene). The game's resolver names each bundle's URL; a "download" takes a frame. Bundles are
 // art, so a bundle is the stand-in bundle file at its URL (see DownloadHelper) or, without one, a blank bundle whose
 // assets are blank placeholders; a text asset is the file of its asset path under the shipped data folder (e.g.
 // <shipped>/Assets/Content/locales/en/x.json), and a missing one fails. A bundled scene loads as the Unity
@@ -27,6 +27,23 @@ namespace Alsanor.Services.AssetBundleManager
         IEnumerator<IBundleInfo> Resolve(string bundleName);
         string GetUrlForAsset(IBundleInfo bundleInfo, bool cached);
         string[] GetUrlsForAsset(IBundleInfo bundleInfo, bool cached);
+    }
+
+    // What the game's asset bundle service and this manager both offer.
+    public interface IAssetBundleManager : IDisposable
+    {
+        IEnumerator<AssetBundle> LoadAssetBundle(string bundleName, DownloadMonitor downloadMonitor = null);
+        IEnumerator<bool> PreloadAssetBundle(string bundleName, DownloadMonitor downloadMonitor = null);
+        IEnumerator<bool> IsBundleCached(string bundleName);
+        List<string> GetLoadedBundleUrls();
+        void UnloadAssetBundle(string bundleName, bool unloadAssets);
+        IEnumerator<T> LoadAsset<T>(string bundleName, string assetName, DownloadMonitor downloadMonitor = null) where T : Object;
+        IEnumerator<T> LoadAssetAsync<T>(string bundleName, string assetName, DownloadMonitor downloadMonitor = null) where T : Object;
+        IEnumerator<Object> LoadAsset(Type assetType, string bundleName, string assetPath, DownloadMonitor downloadMonitor = null);
+        IEnumerator<Object> LoadAssetAsync(Type assetType, string bundleName, string assetPath, DownloadMonitor downloadMonitor = null);
+        T LoadAssetSync<T>(string bundleName, string assetName) where T : Object;
+        Object LoadAssetSync(Type assetType, string bundleName, string assetPath);
+        IEnumerator<BundledScene> LoadScene(string bundleName, string levelName, bool isAdditive, DownloadMonitor downloadMonitor = null);
     }
 
     public class BundledScene
@@ -89,10 +106,11 @@ namespace Alsanor.Services.AssetBundleManager
         }
     }
 
-    public class AssetBundleManager : IDisposable
+    public class AssetBundleManager : IAssetBundleManager
     {
         private readonly IAssetBundleResolver resolver;
         private readonly AssetBundleCache cache = AssetBundleCache.GetInstance();
+        private readonly Dictionary<string, string> names = new Dictionary<string, string>();
 
         public AssetBundleManager(IAssetBundleResolver resolver)
         {
@@ -126,7 +144,7 @@ namespace Alsanor.Services.AssetBundleManager
 
         public void UnloadAssetBundle(string bundleName, bool unloadAssets)
         {
-            cache.Unload(bundleName, unloadAssets);
+            cache.Unload(KeyOf(bundleName), unloadAssets);
         }
 
         public IEnumerator<T> LoadAsset<T>(string bundleName, string assetName, DownloadMonitor downloadMonitor = null) where T : Object
@@ -157,7 +175,7 @@ namespace Alsanor.Services.AssetBundleManager
 
         public Object LoadAssetSync(Type assetType, string bundleName, string assetPath)
         {
-            var bundle = cache.Get(bundleName) ?? throw new InvalidOperationException("asset bundle not loaded: " + bundleName);
+            var bundle = cache.Get(KeyOf(bundleName)) ?? throw new InvalidOperationException("asset bundle not loaded: " + bundleName);
             return AssetOf(bundle, assetType, assetPath);
         }
 
@@ -174,12 +192,13 @@ namespace Alsanor.Services.AssetBundleManager
             yield return new BundledScene(levelName, load.Current);
         }
 
-        // Its dependencies first; a bundle loaded already is handed on as it is.
+        // Its dependencies first; a bundle loaded already is handed on as it is. Bundles are kept and reported under
+        // their resolved name (no variant).
         private IEnumerator LoadBundle(string bundleName, DownloadMonitor monitor)
         {
-            if (cache.Get(bundleName) is AssetBundle loaded)
+            if (cache.Get(KeyOf(bundleName)) is AssetBundle loaded)
             {
-                monitor?.Report(bundleName, 1f);
+                monitor?.Report(KeyOf(bundleName), 1f);
                 yield return loaded;
                 yield break;
             }
@@ -193,6 +212,7 @@ namespace Alsanor.Services.AssetBundleManager
 
             var resolve = resolver.Resolve(bundleName);
             yield return resolve;
+            var key = names[bundleName] = resolve.Current.Name ?? bundleName;
             var url = resolver.GetUrlForAsset(resolve.Current, false);
             if (string.IsNullOrEmpty(url))
             {
@@ -201,22 +221,27 @@ namespace Alsanor.Services.AssetBundleManager
 
             if (!cache.IsDownloaded(url))
             {
-                monitor?.Report(bundleName, 0f);
+                monitor?.Report(key, 0f);
                 yield return null;
             }
 
             // Another load of the same bundle may have finished meanwhile.
-            var bundle = cache.Get(bundleName);
+            var bundle = cache.Get(key);
             if (bundle == null)
             {
                 var file = DownloadHelper.LocalPath(url);
                 bundle = File.Exists(file) ? AssetBundle.LoadFromFile(file) : AssetBundle.LoadFromMemory(new byte[0]);
                 bundle.name = bundleName;
-                cache.Add(bundleName, url, bundle);
+                cache.Add(key, url, bundle);
             }
 
-            monitor?.Report(bundleName, 1f);
+            monitor?.Report(key, 1f);
             yield return bundle;
+        }
+
+        private string KeyOf(string bundleName)
+        {
+            return names.TryGetValue(bundleName, out var key) ? key : bundleName;
         }
 
         // Runs 'source' (on the next frame when 'async'), then hands on 'then' of its value.

@@ -33,9 +33,9 @@ namespace Alsanor.Adv5.Loading
 
 		readonly Dictionary<LoadingID, Func<float>> progressCallbacks = new Dictionary<LoadingID, Func<float>>();
 
-		public void Display()
+		public IEnumerator Display()
 		{
-			Display(false, loadingBasicTransition).StartAndCatch();
+			return Display(false, loadingBasicTransition).StartAndCatch().Await();
 		}
 
 		public IEnumerator<FriendLoadingController> DisplayVisitFriendLoading(bool goingHome, string userName="")

@@ -200,7 +200,7 @@ namespace Alsanor.Adv5
 
         private IEnumerator ForceUpdate()
         {
-            return SceneLoader.Load<UpdatePopupController>(typeof(UpdatePopupRoot), mode: LoadSceneMode.Single, addRoot: true)
+            return SceneLoader.Load<UpdatePopupController>(typeof(UpdatePopupRoot), mode: LoadSceneMode.Single)
                 .ContinueWith(controller => controller.Init());
         }
 

@@ -4,6 +4,7 @@ using Alsanor.Adv5.Island.Construction;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Shared;
 using Alsanor.Coroutines;
+using Alsanor.UnityFramework;
 
 namespace Alsanor.Adv5.Island
 {

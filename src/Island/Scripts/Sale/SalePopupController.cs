@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
+using Alsanor.Adv5.Data;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using static Alsanor.Coroutines.Coroutines;

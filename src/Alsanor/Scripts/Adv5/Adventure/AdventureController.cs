@@ -21,6 +21,7 @@ namespace Alsanor.Adv5.Adventure
         public SceneConfig sceneConfig { get; private set; }
 
         private SceneState _sceneState;
+        private AdventureSceneController AdventureSceneController => SceneLoader.GetLoadedController<AdventureSceneController>();
 
         public IEnumerator Init(string sceneId, bool isReplay)
         {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Services.Migrations.Lib;
 
 namespace Alsanor.Adv5.Services
 {

@@ -1,6 +1,5 @@
 using System;
 using Alsanor.Adv5.Core;
-using Alsanor.Services.Migrations.Lib;
 
 namespace Alsanor.Adv5.Services
 {

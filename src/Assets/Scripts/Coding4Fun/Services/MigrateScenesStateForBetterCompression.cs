@@ -1,4 +1,3 @@
-using Alsanor.Services.Migrations.Lib;
 
 namespace Alsanor.Adv5.Services
 {

@@ -1,5 +1,4 @@
 using Alsanor.Adv5.Services;
-using Alsanor.Services.Migrations.Lib;
 
 namespace Alsanor.Adv5.Services
 {

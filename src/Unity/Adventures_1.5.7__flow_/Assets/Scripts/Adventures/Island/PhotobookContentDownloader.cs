@@ -19,7 +19,7 @@ namespace Alsanor.Adv5.Island {
 		private Future<object> loadingFuture;
 
 		public void LoadThumbnails(Image loadingIndicator = null) {
-			var downloadMonitor = new AssetBundleManager.DownloadMonitor();
+			var downloadMonitor = new Alsanor.Services.AssetBundleManager.DownloadMonitor();
 			if (loadingIndicator != null)
 				downloadMonitor.OnProgress += (assetBundle, progress) => loadingIndicator.DOFillAmount(progress, 0.1f);
 			loadingFuture.SafeDispose();
@@ -55,7 +55,7 @@ namespace Alsanor.Adv5.Island {
 					.ContinueWith(() => Coroutines.Coroutines.Yield(ticket));
 			}
 
-			var downloadMonitor = new AssetBundleManager.DownloadMonitor();
+			var downloadMonitor = new Alsanor.Services.AssetBundleManager.DownloadMonitor();
 			if (loadingIndicator != null)
 				downloadMonitor.OnProgress += (assetBundle, progress) => loadingIndicator.DOFillAmount(progress, 0.1f);
 

@@ -1,0 +1,24 @@
+// The home island scene: the player's own island with its sub-scenes (isometry, context menu, construction, HUD,
+// side UI, tooltips over the iso items, doobers for collected resources).
+using System;
+using Alsanor.Adv5.Core;
+
+namespace Alsanor.Adv5.Island
+{
+    public class IslandRoot : SceneRoot<IslandRoot, IslandController>
+    {
+        public override Type[] GetSubScenes()
+        {
+            return new Type[]
+                   {
+                       typeof(IslandIsometryRoot),
+                       typeof(IslandContextMenuRoot),
+                       typeof(IslandConstructionRoot),
+                       typeof(Hud.HudRoot),
+                       typeof(IslandUIRoot),
+                       typeof(IslandTooltipsRoot),
+                       typeof(DooberUIRoot),
+                   };
+        }
+    }
+}
