@@ -97,7 +97,7 @@ namespace Alsanor.Adv5.Testing {
 			buildingCopy.Level = 3;
 
 			return SceneLoader.Load<UpgradeBuildingPopupController>(typeof(UpgradeBuildingPopupRoot), LoadSceneMode.Additive, true)
-				.ContinueWith(controller => controller.Init(buildingCopy));
+				.ContinueWith(controller => controller.Init(buildingCopy, null));
 		}
 
 		[Screenshot(typeof(RegionUnlockPopupRoot), 2f)]
@@ -105,7 +105,7 @@ namespace Alsanor.Adv5.Testing {
 			IsoItemState region = IsoItemStateService.PlayerIsoItems.FindWithCategory(IsoItemCategory.Region).First();
 
 			return SceneLoader.Load<RegionUnlockPopupController>(typeof(RegionUnlockPopupRoot), LoadSceneMode.Additive, true)
-				.ContinueWith(controller => controller.Init(region));
+				.ContinueWith(controller => controller.Init(region, null));
 		}
 
 		[Screenshot(typeof(SellIsoItemPopupRoot), 2f)]
@@ -113,7 +113,7 @@ namespace Alsanor.Adv5.Testing {
 			IsoItemState decoration = IsoItemStateService.PlayerIsoItems.FindWithCategory(IsoItemCategory.Decoration).First();
 
 			return SceneLoader.Load<SellIsoItemPopupController>(typeof(SellIsoItemPopupRoot), LoadSceneMode.Additive, true)
-				.ContinueWith(controller => controller.Init(decoration, IsoItemStateService.GetSellPrice(decoration)));
+				.ContinueWith(controller => controller.Init(decoration, IsoItemStateService.GetSellPrice(decoration), null));
 		}
 
 		[Screenshot(typeof(SceneUnlockPopupRoot), 4f)]
@@ -134,7 +134,7 @@ namespace Alsanor.Adv5.Testing {
 
 		IEnumerator RewardStarBoxPopup() {
 			return SceneLoader.Load<RewardBoxPopupController>(typeof(RewardBoxPopupRoot), LoadSceneMode.Additive, false)
-				.ContinueWith(controller => controller.Show(new RectTransform()));
+				.ContinueWith(controller => controller.Show(new RectTransform(), false));
 		}
 
 		IEnumerator RewardMasteryBoxPopup() {

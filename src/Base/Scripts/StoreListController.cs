@@ -79,7 +79,7 @@ namespace Alsanor.Adv5.Store
           IEnumerable<IListCard> newCards = ActiveCards();
 
           return newCards.ShowCardsSequence(ViewPort).Await();
-        }, () => 
+        }).OnComplete(() =>
         {
           Enable();
         });

@@ -276,9 +276,8 @@ namespace Alsanor.Adv5.Island
 
         public void OnBackButton()
         {
-            PopupLoader.Load<QuitPopupRoot, QuitPopupController>(loadMode: LoadSceneMode.Additive,
-                withOverlay: true,
-                initCallback: (controller) => controller.Init());
+            PopupLoader.Load<QuitPopupRoot, QuitPopupController>(LoadSceneMode.Additive,
+                afterLoad: (controller) => controller.Init());
         }
 
         public void SetCameraAndInputActive(bool value)

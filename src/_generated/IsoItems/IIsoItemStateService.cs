@@ -7,6 +7,7 @@ namespace Alsanor.Adv5.Services
     {
         IEnumerable<IsoItemState> IsoItems { get; }
         void Add(IsoItemState isoItem);
+        void Remove(IsoItemState isoItem);
         void CollectCoins(IsoItemState isoItem);
         CostConfig GetInstantUpgradeCost(IsoItemState isoItem);
         CostConfig GetTotalInstantUpgradeCost(IsoItemState isoItem);

@@ -89,10 +89,7 @@ namespace UnityEngine
         public bool autoGenerateMips { get; set; } = true;
         public bool useMipMap { get; set; }
 
-        public bool isPowerOfTwo
-        {
-            get { return width > 0 && height > 0 && (width & (width - 1)) == 0 && (height & (height - 1)) == 0; }
-        }
+        public bool isPowerOfTwo { get; set; }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.ARGB32)
         {

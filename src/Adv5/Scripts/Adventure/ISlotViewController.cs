@@ -6,6 +6,7 @@ namespace Alsanor.Adv5.Adventure
 {
     public interface ISlotViewController
     {
+        void Display(PickupComponent pickup);
         void Collect(PickupComponent pickup);
         bool Contains(PickupComponent pickup);
         void Consume(PickupComponent pickup);

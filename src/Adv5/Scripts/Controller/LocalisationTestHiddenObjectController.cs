@@ -38,7 +38,7 @@ public class LocalisationTestHiddenObjectController : SceneController<Localisati
             AssetBundleService.LoadScene(
                 config.SceneAssetBundleName(),
                 config.SceneId,
-                isTest: true
+                true
             ),
 
             AssetBundleService.LoadLocalisation(

@@ -1,4 +1,3 @@
-using Background;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

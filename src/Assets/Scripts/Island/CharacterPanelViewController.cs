@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.State;
-using Alsanor.Adv5.UI;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Island {

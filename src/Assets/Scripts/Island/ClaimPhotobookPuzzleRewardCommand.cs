@@ -1,8 +1,6 @@
 namespace Alsanor.Adv5.Island {
-    using UI;
     using Core;
 	using Services;
-	using State;
 	using Hud;
 
     public class ClaimPhotobookPuzzleRewardCommand : ICommand {

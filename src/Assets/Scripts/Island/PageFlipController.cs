@@ -6,7 +6,6 @@ using Alsanor.Adv5.Core;
 
 namespace Alsanor.Adv5.Island {
     using Coroutines;
-    using Core.UI;
 
     public class PageFlipController : IDisposable {
         const float PageFlipDuration = 0.25f;

@@ -1,7 +1,6 @@
 namespace Alsanor.Adv5.Island {
 	using Core;
 	using Services;
-	using State;
 	
 	public class PhotobookButtonViewController : NotificationButtonViewController {
 	    [Inject]
@@ -16,13 +15,13 @@ namespace Alsanor.Adv5.Island {
 	    }
 	
 	    public void Refresh() {
-	        bnn.transform.parent.gameObject.SetActive(PhotobookStateService.IsPhotobookAccessable());
+	        view.transform.parent.gameObject.SetActive(PhotobookStateService.IsPhotobookAccessable());
             var unfinishedPuzzles = TutorialStateService.HasSeenPhotobookTutorial() ? PhotobookStateService.UnfinishedPuzzles : 1;
-            notificationBadgeController.Display(unfinishedPuzzles, includeMaxIfEqual: true);
+            notificationBadgeController.Display(unfinishedPuzzles, true);
 	    }
 
 		protected override void OnButtonClicked() {
-			InjectionFactory.Create<OpenPhotobookCommand>(bnn.ButtonTransform).Execute();
+			InjectionFactory.Create<OpenPhotobookCommand>(view.ButtonTransform).Execute();
 		}
 	}
 }

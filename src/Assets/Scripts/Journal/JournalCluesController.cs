@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Alsanor.Adv5.Analytics;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Services;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
-using Alsanor.Adv5.Analytics;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Hud;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Alsanor.Adv5.Analytics;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using Alsanor.Adv5.Analytics;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Services;

@@ -21,6 +21,9 @@ namespace Alsanor.Adv5.Core
             TimeSpan delay = default(TimeSpan));
 
         IDisposable ScheduleSecond(string name, Action action);
+
+        // The action gets the time of the run and the seconds since its last run.
+        IDisposable ScheduleSecond(string name, Action<DateTime, float> action);
     }
 
     public class Scheduler : IScheduler
@@ -65,7 +68,23 @@ namespace Alsanor.Adv5.Core
         public IDisposable Schedule(string name, Action action, TimeSpan interval = default(TimeSpan),
             bool recurring = false, TimeSpan delay = default(TimeSpan))
         {
-            var scheduled = new ScheduledAction(this, (now, elapsed) => action())
+            return Schedule(name, (now, elapsed) => action(), interval, recurring, delay);
+        }
+
+        public IDisposable ScheduleSecond(string name, Action action)
+        {
+            return Schedule(name, action, TimeSpan.FromSeconds(1), true);
+        }
+
+        public IDisposable ScheduleSecond(string name, Action<DateTime, float> action)
+        {
+            return Schedule(name, action, TimeSpan.FromSeconds(1), true, TimeSpan.Zero);
+        }
+
+        private IDisposable Schedule(string name, Action<DateTime, float> action, TimeSpan interval, bool recurring,
+            TimeSpan delay)
+        {
+            var scheduled = new ScheduledAction(this, action)
             {
                 Name = name,
                 Interval = interval,
@@ -74,11 +93,6 @@ namespace Alsanor.Adv5.Core
             scheduled.NextExecutionEpoch = UtcTimeStamp + interval.TotalSeconds + delay.TotalSeconds;
             actions.Add(scheduled);
             return scheduled;
-        }
-
-        public IDisposable ScheduleSecond(string name, Action action)
-        {
-            return Schedule(name, action, TimeSpan.FromSeconds(1), true);
         }
 
         internal void Cancel(ScheduledAction action)

@@ -1,6 +1,5 @@
 using System.Collections;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Island.Construction;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Shared;
 using Alsanor.Coroutines;
@@ -92,7 +91,7 @@ namespace Alsanor.Adv5.Island
 			}
 			else
 			{
-				Coroutines.Coroutines.Start(
+				Coroutines.CancellationExtension.StartAndAwait(
 					Alsanor.Coroutines.Coroutines.ContinueWith(
 						Alsanor.Coroutines.Coroutines.ContinueWith(
 							Alsanor.Coroutines.Coroutines.ContinueWith(
@@ -100,7 +99,7 @@ namespace Alsanor.Adv5.Island
 									Alsanor.Coroutines.Coroutines.ContinueWith(Alsanor.Coroutines.Coroutines.Empty(), () => new UnityEngine.WaitForSeconds(1.8f)),
 									() => { ShowFlowersFloatingNumber(flowersAdded); }), () => ShowFlowersDoober(flowersAdded)), UpdateSeasonalView),
 						TriggerPlacementFinished),
-					GameObjectCancelation.CreateCancelationToken(this.IslandUiController.SceneRoot));
+					GameObjectCancelation.CreateCancelationToken(this.IslandUiController.SceneRoot)).Start();
 			}
 		}
 

@@ -25,8 +25,8 @@ namespace Alsanor.Adv5.Tutorial
         public static readonly float GardenChairsCameraOffsetY = 50f;
         public static readonly float WaitUntilDialogueAppears = 1f;
         public static readonly int GardenChairsStartTimer = 30;
-        public static readonly double GardenChairsEndTimer = 3d;
-        public static readonly double UnlockScenePopupDuration = 3d;
+        public static readonly float GardenChairsEndTimer = 3f;
+        public static readonly float UnlockScenePopupDuration = 3f;
         public static readonly float SpeechBubbleDelay = 0.5f;
         public static readonly string FunnelTrackingType = "main";
         public static readonly FunnelTrackingStep DialogueBeforeHoFunnelStep = FunnelTrackingStep.JuneMansionDialog_1;

@@ -6,7 +6,7 @@ namespace Alsanor.Adv5.SceneBrowser
     {
         public Button Button;
         public TMPro.TextMeshProUGUI ButtonText;
-        public Core.PointerListener CardButton;
+        public PointerListener CardButton;
         public Core.HorizontalCellViewScaler CellScaler;
     }
 }

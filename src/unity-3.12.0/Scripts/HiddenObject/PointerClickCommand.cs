@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Services.SceneChestConfig;
+using static Alsanor.Adv5.Services.SceneChestConfig;
 
 namespace Alsanor.Adv5.HiddenObject
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
+using JetBrains.Annotations;
 
 namespace Alsanor.Adv5.Services
 {

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using DG.Tweening;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
-using Alsanor.Adv5.Features;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.EnergyFullScreenReward;
 using Alsanor.Coroutines;
@@ -439,7 +438,7 @@ namespace Alsanor.Adv5.Puzzle
 				.ContinueWith(ShowEnergyReward)
 				.ContinueWith(ClosePuzzleScreen);
 			
-			this.StartAndCatch(waitCoroutine);
+			SceneRoot.StartAndCatch(waitCoroutine);
 		}
 		
 		private IEnumerator ShowEnergyReward()

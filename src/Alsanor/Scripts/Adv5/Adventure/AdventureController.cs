@@ -1,12 +1,13 @@
 using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Cutscene;
 using Alsanor.Adv5.Dialogues;
+using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.Services;
+using Alsanor.Coroutines;
 using UnityEngine;
-using Alsanor.Adv5.Camera;
+using UnityEngine.SceneManagement;
 using Alsanor.Adv5.ConnectionPopup;
 
 namespace Alsanor.Adv5.Adventure
@@ -14,7 +15,9 @@ namespace Alsanor.Adv5.Adventure
     public class AdventureController : SceneController<AdventureController, AdventureRoot>
     {
         [Inject]
-        public ReplaySession ReplaySession { private get; set; }
+        public SceneStateService SceneStateService { private get; set; }
+        [Inject]
+        public LoadingController LoadingController { private get; set; }
         [Inject]
         public ConnectionPopupController ConnectionPopupController { private get; set; }
         
@@ -25,29 +28,26 @@ namespace Alsanor.Adv5.Adventure
 
         public IEnumerator Init(string sceneId, bool isReplay)
         {
-            ReplaySession.IsReplay = isReplay;
+            sceneConfig = SceneStateService.GetScene(sceneId).Config;
 
             return base.Init();
         }
 
         public IEnumerator PlayCurrentScene()
         {
-            _sceneState = SceneConfigService.GetLastSceneState();
-            PersistenceService.SaveScene(_sceneState);
-            var advAssetName = _sceneState.Config.GetAdvAssetName();
-            yield return AdventureSceneController.Init(_sceneState.Scene, advAssetName);
+            _sceneState = SceneStateService.GetScene(sceneConfig.SceneId);
+            var advAssetName = _sceneState.Config.SceneAssetBundleName();
+            yield return AdventureSceneController.Init(_sceneState.Id, advAssetName);
             yield return new WaitForEndOfFrame();
 
             yield return AdventureSceneController.UnblurAfterDialogue();
-            PersistenceService.SaveLastScene(_sceneState);
-            var journalSceneId = SceneConfigService.GetJournalSceneIdForSceneId(_sceneState.SceneId);
-            CorePersistenceService.CollectionState.sceneJournalData[journalSceneId] = true;
+            SceneStateService.SetLastActiveScene(sceneConfig.ChapterNumber, sceneConfig.GetSceneNumber());
         }
 
         public IEnumerator PlayAdventure(string sceneId)
         {
-            _sceneState = SceneConfigService.GetLastSceneState();
-            yield return AdventureSceneController.Init(_sceneState.Scene, _sceneState.Config.GetAdvAssetName());
+            _sceneState = SceneStateService.GetScene(sceneId);
+            yield return AdventureSceneController.Init(_sceneState.Id, _sceneState.Config.SceneAssetBundleName());
             yield return new WaitForEndOfFrame();
         }
 
@@ -63,20 +63,22 @@ namespace Alsanor.Adv5.Adventure
 
         public IEnumerator Unblur()
         {
-            PersistenceService.SaveLastScene(_sceneState);
-            var journalSceneId = SceneConfigService.GetJournalSceneIdForSceneId(_sceneState.SceneId);
-            CorePersistenceService.CollectionState.sceneJournalData[journalSceneId] = true;
+            SceneStateService.SetLastActiveScene(sceneConfig.ChapterNumber, sceneConfig.GetSceneNumber());
             yield return AdventureSceneController.Unblur();
-        }
-
-        public IEnumerator InterruptAdventure()
-        {
-            yield return AdventureTimelineController.InterruptTimeline();
         }
 
         public IEnumerator ForceShowUIAndContinue()
         {
             yield return null;
+        }
+
+        // The scene is done (state saved, rewards claimed): blur it, then back to the island behind the loading screen.
+        public void Complete()
+        {
+            InjectionFactory.Create<BlurSceneAfterSceneFinished>().Execute()
+                .ContinueWith(() => LoadingController.Display(false, 0.5f))
+                .ContinueWith(() => SceneLoader.Load<IslandController>(typeof(IslandRoot), LoadSceneMode.Single))
+                .StartAndCatch();
         }
 
         public void Show()

@@ -4,7 +4,6 @@ using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Utils;
 using UnityEngine;
 
 namespace Alsanor.Adv5.Adventure

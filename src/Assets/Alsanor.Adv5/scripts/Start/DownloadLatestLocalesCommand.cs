@@ -4,7 +4,6 @@ using System.Collections;
 using NLog;
 using UnityEngine;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Media;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Alsanor.Foundation.Json;

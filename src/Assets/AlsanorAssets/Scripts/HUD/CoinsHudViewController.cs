@@ -92,7 +92,7 @@ namespace Alsanor.Adv5.Hud
 
             PopupLoader.Load<StorePopupRoot, StorePopupController>(LoadSceneMode.Additive, true,
                 storePopupController =>
-                    storePopupController.Init(StoreCategory.Coins, view.AddButton.GetComponent<RectTransform>(), null,
+                    storePopupController.Init(StoreCategory.Coins, view.AddButton.GetComponent<UnityEngine.RectTransform>(), null,
                         PopupSource.Hud), false);
         }
     }

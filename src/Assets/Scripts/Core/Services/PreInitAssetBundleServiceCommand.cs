@@ -1,6 +1,5 @@
 using System.Collections;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Core.Services;
 using Alsanor.Adv5.Services;
 
 namespace Alsanor.Adv5

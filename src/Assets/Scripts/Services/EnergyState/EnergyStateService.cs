@@ -215,7 +215,7 @@ namespace Alsanor.Adv5.Services
         public bool CanTriggerDiscountReminder()
         {
             return 
-                TutorialStateService.GetEnergyDiscountState() >= TutorialStateService.TutorialEnergyStep.Discount && 
+                TutorialStateService.GetEnergyDiscountState() >= Tutorial.FunnelEnergyDiscountState.HasSeenTutorial && 
                 !AreScenesDiscounted() && 
                 !IsDiscountHidden() &&
                 Scheduler.UtcNow > EnergyState.DiscountReminder && 

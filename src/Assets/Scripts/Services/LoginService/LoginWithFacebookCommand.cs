@@ -7,14 +7,10 @@ using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Adv5.HardReload;
-using Alsanor.Adv5.Options;
 using Alsanor.Adv5.Shared;
 using Alsanor.Adv5.Tutorial;
-using Alsanor.Adv5.UI;
 using Alsanor.Coroutines;
-using Alsanor.Services.Facebook;
 using Alsanor.Services.Identity;
-using Alsanor.Services.SceneLoading;
 using Alsanor.UnityFramework;
 
 
@@ -127,8 +123,7 @@ namespace Alsanor.Adv5.Services.Commands
 		private IEnumerator<string> MergeHandler(string localUserId, string remoteUserId)
 		{
 			return SceneLoader
-				.Load<GameStateMergePopupController>(typeof (GameStateMergePopupRoot), LoadSceneMode.Additive,
-					useVersionedRoot: true)
+				.Load<GameStateMergePopupController>(typeof (GameStateMergePopupRoot), LoadSceneMode.Additive)
 				.ContinueWith(controller =>
                 {
                     spinner.Close();
@@ -149,7 +144,7 @@ namespace Alsanor.Adv5.Services.Commands
 		{
 			return SceneLoader
 				.Load<FacebookConnectSuccessPopupController>(typeof (FacebookConnectSuccessPopupRoot),
-					LoadSceneMode.Additive, useVersionedRoot: true)
+					LoadSceneMode.Additive)
 				.ContinueWith(controller =>
                 {
                     spinner.Close();
@@ -160,8 +155,7 @@ namespace Alsanor.Adv5.Services.Commands
 
 		private IEnumerator ReloadGame()
 		{
-			return SceneLoader.Load<HardReloadController>(typeof (HardReloadRoot), LoadSceneMode.Single,
-				useVersionedRoot: false);
+			return SceneLoader.Load<HardReloadController>(typeof (HardReloadRoot), LoadSceneMode.Single);
 		}
 
 		private IEnumerator DisplayErrorPopup()
@@ -174,7 +168,7 @@ namespace Alsanor.Adv5.Services.Commands
 			
 			return SceneLoader
 				.Load<FacebookConnectErrorPopupController>(typeof (FacebookConnectErrorPopupRoot),
-					LoadSceneMode.Additive, useVersionedRoot: true)
+					LoadSceneMode.Additive)
 				.ContinueWith(controller =>
                 {
                     spinner.Close();

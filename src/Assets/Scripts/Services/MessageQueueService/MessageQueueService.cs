@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using Alsanor.Adv5.Game.Profile;
-using Alsanor.Adv5.Overlay;
 using Alsanor.Adv5.Tutorial;
-using Alsanor.Adv5.UI;
 using Alsanor.Coroutines;
 using Alsanor.MessageQueue;
 using Alsanor.MessageQueue.Models;
 using Alsanor.Services;
-using Alsanor.Services.SceneLoading;
-using Alsanor.Services.VisitFriends;
 
 namespace Alsanor.Adv5.Services
 {

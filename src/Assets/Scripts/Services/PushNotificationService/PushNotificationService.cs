@@ -5,7 +5,6 @@ using Alsanor.Coroutines;
 using Alsanor.Pushy;
 using Alsanor.Pushy.Storage;
 using Alsanor.Services;
-using Alsanor.Services.SceneLoading;
 
 namespace Alsanor.Adv5.Services
 {

@@ -30,7 +30,7 @@ namespace Alsanor.Adv5.Core
       }
     }
 
-    protected virtual IEnumerator Display(RectTransform origin)
+    protected virtual IEnumerator Display(RectTransform origin = null)
     {
       AudioService.PlaySFX(AudioId.iso_ui_popup_open);
       SceneRoot.gameObject.SetActive(true);

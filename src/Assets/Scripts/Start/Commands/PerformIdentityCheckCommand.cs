@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using NLog;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Core.Services;
 using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;

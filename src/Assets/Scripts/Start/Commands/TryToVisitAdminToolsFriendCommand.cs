@@ -3,12 +3,9 @@ using Newtonsoft.Json;
 using NLog;
 using UnityEngine;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Core.Services;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Story;
-using Alsanor.Adv5.Story.CustomNarrativeStreamPopup;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Start

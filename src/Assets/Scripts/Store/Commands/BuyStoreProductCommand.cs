@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Core.Services;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Shared;

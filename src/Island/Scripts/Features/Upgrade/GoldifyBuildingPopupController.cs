@@ -5,11 +5,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Models.Edukit;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Upgrade;
 using Alsanor.Coroutines;
-using Features.Upgrade;
 
 namespace Alsanor.Adv5.Island
 {

@@ -445,7 +445,7 @@ namespace Alsanor.Adv5.SceneBrowser
             bool shouldShowEnergyDiscountButton = !travelController.IsActive
                  && !EnergyStateService.AreScenesDiscounted()
                  && SceneStateService.HasUnlocked(ConstantsConfigService.TutorialConstantsConfig.SceneVideoAdLevelThreshold)
-                 && TutorialStateService.GetEnergyDiscountState() != TutorialEnergyDiscountState.PostTutorialState
+                 && TutorialStateService.GetEnergyDiscountState() != FunnelEnergyDiscountState.HasWatchedAd
                  && !EnergyStateService.IsDiscountHidden()
                  && EnergyStateService.IsDiscountAvailable();
 

@@ -1,4 +1,3 @@
-using Constants;
 using Alsanor.Adv5.Hud;
 using Alsanor.Coroutines;
 using System.Collections;

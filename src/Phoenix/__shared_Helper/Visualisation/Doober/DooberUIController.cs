@@ -1,5 +1,4 @@
 using Alsanor.Coroutines;
-using Constants;
 using System;
 using System.Collections;
 using System.Collections.Generic;

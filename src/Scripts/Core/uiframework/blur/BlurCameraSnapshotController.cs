@@ -3,7 +3,6 @@ namespace Alsanor.Adv5.Core
     using System.Collections;
     using DG.Tweening;
     using UnityEngine;
-    using Alsanor.Adv5.Effects;
 
     public class BlurCameraSnapshotController : System.IDisposable
     {

@@ -6,7 +6,6 @@ namespace Alsanor.Adv5.Core
     using DG.Tweening;
     using UnityEngine;
     using UnityEngine.UI;
-    using Alsanor.Adv5.Effects;
     using Alsanor.Adv5.Island;
     using Alsanor.Coroutines;
     using NLog;
@@ -59,7 +58,7 @@ namespace Alsanor.Adv5.Core
             Blur(sortingOrder, blurcamera);
         }
 
-        public void Blur(int sortingOrder, BlurCamera blurcamera = BlurCamera.UI)
+        public void Blur(int sortingOrder, BlurCamera blurcamera)
         {
             blurFuture.SafeDispose();
             SceneRoot.Canvas.sortingOrder = sortingOrder;

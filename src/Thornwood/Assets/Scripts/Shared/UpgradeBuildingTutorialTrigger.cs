@@ -1,5 +1,6 @@
 using System.Linq;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Tutorial;
 

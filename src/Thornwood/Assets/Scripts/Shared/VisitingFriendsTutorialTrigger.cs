@@ -67,7 +67,7 @@ namespace Alsanor.Adv5.Shared
 				return false;
 			}
 
-			IsoSize shrubSize = shrubConfig.Value.Size;
+			int shrubSize = shrubConfig.Value.Size;
 			var OptionalIsoItemPos =  GridMap.FindFreeSpace(VisitingFriendsTutorialConstants.DefaultShrubPosition, shrubSize, 20);
 			return !OptionalIsoItemPos.HasNothing;
 		}

@@ -89,7 +89,7 @@ namespace Alsanor.Adv5.HiddenObject {
                 leaderboardListController = InjectionFactory.Create<LeaderboardListController>();
                 leaderboardListController.Init(
                     view.ScrollRect,
-                    prefabMapping: new System.Collections.Generic.Dictionary<Type, LeaderboardCardView> {
+                    prototypeCells: new System.Collections.Generic.Dictionary<Type, LeaderboardCardView> {
                         {typeof(LeaderboardCardViewController), view.LeaderboardCardView},
                         {typeof(LeaderboardFirstCardViewController), view.LeaderboardFirstCardView},
                         {typeof(LeaderboardMeCardViewController), view.LeaderboardMeCardView},

@@ -6,7 +6,6 @@ using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using UnityEngine;
 using Alsanor.Adv5.Tutorial;
-using Alsanor.Adv5.UI;
 
 namespace Alsanor.Adv5.HiddenObject
 {

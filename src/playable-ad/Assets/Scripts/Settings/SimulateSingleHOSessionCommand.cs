@@ -1,7 +1,7 @@
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Services.SceneChestConfig;
+using static Alsanor.Adv5.Services.SceneChestConfig;
 using System.Linq;
 using NLog;
 using Alsanor.Adv5.Hud;

@@ -12,6 +12,8 @@ namespace Alsanor.Adv5.HardReload
 {
     public class HardReloadController : SceneController<HardReloadController, HardReloadRoot>
     {
+        private readonly NLog.Log Log = NLog.Log.Logger<HardReloadController>();
+
         [Inject]
         public AssetBundleService AssetBundleService { private get; set; }
 
@@ -47,7 +49,7 @@ namespace Alsanor.Adv5.HardReload
 
         public override IEnumerator Init()
         {
-            foreach (var dontDestroyOnLoad in FindObjectsOfType<DontDestroyOnLoad>())
+            foreach (var dontDestroyOnLoad in UnityEngine.Object.FindObjectsOfType<DontDestroyOnLoad>())
             {
                 dontDestroyOnLoad.DestroyOwnerImmediate();
             }
@@ -76,7 +78,7 @@ namespace Alsanor.Adv5.HardReload
         {
             if (AssetBundleCache.HasBundles())
             {
-                Log.Warning("AssetBundles not cleared");
+                Log.Warn("AssetBundles not cleared");
                 AssetBundleCache.Clear();
             }
         }

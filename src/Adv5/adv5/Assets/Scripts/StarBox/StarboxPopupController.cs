@@ -6,7 +6,6 @@ using ParticlePlayground;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using Alsanor.Adv5.Base;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Island;
@@ -18,7 +17,6 @@ using AnimatorExtensions = Alsanor.Adv5.Core.AnimatorExtensions;
 using CoroutinesExtension = Alsanor.Adv5.Core.CoroutinesExtension;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
-using WaitForSeconds = Alsanor.Adv5.Core.WaitForSeconds;
 
 namespace Alsanor.Adv5.Island
 {

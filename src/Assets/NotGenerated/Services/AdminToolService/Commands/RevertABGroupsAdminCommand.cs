@@ -22,7 +22,7 @@ namespace Alsanor.Adv5.Services
             Coroutines.Coroutines.Start(SceneLoader.Load<HardReloadController>(
                 typeof(HardReloadRoot),
                 UnityEngine.SceneManagement.LoadSceneMode.Single,
-                addBootstrapper: false));
+                false));
         }
     }
 }

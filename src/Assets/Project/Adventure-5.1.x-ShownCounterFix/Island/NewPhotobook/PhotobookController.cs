@@ -81,7 +81,7 @@ namespace Alsanor.Adv5.Island
         {
             return base.Init()
                 .ContinueWith(() => detailPageController.LoadPuzzleScene())
-                .ContinueWith(() => HudController.Hide(burgerOnly: false).Yield())
+                .ContinueWith(() => HudController.Hide(false).Yield())
                 .ContinueWith(() => Display(origin))
                 .OnComplete(() =>
                 {
@@ -179,7 +179,7 @@ namespace Alsanor.Adv5.Island
             IslandUIController.UpdatePhotobookButton();
             DisposeSubControllers();
             SetIslandVisible(true);
-            return Hide();
+            return HideAndAwait();
         }
 
         private void OnPhotoSelected(string photoId)

@@ -23,7 +23,7 @@ namespace Alsanor.Adv5.Services.Commands
 			Authentication.Logout();
 			TrackLogout();
 
-			return SceneLoader.Load<HardReloadController>(typeof(HardReloadRoot), useLoadingScreen:false);
+			return SceneLoader.Load<HardReloadController>(typeof(HardReloadRoot));
 		}
 
 		private void TrackLogout()

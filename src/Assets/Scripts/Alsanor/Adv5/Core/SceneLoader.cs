@@ -34,16 +34,16 @@ namespace Alsanor.Adv5.Core
 			get { return this.sortingOrder; }
 		}
 
-		public IEnumerator<T> Load<T>(Type type, LoadSceneMode mode = LoadSceneMode.Additive, bool skipInit = true) where T : ISceneController
+		public IEnumerator<T> Load<T>(Type type, LoadSceneMode mode = LoadSceneMode.Additive, bool skipInit = false) where T : ISceneController
 		{
 			this.TryToResetSortingOrder(mode);
 			this.TryToCancelLoadingScenes(mode);
 
-			this.BackButtonService.Disable(force: false);
+			this.BackButtonService.Disable(false);
 
 			return this.Load(type, mode, skipInit).Cast<T>().ContinueWith(controller =>
 			{
-				this.BackButtonService.Enable(force: false);
+				this.BackButtonService.Enable(false);
 				return controller;
 			});
 		}

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Alsanor.Adv5.Audio;
-using Alsanor.Adv5.Highscore;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.Services;

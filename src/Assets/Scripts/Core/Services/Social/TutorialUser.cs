@@ -1,5 +1,4 @@
 using UnityEngine;
-using Alsanor.Services.User;
 
 namespace Alsanor.Adv5.Services
 {

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Coroutines;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Features.Island.Commands;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
+using Features.Island.Commands;
 
 namespace Alsanor.Adv5.Island
 {

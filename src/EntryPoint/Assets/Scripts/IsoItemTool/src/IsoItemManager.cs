@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
-using Alsanor.Adv5.Quest;
 
 namespace Alsanor.Adv5.Tools
 {

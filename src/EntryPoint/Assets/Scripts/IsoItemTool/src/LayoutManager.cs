@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
-using Alsanor.Adv5.Tools.Commands;
 using Alsanor.Foundation.Json;
 
 namespace Alsanor.Adv5.Tools

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Version2;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Island

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Sideui;
 
 namespace Alsanor.Adv5.Island
 {

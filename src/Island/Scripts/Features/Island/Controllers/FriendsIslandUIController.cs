@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
-using Alsanor.Adv5.Localization;
-using Alsanor.Adv5.Models;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Features.Island.Commands;

@@ -34,7 +34,7 @@ namespace Alsanor.Adv5.Island
 
 		protected override void OnButtonClicked()
 		{
-			InjectionFactory.Create<ShowShopCommand>(buttonView.ButtonTransform).Execute();
+			InjectionFactory.Create<ShowShopCommand>(view.ButtonTransform).Execute();
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Island.Controllers;
 using Alsanor.Adv5.Shared;
 using UnityEngine.UI;
 

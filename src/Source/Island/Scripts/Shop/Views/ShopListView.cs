@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Alsanor.Adv5.Island.Controllers;
 
 namespace Alsanor.Adv5.Island
 {

@@ -4,6 +4,7 @@ namespace Alsanor.Adv5
     using System.ComponentModel;
     using Core;
     using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
 
     public class LocationState
     {

@@ -4,6 +4,7 @@ namespace Alsanor.Adv5
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
 
     public class PaymentDetail
     {

@@ -53,6 +53,8 @@ namespace Alsanor.Adv5.Services
 
 	public static class SbsPaymentValidationExtensions
 	{
+		private static readonly NLog.Log Log = NLog.Log.Logger<SbsPaymentValidation>();
+
 		public static IEnumerator<PaymentValidationResult> ValidateFacebookReceipt (this SbsPaymentValidation validation, string receiptInBase64, Dictionary<string, object> trackingData)
 		{
 			var requestData = new Dictionary<string, object> {

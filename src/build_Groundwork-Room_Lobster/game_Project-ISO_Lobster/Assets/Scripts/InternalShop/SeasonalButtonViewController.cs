@@ -85,11 +85,11 @@ namespace Alsanor.Adv5.Island
 
             if (isComplete && !isChecked)
             {
-                notificationBadgeViewController.DisplayNotification(hidden: true);
+                notificationBadgeViewController.DisplayNotification(true);
             }
             else
             {
-                notificationBadgeViewController.Hide(silent: true);
+                notificationBadgeViewController.Hide(true);
             }
 
             view.IconAnimator.SetBool(IsCheckedParameter, isChecked);
@@ -102,25 +102,25 @@ namespace Alsanor.Adv5.Island
 
         private void ShowSeasonalPopup()
         {
-            HudController.Hide(withAnimation: false);
+            HudController.Hide();
             InjectionFactory.Create<HideIslandSideUICommand>().Execute();
 
             var seasonalState = SeasonalStateService.SeasonalState;
             if (seasonalState.IsComplete() && !seasonalState.HasReward())
             {
-                PopupLoader.Load<SeasonalSetPopupRoot, SeasonalSetPopupController>(controller =>
+                PopupLoader.Load<SeasonalSetPopupRoot, SeasonalSetPopupController>(afterLoad: controller =>
                     controller.InitWithNotification(view.ButtonTransform)
                 );
             }
             else if (seasonalState.NotificationShown == default(DateTime))
             {
-                PopupLoader.Load<SeasonalSetPopupRoot, SeasonalSetPopupController>(controller =>
+                PopupLoader.Load<SeasonalSetPopupRoot, SeasonalSetPopupController>(afterLoad: controller =>
                     controller.InitWithNotification(view.ButtonTransform)
                 );
             }
             else
             {
-                PopupLoader.Load<SeasonalSetPopupRoot, SeasonalSetPopupController>(controller =>
+                PopupLoader.Load<SeasonalSetPopupRoot, SeasonalSetPopupController>(afterLoad: controller =>
                    controller.InitWithOverview(view.ButtonTransform)
                 );
             }

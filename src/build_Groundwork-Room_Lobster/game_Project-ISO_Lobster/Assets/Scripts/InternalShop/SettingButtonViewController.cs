@@ -15,7 +15,7 @@ namespace Alsanor.Adv5.Island
         protected override void OnButtonClicked()
         {
             InjectionFactory.Create<HideIslandSideUICommand>().Execute();
-            HudController.Hide(withAnimation: false);
+            HudController.Hide();
             BlurBackground();
             LoadSettingsPopup();
         }
@@ -28,7 +28,7 @@ namespace Alsanor.Adv5.Island
 
         private void LoadSettingsPopup()
         {
-            PopupLoader.Load<SettingsRoot, SettingsController>(controller => controller.Init(bnn.ButtonTransform));
+            PopupLoader.Load<SettingsRoot, SettingsController>(afterLoad: controller => controller.Init(view.ButtonTransform));
         }
 
         private void OnUnblurActions()

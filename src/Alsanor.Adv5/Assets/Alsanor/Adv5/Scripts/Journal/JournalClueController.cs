@@ -71,10 +71,10 @@ namespace Alsanor.Adv5.Journal
             SceneConfig sceneConfig = SceneConfigService.GetConfig($"{chapter}-{sceneNumber:d2}");
 
             CoroutinesExtension.StartAndCatch(InjectionFactory.Create<PreloadClueDialoguesCommand>(sceneConfig, clue).Execute()
-                .ContinueWith(() => LoadingController.Display(areControlsBlocked: true, duration: 0.5f))
+                .ContinueWith(() => LoadingController.Display(true, 0.5f))
                 .ContinueWith(() => InjectionFactory.Create<DisplaySceneBrowserAndJournalCommand>(false).Execute())
                 .ContinueWith(() => InjectionFactory.Create<ShowClueDialoguesCommand>(sceneConfig, clue).Execute())
-                .ContinueWith(() => LoadingController.Display(areControlsBlocked: true, duration: 0.5f))
+                .ContinueWith(() => LoadingController.Display(true, 0.5f))
                 .ContinueWith(() => StartIslandMusicDownload())
                 .ContinueWith(() => InjectionFactory.Create<DisplaySceneBrowserAndJournalCommand>(true).Execute())
                 .ContinueWith(() => InjectionFactory.Create<Dialogues.HideDialogueSceneCommand>().Execute())

@@ -39,7 +39,7 @@ namespace Alsanor.Adv5.Journal
             BlurCustomBackground = true;
 
             return ShowDialogue(DialogueType.Before)
-                .ContinueWith(() => LoadingController.Display(areControlsBlocked: true, duration: 0.5f))
+                .ContinueWith(() => LoadingController.Display(true, 0.5f))
                 .ContinueWith(() => DialogueUIController.Hide())
                 .ContinueWith(() => InjectionFactory.Create<HideLoadingScreenCommand>().Execute())
                 .ContinueWith(() => SceneLoader.Load<SceneCompleteController>(typeof(SceneCompleteRoot), LoadSceneMode.Additive))

@@ -3,7 +3,6 @@ using System.Linq;
 
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Loading;
-using Alsanor.Adv5.Loading.JobPipeline;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Alsanor.Services.AssetBundleManager;

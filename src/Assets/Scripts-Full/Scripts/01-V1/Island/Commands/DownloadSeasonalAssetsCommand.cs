@@ -33,7 +33,7 @@ namespace Alsanor.Adv5.Island
         {
             if (SeasonalStateService.IsSeasonalActive)
             {
-                return Coroutines.Coroutines.StartAllAndAwait(SeasonalStateService.SeasonalState.Config.CollectionItems.Select(item => item.IsoItemId), itemId => IsoItemDownloader.DownloadAssetBundle(itemId, 1))
+                return Coroutines.Coroutines.StartAllAndAwait(SeasonalStateService.SeasonalState.Config.CollectionItems.Select(item => item.IsoItemId), itemId => IsoItemDownloader.DownloadAssetBundle(itemId, 1, monitor))
                     .ContinueWith(() => SeasonalDownloader.DownloadAssetBundlesForActiveSeason(monitor));
             }
             return Coroutines.Coroutines.Empty();

@@ -4,7 +4,6 @@ using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Services;
 using UnityEngine;
 using Alsanor.Adv5.Hud;
-using Alsanor.Adv5.Island.UI;
 using UnityEngine.SceneManagement;
 
 namespace Alsanor.Adv5.Island

@@ -3,7 +3,6 @@ using Alsanor.Foundation.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Alsanor.Adv5.Services.Rules;
 using Alsanor.UnityFramework;
 
 namespace Alsanor.Adv5.Services

@@ -9,7 +9,6 @@ using Alsanor.Coroutines;
 using UnityEngine.UI;
 using Alsanor.Adv5.Dialogues;
 using System;
-using Alsanor.Adv5.Monitoring;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;

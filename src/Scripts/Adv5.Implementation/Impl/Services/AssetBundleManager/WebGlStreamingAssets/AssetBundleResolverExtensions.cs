@@ -11,7 +11,7 @@ namespace Alsanor.Adv5.Services
         {
             return resolver.Contains(bundleName).ContinueWith(contained => contained
                 ? resolver.Resolve(bundleName).ContinueWith(OptionalResult<IBundleInfo>.Some)
-                : Coroutines.Coroutines.Yield(OptionalResult<IBundleInfo>.None));
+                : Coroutines.Yield(OptionalResult<IBundleInfo>.None));
         }
     }
 }

@@ -1,5 +1,4 @@
 using Alsanor.Adv5.Feedback;
-using Alsanor.Adv5.Feedback.UI;
 
 namespace Alsanor.Adv5.Services
 {

@@ -4,15 +4,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Adventure;
-using Alsanor.Adv5.Collection;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Events;
 using Alsanor.Coroutines;
-using Alsanor.Adv5.Audio;
 using Alsanor.Utils;
 using Alsanor.Adv5.Services;
-using TaskStackEvents = Alsanor.Adv5.Events.TaskStackEvents;
-using RewardFieldsEvents = Alsanor.Adv5.Events.RewardFieldsEvents;
 using Debug = UnityEngine.Debug;
 
 namespace Alsanor.Adv5.Tutorial

@@ -49,7 +49,7 @@ namespace Alsanor.Adv5.Island
 
         public void Execute()
         {
-            BackButtonService.Disable(disableBackAction: false);
+            BackButtonService.Disable(false);
             BackButtonService.IsLocked = true;
 
             IsoItemState estate = IsoItemStateService.CurrentIsoItems.FindWithConfigId(FunnelConstants.EstateId).First();

@@ -159,7 +159,7 @@ namespace Alsanor.Adv5.OutOfEnergy
 			var sortingOrder = SceneRoot.CardCanvas.sortingOrder + 1;
 			uiCharacterController = InjectionFactory.Create<UICharacterController>();
 			uiCharacterController.Init(SceneRoot.CharacterContainer, "june", "happy", 1, 85f, LayerConstants.UI, sortingOrder);
-			uiCharacterController.TransitionIn(100f, this.FadeOutAnimationDuration, string.Empty);
+			uiCharacterController.TransitionIn(100f, FadeOutAnimationDuration, string.Empty);
 		}
 
 		private Sprite GetIcon(string id)

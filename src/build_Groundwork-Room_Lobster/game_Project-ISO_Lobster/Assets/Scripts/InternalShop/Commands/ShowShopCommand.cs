@@ -45,7 +45,7 @@ namespace Alsanor.Adv5.Island
             IsoItemConfig isoItemConfig = optionalIsoItemConfig.HasValue ? optionalIsoItemConfig.Value : null;
 
             DateTime startTime = DateTime.Now;
-            PopupLoader.Load<ShopPopupRoot, ShopPopupController>(controller =>
+            PopupLoader.Load<ShopPopupRoot, ShopPopupController>(afterLoad: controller =>
             {
                 return controller.Init(origin, isoItemConfig).ContinueWith(() =>
                 {

@@ -139,7 +139,7 @@ namespace Alsanor.Adv5.Island
             var materials = isoItem.CurrentLevelConfig().RequiredMaterials.OrderBy(m => MaterialConfigService.GetConfig(m.Id).Rarity);
             foreach (var material in materials)
             {
-                var cardView = Instantiate(SceneRoot.MaterialRequirementCardPrefab);
+                var cardView = UnityEngine.Object.Instantiate(SceneRoot.MaterialRequirementCardPrefab);
                 var cardController = InjectionFactory.Create<MaterialRequirementCardController>();
                 cardController.Init(cardView, material, cardAnimationDelay, spriteLibraryController);
                 cardView.transform.SetParent(SceneRoot.MaterialsContainer, false);

@@ -1,5 +1,6 @@
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
+using Alsanor.Adv5.Settings;
 
 namespace Alsanor.Adv5.DevTools
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Helper;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Services.Commands;
 

@@ -4,8 +4,6 @@ namespace Alsanor.Adv5.Core
     using System.Linq;
     using DG.Tweening;
     using UnityEngine;
-    using Alsanor.Adv5.Core.Util.Extensions;
-    using Alsanor.Adv5.RoomScene;
     using Alsanor.Adv5.Services;
 
     public class HintViewController
