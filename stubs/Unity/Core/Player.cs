@@ -71,7 +71,7 @@ namespace UnityEngine.StandIn
             SceneManager.Reset();
         }
 
-        // The host fills the scene of that name when it is loaded, instead of the blank placeholder.
+        // The host adds what the scene file of that name holds, after its blank placeholder is built.
         public static void RegisterScene(string name, Action<Scene> build)
         {
             SceneManager.Builders[name] = build;

@@ -169,8 +169,8 @@ namespace UnityEngine.SceneManagement
             building = scene;
             try
             {
+                BuildPlaceholder(sceneName);
                 if (Builders.TryGetValue(sceneName, out var build)) build(new Scene(scene));
-                else BuildPlaceholder(sceneName);
             }
             finally
             {
