@@ -1,0 +1,51 @@
+// Boots the real game as the start does (Host.Boot: the "Start" scene with StartBehaviour), on a fresh data folder,
+// and steps the stand-in player loop. The Unity stand-in is one global player, so tests don't run in parallel.
+using System;
+using System.IO;
+using System.Linq;
+using Adv5.Start;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Alsanor.Adv5.Tests
+{
+    public static class Game
+    {
+        public static string NewDataFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "adv5-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        // Boots on the given data folder (a new one by default) and runs the game for that long.
+        public static string Boot(string dataFolder = null, float seconds = 10f)
+        {
+            dataFolder = dataFolder ?? NewDataFolder();
+            Environment.SetEnvironmentVariable("ADV5_DATA", dataFolder);
+            Player.Reset();
+            Host.Boot();
+            Player.Run(seconds);
+            return dataFolder;
+        }
+
+        // The active object of that name, as a person would find it on screen.
+        public static GameObject Find(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>()
+                .Select(t => t.gameObject)
+                .FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+        }
+
+        // Clicks the active object of that name and lets the game react.
+        public static void Click(string name, float seconds = 2f)
+        {
+            var target = Find(name);
+            if (target == null) throw new InvalidOperationException("no active object " + name);
+            Pointer.Click(target);
+            Player.Run(seconds);
+        }
+    }
+}
