@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Alsanor.Services.Api;
 using Alsanor.Services.Core.Network;
 using Alsanor.Services.StandIn;
+using UnityEngine.StandIn;
 
 namespace Alsanor.Services.Identity
 {
@@ -29,7 +30,7 @@ namespace Alsanor.Services.Identity
         public IEnumerator<IdentityResult> AssociateWithFacebook(string facebookUserId, string accessToken,
             Func<string, string, IEnumerator<string>> mergeHandler, int timeoutInSeconds)
         {
-            return new SbsCall<IdentityResult>(Run(facebookUserId, mergeHandler));
+            return new Routine<IdentityResult>(Run(facebookUserId, mergeHandler));
         }
 
         private IEnumerator Run(string facebookUserId, Func<string, string, IEnumerator<string>> mergeHandler)

@@ -7,6 +7,7 @@ using Alsanor.Services.Core.Network;
 using Alsanor.Services.StandIn;
 using Alsanor.Services.Userflow;
 using Newtonsoft.Json;
+using UnityEngine.StandIn;
 
 namespace Alsanor.Services.Payment
 {
@@ -22,7 +23,7 @@ namespace Alsanor.Services.Payment
     {
         public IEnumerator<PaymentValidationResult> Validate(string store, Dictionary<string, object> body)
         {
-            return new SbsCall<PaymentValidationResult>(Run(store, body));
+            return new Routine<PaymentValidationResult>(Run(store, body));
         }
 
         private IEnumerator Run(string store, Dictionary<string, object> body)

@@ -8,6 +8,7 @@ using System.IO;
 using Alsanor.Services.Api;
 using Alsanor.Services.StandIn;
 using Newtonsoft.Json;
+using UnityEngine.StandIn;
 
 namespace Alsanor.Services.Api
 {
@@ -63,7 +64,7 @@ namespace Alsanor.Services.Authentication
         // Completes on a later frame with true once the device holds the credentials of a user of the backend.
         public IEnumerator<bool> Authenticate(int timeoutInSeconds)
         {
-            return new SbsCall<bool>(Run());
+            return new Routine<bool>(Run());
         }
 
         private IEnumerator Run()

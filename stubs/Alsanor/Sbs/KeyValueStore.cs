@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.StandIn;
+using UnityEngine.StandIn;
 
 namespace Alsanor.Services.Core.Data
 {
@@ -46,13 +47,13 @@ namespace Alsanor.Services.KeyValueStore
 
         public IEnumerator<SbsReadResult> ReadFromBucket(string bucket, string userId, int timeOutInSeconds)
         {
-            return new SbsCall<SbsReadResult>(Read(bucket, userId));
+            return new Routine<SbsReadResult>(Read(bucket, userId));
         }
 
         public IEnumerator<SbsWriteResult> WriteJsonToBucket(string bucket, string json, int formatVersion,
             Func<ISbsData, ISbsData, ISbsData> mergeConflictHandler)
         {
-            return new SbsCall<SbsWriteResult>(Write(bucket, json, formatVersion, mergeConflictHandler));
+            return new Routine<SbsWriteResult>(Write(bucket, json, formatVersion, mergeConflictHandler));
         }
 
         private IEnumerator Read(string bucket, string userId)

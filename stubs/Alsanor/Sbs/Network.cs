@@ -10,6 +10,7 @@ using Alsanor.Foundation.Json;
 using Alsanor.Services.Authentication;
 using Alsanor.Services.Core.Exceptions;
 using Alsanor.Services.StandIn;
+using UnityEngine.StandIn;
 
 namespace Alsanor.Services.Core.Network
 {
@@ -83,7 +84,7 @@ namespace Alsanor.Services.Core.Network.Unity
         // Answers on a later frame; a request nothing answers fails with SbsNetworkingRequestFailedException.
         public IEnumerator<SbsResponse> Send(SbsRequest request)
         {
-            return new SbsCall<SbsResponse>(Run(request));
+            return new Routine<SbsResponse>(Run(request));
         }
 
         private IEnumerator Run(SbsRequest request)

@@ -139,43 +139,4 @@ namespace Alsanor.Services.StandIn
         }
     }
 
-    // An SBS call that completes on a later frame: runs the steps (waits passed on, nested routines yielded for the
-    // caller's runner) and hands on the last value of type T it yields.
-    public sealed class SbsCall<T> : IEnumerator<T>
-    {
-        private readonly IEnumerator steps;
-        private T result;
-
-        public SbsCall(IEnumerator steps)
-        {
-            this.steps = steps;
-        }
-
-        public object Current
-        {
-            get { return steps.Current; }
-        }
-
-        T IEnumerator<T>.Current
-        {
-            get { return result; }
-        }
-
-        public bool MoveNext()
-        {
-            if (!steps.MoveNext()) return false;
-            if (steps.Current is T value) result = value;
-            return true;
-        }
-
-        public void Reset()
-        {
-            throw new NotSupportedException();
-        }
-
-        public void Dispose()
-        {
-            (steps as IDisposable)?.Dispose();
-        }
-    }
 }
