@@ -8,7 +8,14 @@ namespace Spine.Unity
     {
         public bool loop;
 
-        public Skeleton skeleton { get; } = new Skeleton();
+        // The animation names that the skeleton data asset of the prefab holds.
+        public string[] animations = new string[0];
+        private Skeleton built;
+
+        public Skeleton skeleton
+        {
+            get { return built ??= new Skeleton(animations); }
+        }
 
         public Skeleton Skeleton
         {

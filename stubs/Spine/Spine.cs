@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime (Spine.Skeleton, SkeletonData, Animation, AnimationState, TrackEntry): keeps the
-// skeleton's alpha and the animations queued per track; nothing is posed or drawn. The skeleton data of a prefab
-// isn't here, so a skeleton knows no animations and every animation has no length: a one-shot ends on the next update.
+// skeleton's alpha and the animations queued per track; nothing is posed or drawn. A skeleton knows the animation names
+// its prefab lists (see SkeletonAnimation); every animation has no length: a one-shot ends on the next update.
 using System.Collections.Generic;
 
 namespace Spine
@@ -22,6 +22,11 @@ namespace Spine
     public class Skeleton
     {
         public float a = 1f;
+
+        public Skeleton(IEnumerable<string> animations)
+        {
+            foreach (var name in animations) Data.Animations.Add(new Animation { Name = name });
+        }
 
         public SkeletonData Data { get; } = new SkeletonData();
     }

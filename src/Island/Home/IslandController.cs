@@ -17,7 +17,6 @@ namespace Alsanor.Adv5.Island
         [Inject] public IslandIsoItemDownloader IsoItemDownloader { private get; set; }
         [Inject] public LoadingController LoadingController { private get; set; }
         [Inject] public BlurController BlurController { private get; set; }
-        [Inject] public HudController HudController { private get; set; }
         [Inject] public FeatureTriggerController FeatureTriggerController { private get; set; }
 
         private bool isFunnel;
@@ -55,7 +54,7 @@ namespace Alsanor.Adv5.Island
 
             return LoadingController.Hide()
                 .ContinueWith(() => { BlurController.Unblur(); })
-                .ContinueWith(() => { HudController.Display(HudGroupType.Island); })
+                .ContinueWith(() => InjectionFactory.Create<DisplayHudCommand>(HudGroupType.Island).Execute())
                 .ContinueWith(() => base.ChildrenInitialized())
                 .ContinueWith(Land);
         }

@@ -224,7 +224,8 @@ namespace UnityEngine
         }
     }
 
-    // Parameters are stored and Play sets the current state of a layer; no animation is played.
+    // Parameters are stored and Play sets the current state of a layer; no animation is played, but a trigger sends the
+    // events its clip would (AnimatorControllers).
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, AnimatorControllerParameter> declared = new Dictionary<int, AnimatorControllerParameter>();
@@ -271,8 +272,8 @@ namespace UnityEngine
             return values.TryGetValue(hash, out var value) && value is T typed ? typed : default(T);
         }
 
-        public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, true); }
-        public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, true); }
+        public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, true); AnimatorControllers.Trigger(this, StringToHash(name)); }
+        public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, true); AnimatorControllers.Trigger(this, id); }
         public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, false); }
         public void ResetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, false); }
         public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value); }
@@ -325,7 +326,8 @@ namespace UnityEngine
         public void UnPause() { isPlaying = clip != null; }
     }
 
-    // Particles are kept as values; none are simulated or drawn.
+    // Particles are kept as values; none are simulated or drawn. As in Unity, a particle system comes with its renderer.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         private readonly List<Particle> particles = new List<Particle>();

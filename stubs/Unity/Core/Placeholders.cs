@@ -28,7 +28,7 @@ namespace UnityEngine.StandIn
 
         // A blank asset of the asked type, as Resources and asset bundles hand out: prefabs are inactive templates
         // outside every scene, to be instantiated.
-        internal static Object Asset(Type type, string name, int depth = 0)
+        public static Object Asset(Type type, string name, int depth = 0)
         {
             if (depth == 0) count = 0;
             if (type.IsAbstract) return null;
@@ -109,6 +109,8 @@ namespace UnityEngine.StandIn
                 {
                     var component = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
                     Fill(component, depth + 1);
+                    // A scene's renderer comes with the material of its art: a blank one here.
+                    if (component is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
                     made = component;
                 }
                 go.SetActive(true);

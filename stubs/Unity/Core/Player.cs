@@ -71,10 +71,12 @@ namespace UnityEngine.StandIn
             SceneManager.Reset();
         }
 
-        // The host adds what the scene file of that name holds, after its blank placeholder is built.
+        // The host adds what the scene file of that name holds, after its blank placeholder is built (builders of the
+        // same scene run in the order registered).
         public static void RegisterScene(string name, Action<Scene> build)
         {
-            SceneManager.Builders[name] = build;
+            SceneManager.Builders.TryGetValue(name, out var earlier);
+            SceneManager.Builders[name] = earlier + build;
         }
 
         public static void SendApplicationPause(bool paused)

@@ -1,10 +1,13 @@
 // Stand-in for Unity's Resources and AssetBundle: text assets are read from the shipped data folder
-// (<Shipped>/Resources/<path>.<ext>); art is missing here, so other assets are blank placeholders of the asked type.
-// A stand-in bundle file lists its asset paths, one a line (scenes end in ".unity").
+// (<Shipped>/Resources/<path>.<ext>), a bundle's from its asset path (<Shipped>/<path>); art is missing here, so
+// other assets are blank placeholders of the asked type.
+// A stand-in bundle file lists its asset paths, one a line (scenes end in ".unity"); a prefab's line may go on with
+// the components its prefab file holds and their serialized values: "<path> <Type> <field>=<value>[,<value>...] ...".
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine.StandIn;
 
@@ -48,12 +51,15 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private readonly List<string> contents;
+        private readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-        private AssetBundle(string name, IEnumerable<string> contents)
+        private AssetBundle(string name, IEnumerable<string> lines)
         {
             this.name = name;
-            this.contents = contents.Select(line => line.Trim()).Where(line => line.Length > 0).ToList();
+            var entries = lines.Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).Where(words => words.Length > 0).ToList();
+            contents = entries.Select(words => words[0]).ToList();
+            foreach (var words in entries.Where(words => words.Length > 1)) prefabs[Path.GetFileNameWithoutExtension(words[0])] = words.Skip(1).ToArray();
         }
 
         // A missing file gives null, as in Unity.
@@ -92,9 +98,36 @@ namespace UnityEngine
             var key = type.FullName + ":" + name;
             if (!loaded.TryGetValue(key, out var asset) || !asset)
             {
-                loaded[key] = asset = Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));
+                var text = Path.Combine(Folders.Shipped, name);
+                loaded[key] = asset = type == typeof(TextAsset) && File.Exists(text)
+                    ? new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileNameWithoutExtension(name) }
+                    : Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));
+                var go = asset as GameObject ?? (asset as Component)?.gameObject;
+                if (go != null && prefabs.TryGetValue(go.name, out var spec)) Compose(go, spec);
             }
             return asset;
+        }
+
+        // Adds the listed components (by type name) and sets their listed string or string[] fields.
+        private static void Compose(GameObject go, string[] spec)
+        {
+            Component component = null;
+            foreach (var word in spec)
+            {
+                var pair = word.Split('=', 2);
+                if (pair.Length == 1)
+                {
+                    var engine = typeof(Component).Assembly;
+                    var type = AppDomain.CurrentDomain.GetAssemblies()
+                        .Where(a => a == engine || a.GetReferencedAssemblies().Any(r => r.Name == engine.GetName().Name))
+                        .SelectMany(assembly => assembly.GetTypes())
+                        .First(t => (t.Name == word || t.FullName == word) && typeof(Component).IsAssignableFrom(t));
+                    component = go.GetComponent(type) ?? go.AddComponent(type);
+                    continue;
+                }
+                var field = component.GetType().GetField(pair[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                field.SetValue(component, field.FieldType.IsArray ? pair[1].Split(',') : (object)pair[1]);
+            }
         }
 
         public T[] LoadAllAssets<T>() where T : Object

@@ -169,8 +169,10 @@ namespace UnityEngine.SceneManagement
             building = scene;
             try
             {
-                BuildPlaceholder(sceneName);
+                // As in Unity, the scene's objects are all there before the first Awake.
+                var root = BuildPlaceholder(sceneName);
                 if (Builders.TryGetValue(sceneName, out var build)) build(new Scene(scene));
+                root.SetActive(true);
             }
             finally
             {
@@ -179,12 +181,12 @@ namespace UnityEngine.SceneManagement
             sceneLoaded?.Invoke(new Scene(scene), mode);
         }
 
-        private static void BuildPlaceholder(string sceneName)
+        private static GameObject BuildPlaceholder(string sceneName)
         {
             var root = new GameObject(sceneName, false, false) { placeholder = true };
             var type = RootType(sceneName);
             if (type != null) Placeholders.Fill(root.AddComponent(type));
-            root.SetActive(true);
+            return root;
         }
 
         private static Type RootType(string sceneName)

@@ -26,6 +26,8 @@ namespace UnityEngine.StandIn
         // Returns null when nothing answers: the caller reports a network error.
         public static NetworkResponse Send(string url, string method, byte[] body)
         {
+            // A malformed address (e.g. empty) reaches no host.
+            if (!Uri.TryCreate(url, UriKind.Absolute, out _)) return null;
             foreach (var handler in Handlers)
             {
                 var response = handler(url, method, body);

@@ -1,0 +1,60 @@
+// Stand-in for the animator controllers and clips of the game's art (not here): <Shipped>/animators.txt lists, per
+// animator (the end of its path) and trigger, the animation events its clip sends, to an object by relative path:
+// "<animator path> <trigger> <target path> <function> [<int>]". A triggered clip has no length: its events come a frame later.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.StandIn
+{
+    public static class AnimatorControllers
+    {
+        private static List<string[]> rules;
+
+        internal static void Trigger(Animator animator, int trigger)
+        {
+            rules = rules ?? Read();
+            var path = PathOf(animator.transform);
+            foreach (var rule in rules.Where(r => Animator.StringToHash(r[1]) == trigger && (path == r[0] || path.EndsWith("/" + r[0]))))
+            {
+                Later.Do(() =>
+                {
+                    if (animator == null) return;
+                    var target = Find(animator.transform, rule[2]);
+                    if (target == null) return;
+                    animator.ResetTrigger(trigger);
+                    foreach (var component in target.GetComponents<Component>())
+                    {
+                        var method = component.GetType().GetMethod(rule[3], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        method?.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { int.Parse(rule[4]) });
+                    }
+                });
+            }
+        }
+
+        private static List<string[]> Read()
+        {
+            var file = Path.Combine(Folders.Shipped, "animators.txt");
+            if (!File.Exists(file)) return new List<string[]>();
+            return File.ReadAllLines(file).Where(line => line.Trim().Length > 0 && !line.StartsWith("#"))
+                .Select(line => line.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries)).ToList();
+        }
+
+        private static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+        }
+
+        // "." is the animator's own object, ".." its parent.
+        private static GameObject Find(Transform from, string path)
+        {
+            foreach (var part in path.Split('/'))
+            {
+                if (from == null) return null;
+                from = part == "." ? from : part == ".." ? from.parent : from.Find(part);
+            }
+            return from?.gameObject;
+        }
+    }
+}
