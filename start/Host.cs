@@ -10,6 +10,7 @@ using Alsanor.Adv5.Error;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
+using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +31,12 @@ namespace Adv5.Start
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
             {
                 Player.RegisterScene(root.Name, scene => scene.GetRootGameObjects().First().AddComponent<Canvas>());
+            }
+            // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures.
+            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("RadialMask") != null))
+            {
+                Player.RegisterScene(root.Name, scene => ((Image)root.GetField("RadialMask").GetValue(scene.GetRootGameObjects().First().GetComponent(root))).sprite =
+                    (Sprite)Placeholders.Asset(typeof(Sprite), "RadialMask"));
             }
             // The game reloads itself by loading "Start" again (hard reload): the scene is built anew each time.
             Player.RegisterScene(StartScene, scene =>
@@ -78,7 +85,94 @@ namespace Adv5.Start
                 container.transform.SetParent(ui.transform, false);
                 ui.JournalButton.transform.SetParent(container.transform, false);
             });
+            // The island's scene file: its iso camera is the main camera (tooltips place themselves through Camera.main)
+            // and looks at the middle of the land a player starts with (grid 42,52: the open regions of
+            // data/config/regions.json) at a zoom within the game's limits; the interaction boundary covers the grid.
+            Player.RegisterScene(nameof(IslandIsometryRoot), scene =>
+            {
+                var isometry = scene.GetRootGameObjects().First().GetComponent<IslandIsometryRoot>();
+                isometry.IsoCamera.tag = "MainCamera";
+                isometry.IsoCamera.orthographicSize = 600f;
+                isometry.IsoCamera.transform.position = Grid.GridToWorldPosition(new IntVector(42, 52)) + new Vector3(0f, 0f, -100f);
+                var corners = new[] { new IntVector(0, 0), Grid.Tiles, new IntVector(Grid.Tiles.X, 0), new IntVector(0, Grid.Tiles.Y) }.Select(Grid.GridToWorldPosition).ToArray();
+                var bounds = new Bounds(corners[0], Vector3.zero);
+                foreach (var corner in corners) bounds.Encapsulate(corner);
+                isometry.InteractionBoundary.offset = bounds.center;
+                isometry.InteractionBoundary.size = bounds.size;
+            });
+            // A scroll list's cell prefabs are UI objects (a RectTransform) and carry the LayoutElement that the list
+            // copies onto each of its cells.
+            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
+            {
+                Player.RegisterScene(root.Name, scene =>
+                {
+                    foreach (var cell in scene.GetRootGameObjects().First().GetComponentsInChildren<ICellView>(true).Cast<Component>())
+                    {
+                        if (!(cell.transform is RectTransform)) cell.gameObject.AddComponent<RectTransform>();
+                        if (cell.GetComponent<LayoutElement>() == null) cell.gameObject.AddComponent<LayoutElement>();
+                    }
+                });
+            }
+            // The doober scene refers to one doober prefab per resource, named after it.
+            Player.RegisterScene(nameof(DooberUIRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<DooberUIRoot>();
+                foreach (var blank in root.Doobers) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                root.Doobers = Enum.GetValues<ResourceType>().Select(type =>
+                {
+                    var doober = (DooberViewBase)Placeholders.Asset(typeof(DooberViewBase), type + "Doober");
+                    doober.Name = type.ToString();
+                    return doober;
+                }).ToList();
+            });
+            // The scene browser's scroll view holds a cell per card: the journal card, then a chapter's six scene cards
+            // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup.
+            Player.RegisterScene(nameof(SceneBrowserRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<SceneBrowserRoot>();
+                var list = root.Cards;
+                UnityEngine.Object.DestroyImmediate(list.JournalCard.gameObject);
+                foreach (var blank in list.Cards) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                list.ScrollRect = root.ScrollRect;
+                var viewport = root.ScrollRect.viewport = new GameObject("Viewport", typeof(RectTransform)).GetComponent<RectTransform>();
+                viewport.SetParent(root.ScrollRect.transform, false);
+                var content = root.ScrollRect.content = new GameObject("Content", typeof(RectTransform), typeof(HorizontalLayoutGroup)).GetComponent<RectTransform>();
+                content.SetParent(viewport, false);
+                T Card<T>(string name) where T : SceneBrowserCard
+                {
+                    var cell = new GameObject(name + "Cell", typeof(RectTransform), typeof(LayoutElement));
+                    cell.transform.SetParent(content, false);
+                    var card = new GameObject(name, typeof(RectTransform), typeof(CanvasGroup)).AddComponent<T>();
+                    card.transform.SetParent(cell.transform, false);
+                    Placeholders.Fill(card);
+                    card.CellScaler.ViewPort = viewport;
+                    if (card is HOSceneCard hoCard) hoCard.StarBar.StarViews = Blanks<SceneBrowserStarView>(hoCard.StarBar.transform, "StarView", SceneConstants.MaxStarsPerScene);
+                    return card;
+                }
+                list.JournalCard = Card<JournalCard>("JournalCard");
+                list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
+            });
+            // The update popup's button texts sit on their buttons.
+            Player.RegisterScene(nameof(Alsanor.Adv5.ForceUpdate.UpdatePopupRoot), scene =>
+            {
+                var popup = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.ForceUpdate.UpdatePopupRoot>();
+                popup.UpdateButtonText.transform.SetParent(popup.UpdateButton.transform, false);
+                popup.LaterButtonText.transform.SetParent(popup.LaterButton.transform, false);
+            });
             SceneManager.LoadScene(StartScene);
+        }
+
+        // Where a scene file holds a set number of views: that many blank ones under the parent.
+        private static T[] Blanks<T>(Transform parent, string name, int count) where T : Component
+        {
+            foreach (var blank in parent.GetComponentsInChildren<T>(true)) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            return Enumerable.Range(0, count).Select(i =>
+            {
+                var view = new GameObject(name + i, typeof(RectTransform)).AddComponent<T>();
+                view.transform.SetParent(parent, false);
+                Placeholders.Fill(view);
+                return view;
+            }).ToArray();
         }
     }
 }

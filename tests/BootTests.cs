@@ -21,13 +21,7 @@ namespace Alsanor.Adv5.Tests
         [Fact]
         public void ReturningPlayerLandsOnTheIslandWithTheSavedCurrencies()
         {
-            var data = Game.NewDataFolder();
-            foreach (var file in Directory.GetFiles(SavedGame, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(data, Path.GetRelativePath(SavedGame, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            var data = Game.ReturningPlayer();
             var bucket = Directory.GetFiles(Path.Combine(SavedGame, "sbs", "kv"), "game_state.json", SearchOption.AllDirectories).Single();
             var user = JObject.Parse((string)JObject.Parse(File.ReadAllText(bucket))["Data"])["user"];
 

@@ -20,6 +20,25 @@ namespace Alsanor.Adv5.Tests
             return folder;
         }
 
+        // A fresh copy of a folder, e.g. of the program's shipped data or of a saved data folder.
+        public static string CopyOf(string folder)
+        {
+            var copy = NewDataFolder();
+            foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(copy, Path.GetRelativePath(folder, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return copy;
+        }
+
+        // A fresh data folder holding the returning player's saved game (data/saves/returning-player, past the tutorial).
+        public static string ReturningPlayer()
+        {
+            return CopyOf(Path.Combine(Folders.Shipped, "saves", "returning-player"));
+        }
+
         // Boots on the given data folder (a new one by default) and runs the game for that long.
         public static string Boot(string dataFolder = null, float seconds = 10f)
         {

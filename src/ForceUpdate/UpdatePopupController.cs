@@ -23,6 +23,8 @@ namespace Alsanor.Adv5.ForceUpdate
             waitForLater.Reset();
             InitTexts();
             SceneRoot.LaterButton.gameObject.SetActive(!forced);
+            // The forced popup is initialised twice (by the scene loader and by its caller): listen once.
+            RemoveListeners();
             AddListeners();
             SetCanClosePopup(!forced);
 
@@ -32,6 +34,20 @@ namespace Alsanor.Adv5.ForceUpdate
         public IEnumerator Await()
         {
             return waitForLater.Await();
+        }
+
+        // Both callers show it before the audio service is set up (the forced one even before the game state is
+        // loaded), so it opens and closes without the popup sounds.
+        protected override IEnumerator Display(RectTransform origin = null)
+        {
+            SceneRoot.gameObject.SetActive(true);
+            return FadeIn(origin);
+        }
+
+        protected override IEnumerator HideAndAwait()
+        {
+            RemoveListeners();
+            return FadeOut(false, DeactivateScene);
         }
 
         protected override void AddListeners()

@@ -133,9 +133,10 @@ namespace DG.Tweening
             t.playing = true;
         }
 
+        // As DOTween's controls do, a null tween is let be.
         public static void Rewind(this Tween t)
         {
-            if (!t.active || t.parent != null) return;
+            if (t == null || !t.active || t.parent != null) return;
             t.Goto(0f, false);
             t.playing = false;
         }

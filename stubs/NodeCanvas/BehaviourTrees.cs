@@ -1,7 +1,10 @@
 // Stand-in for NodeCanvas.BehaviourTrees: the behaviour-tree node and connection base types and the owner component
-// that holds a graph (an empty one until something fills it).
+// that holds a graph, read from its serialized form.
+using System;
+using System.IO;
 using NodeCanvas.Framework;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace NodeCanvas.BehaviourTrees
 {
@@ -18,6 +21,14 @@ namespace NodeCanvas.BehaviourTrees
 
     public class BehaviourTreeOwner : MonoBehaviour
     {
-        public Graph graph = new Graph();
+        // The graph in its serialized form, as the owner keeps it: here the path of a JSON file of the shipped data
+        // (see Graph.Read), read when the graph is first asked for.
+        public string serializedGraph;
+        [NonSerialized] private Graph built;
+
+        public Graph graph
+        {
+            get { return built ?? (built = serializedGraph == null ? new Graph() : Graph.Read(File.ReadAllText(Path.Combine(Folders.Shipped, serializedGraph)), gameObject)); }
+        }
     }
 }

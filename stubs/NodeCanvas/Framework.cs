@@ -1,9 +1,13 @@
 // Stand-in for NodeCanvas.Framework (ParadoxNotion): a graph of nodes joined by connections, as plain data the game's
-// adventure nodes extend and read. No editor and no graph runner: the game only walks the graph.
+// adventure nodes extend and read, read from its serialized JSON. No editor and no graph runner: the game only walks
+// the graph.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using ParadoxNotion.Design;
+using UnityEngine;
 
 namespace NodeCanvas.Framework
 {
@@ -48,6 +52,34 @@ namespace NodeCanvas.Framework
     {
         public readonly List<Node> allNodes = new List<Node>();
         public Node primeNode;
+
+        // A graph from its serialized JSON: {"nodes": [{"type": "<node type>", "<field>": <value>, ...}, ...],
+        // "connections": [[<source index>, <target index>], ...]}; the first node is the prime node. A value is read as its
+        // field's type; an object field takes the path of an object below 'owner'.
+        public static Graph Read(string json, GameObject owner)
+        {
+            var document = JObject.Parse(json);
+            var graph = new Graph();
+            foreach (JObject entry in document["nodes"])
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(assembly => assembly.GetTypes())
+                    .First(t => t.IsSubclassOf(typeof(Node)) && (t.Name == (string)entry["type"] || t.FullName == (string)entry["type"]));
+                var node = (Node)Activator.CreateInstance(type);
+                foreach (var property in entry.Properties().Where(property => property.Name != "type"))
+                {
+                    var field = type.GetField(property.Name);
+                    field.SetValue(node, AssetBundle.Value(field.FieldType, property.Value.ToString(), owner));
+                }
+                node.graph = graph;
+                graph.allNodes.Add(node);
+            }
+            foreach (JArray pair in document["connections"] ?? new JArray())
+            {
+                new BehaviourTrees.BTConnection(graph.allNodes[(int)pair[0]], graph.allNodes[(int)pair[1]]);
+            }
+            graph.primeNode = graph.allNodes.FirstOrDefault();
+            return graph;
+        }
 
         public List<T> GetAllNodesOfType<T>() where T : Node
         {

@@ -43,6 +43,8 @@ namespace Alsanor.Services.StandIn
         public static SbsData ReadBucket(string userId, string bucket)
         {
             var path = BucketPath(userId ?? string.Empty, bucket);
+            // Accounts the backend holds before this player (the tutorial friend) are shipped under data/sbs/kv.
+            if (!File.Exists(path)) path = Path.Combine(Folders.Shipped, "sbs", "kv", userId ?? string.Empty, bucket + ".json");
             return File.Exists(path) ? JsonConvert.DeserializeObject<SbsData>(File.ReadAllText(path)) : null;
         }
 
@@ -108,7 +110,8 @@ namespace Alsanor.Services.StandIn
             return inner == null ? new[] { text } : new[] { text }.Concat(Strings(inner));
         }
 
-        // {bucket: [{user_id, fb_id, <bucket>: {data: <stored document>}}]} for the users asked for by SBS or Facebook id.
+        // {bucket: [{user_id, fb_id, <bucket but its last letter>: {data: <stored document>}}]} for the users asked for by
+        // SBS or Facebook id (the callers read "profil" of bucket "profile", the first 12 letters of "z_chapter_001").
         private static JObject ReadBuckets(string bucket, string query)
         {
             var args = query.TrimStart('?').Split('&').Select(a => a.Split('=')).Where(a => a.Length == 2)
@@ -125,7 +128,7 @@ namespace Alsanor.Services.StandIn
                 {
                     ["user_id"] = user,
                     ["fb_id"] = facebook.FirstOrDefault(p => p.Value == user).Key,
-                    [bucket] = new JObject { ["data"] = JToken.Parse(data.Data) }
+                    [bucket.Substring(0, bucket.Length - 1)] = new JObject { ["data"] = JToken.Parse(data.Data) }
                 });
             }
             return new JObject { [bucket] = items };

@@ -3,8 +3,12 @@
 // other assets are blank placeholders of the asked type.
 // A stand-in bundle file lists its asset paths, one a line (scenes end in ".unity"); a prefab's line may go on with
 // the components its prefab file holds and their serialized values: "<path> <Type> <field>=<value>[,<value>...] ...".
+// Indented lines under a prefab's line are the objects inside it: "  <path below the root> [<Type> <field>=<value> ...]".
+// A value is read as its field's type: text, numbers, enums, vectors "x,y[,z]", lists "a,b"; an object field takes the
+// path of an object of the prefab ("." the root) and gets it or its component of the field's type.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -52,12 +56,21 @@ namespace UnityEngine
     {
         private readonly List<string> contents;
         private readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, List<string[]>> insides = new Dictionary<string, List<string[]>>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         private AssetBundle(string name, IEnumerable<string> lines)
         {
             this.name = name;
-            var entries = lines.Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).Where(words => words.Length > 0).ToList();
+            var entries = new List<string[]>();
+            foreach (var line in lines)
+            {
+                var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                if (char.IsWhiteSpace(line[0]) && entries.Count > 0) insides[Path.GetFileNameWithoutExtension(entries[^1][0])].Add(words);
+                else entries.Add(words);
+                if (!char.IsWhiteSpace(line[0])) insides[Path.GetFileNameWithoutExtension(words[0])] = new List<string[]>();
+            }
             contents = entries.Select(words => words[0]).ToList();
             foreach (var words in entries.Where(words => words.Length > 1)) prefabs[Path.GetFileNameWithoutExtension(words[0])] = words.Skip(1).ToArray();
         }
@@ -103,13 +116,36 @@ namespace UnityEngine
                     ? new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileNameWithoutExtension(name) }
                     : Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));
                 var go = asset as GameObject ?? (asset as Component)?.gameObject;
-                if (go != null && prefabs.TryGetValue(go.name, out var spec)) Compose(go, spec);
+                if (go != null && prefabs.TryGetValue(go.name, out var spec)) Compose(go, spec, go);
+                if (go != null && insides.TryGetValue(go.name, out var inside) && inside.Count > 0)
+                {
+                    // All objects first, so that values may refer to any of them.
+                    var objects = inside.Select(words => Child(go.transform, words[0]).gameObject).ToList();
+                    for (var i = 0; i < inside.Count; i++) Compose(objects[i], inside[i].Skip(1).ToArray(), go);
+                }
             }
             return asset;
         }
 
-        // Adds the listed components (by type name) and sets their listed string or string[] fields.
-        private static void Compose(GameObject go, string[] spec)
+        // The object at that path below the root, made (with the objects on its way) when missing.
+        private static Transform Child(Transform root, string path)
+        {
+            var at = root;
+            foreach (var name in path.Split('/', StringSplitOptions.RemoveEmptyEntries).Where(name => name != "."))
+            {
+                var next = at.Find(name);
+                if (next == null)
+                {
+                    next = new GameObject(name).transform;
+                    next.SetParent(at, false);
+                }
+                at = next;
+            }
+            return at;
+        }
+
+        // Adds the listed components (by type name) and sets their listed fields or properties.
+        private static void Compose(GameObject go, string[] spec, GameObject root)
         {
             Component component = null;
             foreach (var word in spec)
@@ -125,9 +161,38 @@ namespace UnityEngine
                     component = go.GetComponent(type) ?? go.AddComponent(type);
                     continue;
                 }
-                var field = component.GetType().GetField(pair[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                field.SetValue(component, field.FieldType.IsArray ? pair[1].Split(',') : (object)pair[1]);
+                var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                var field = component.GetType().GetField(pair[0], flags);
+                if (field != null) field.SetValue(component, Value(field.FieldType, pair[1], root));
+                else component.GetType().GetProperty(pair[0], flags).SetValue(component, Value(component.GetType().GetProperty(pair[0], flags).PropertyType, pair[1], root));
             }
+        }
+
+        public static object Value(Type type, string text, GameObject root)
+        {
+            if (type == typeof(string)) return text;
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                var target = Child(root.transform, text).gameObject;
+                return type == typeof(GameObject) ? target : (object)target.GetComponent(type);
+            }
+            if (type.IsEnum) return Enum.Parse(type, text);
+            var parts = text.Split(',');
+            if (type == typeof(Vector2)) return new Vector2(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture));
+            if (type == typeof(Vector3)) return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f);
+            if (type.IsArray)
+            {
+                var array = Array.CreateInstance(type.GetElementType(), parts.Length);
+                for (var i = 0; i < parts.Length; i++) array.SetValue(Value(type.GetElementType(), parts[i], root), i);
+                return array;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (var part in parts) list.Add(Value(type.GetGenericArguments()[0], part, root));
+                return list;
+            }
+            return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
         public T[] LoadAllAssets<T>() where T : Object

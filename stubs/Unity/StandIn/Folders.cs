@@ -19,10 +19,11 @@ namespace UnityEngine.StandIn
             }
         }
 
-        // The data shipped with the game (data/ of the repo), copied beside the program.
+        // The data shipped with the game (data/ of the repo), copied beside the program; the setting ADV5_SHIPPED names
+        // another copy of it (e.g. an older build's client config or other server config documents).
         public static string Shipped
         {
-            get { return Path.Combine(AppContext.BaseDirectory, "data"); }
+            get { return Environment.GetEnvironmentVariable("ADV5_SHIPPED") ?? Path.Combine(AppContext.BaseDirectory, "data"); }
         }
     }
 }
