@@ -7,6 +7,7 @@ using System.Linq;
 using Alsanor.Adv5;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Error;
+using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
@@ -48,6 +49,8 @@ namespace Adv5.Start
                 foreach (var field in typeof(StartPrefabs).GetFields()) field.SetValue(prefabs, Placeholders.Asset(field.FieldType, field.Name));
                 // The video player prefab shows its video through a camera of its own.
                 prefabs.VideoPlayerPrefab.targetCamera = prefabs.VideoPlayerPrefab.gameObject.AddComponent<Camera>();
+                // The life cycle prefab outlives scene loads (InitLifeCycleServiceCommand finds it again on a reload).
+                prefabs.LifeCyclePrefab.gameObject.AddComponent<DontDestroyOnLoad>();
                 start.AddComponent<StartBehaviour>().StartPrefabs = prefabs;
                 start.SetActive(true);
             });
@@ -125,6 +128,20 @@ namespace Adv5.Start
                     return doober;
                 }).ToList();
             });
+            // The hidden-object UI's text that pops up where an item was found, in its UI container.
+            Player.RegisterScene(nameof(HiddenObjectUIRoot), scene =>
+            {
+                var ui = scene.GetRootGameObjects().First().GetComponent<HiddenObjectUIRoot>();
+                ui.CollectedItemTextContainer.gameObject.AddComponent<RectTransform>();
+                var prototype = ui.CollectedItemTextPrototype = ui.CollectedItemTextPrototype.gameObject.AddComponent<RectTransform>();
+                new GameObject("Text", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).transform.SetParent(prototype, false);
+            });
+            // The highscore's star bar shows a scene's five stars.
+            Player.RegisterScene(nameof(SceneHighscoreRoot), scene =>
+            {
+                var view = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>().HighscoreView;
+                view.StarBar = Blanks<StarView>(view.transform, "StarBar", SceneConstants.MaxStarsPerScene);
+            });
             // The scene browser's scroll view holds a cell per card: the journal card, then a chapter's six scene cards
             // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup.
             Player.RegisterScene(nameof(SceneBrowserRoot), scene =>
@@ -158,6 +175,13 @@ namespace Adv5.Start
                 var popup = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.ForceUpdate.UpdatePopupRoot>();
                 popup.UpdateButtonText.transform.SetParent(popup.UpdateButton.transform, false);
                 popup.LaterButtonText.transform.SetParent(popup.LaterButton.transform, false);
+            });
+            // The adventure UI's scene file holds the item slots on its touch area, which takes the drags that start on them.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Adventure.AdventureUIRoot), scene =>
+            {
+                var ui = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Adventure.AdventureUIRoot>();
+                foreach (var slot in ui.SingleSlots) slot.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
+                ui.CombinableSlotView.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
             });
             SceneManager.LoadScene(StartScene);
         }

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Adv5.Start;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -37,6 +38,26 @@ namespace Alsanor.Adv5.Tests
         public static string ReturningPlayer()
         {
             return CopyOf(Path.Combine(Folders.Shipped, "saves", "returning-player"));
+        }
+
+        // The "user" part of the game state saved in a data folder (the SBS bucket game_state), to read or to change.
+        public static JToken SavedUser(string dataFolder)
+        {
+            return JObject.Parse((string)JObject.Parse(File.ReadAllText(SavedGame(dataFolder)))["Data"])["user"];
+        }
+
+        public static void EditSavedUser(string dataFolder, Action<JToken> edit)
+        {
+            var bucket = JObject.Parse(File.ReadAllText(SavedGame(dataFolder)));
+            var state = JObject.Parse((string)bucket["Data"]);
+            edit(state["user"]);
+            bucket["Data"] = state.ToString(Newtonsoft.Json.Formatting.None);
+            File.WriteAllText(SavedGame(dataFolder), bucket.ToString());
+        }
+
+        private static string SavedGame(string dataFolder)
+        {
+            return Directory.GetFiles(Path.Combine(dataFolder, "sbs", "kv"), "game_state.json", SearchOption.AllDirectories).Single();
         }
 
         // Boots on the given data folder (a new one by default) and runs the game for that long.

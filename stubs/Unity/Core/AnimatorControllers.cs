@@ -1,6 +1,7 @@
 // Stand-in for the animator controllers and clips of the game's art (not here): <Shipped>/animators.txt lists, per
 // animator (the end of its path) and trigger, the animation events its clip sends, to an object by relative path:
 // "<animator path> <trigger> <target path> <function> [<int>]". A triggered clip has no length: its events come a frame later.
+// The trigger "(entry)" stands for the state an animator plays when it comes on.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,11 @@ namespace UnityEngine.StandIn
     public static class AnimatorControllers
     {
         private static List<string[]> rules;
+
+        internal static void Enter(Animator animator)
+        {
+            Trigger(animator, Animator.StringToHash("(entry)"));
+        }
 
         internal static void Trigger(Animator animator, int trigger)
         {

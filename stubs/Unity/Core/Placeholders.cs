@@ -92,6 +92,8 @@ namespace UnityEngine.StandIn
         {
             if (type.IsAbstract || type.ContainsGenericParameters) return false;
             if (typeof(Object).IsAssignableFrom(type)) return type != typeof(Object);
+            // Unity deserializes an empty curve into a curve field.
+            if (type == typeof(AnimationCurve)) return true;
             return type.IsClass && type.IsSerializable && !Cloner.IsEngineType(type) && !typeof(IEnumerable).IsAssignableFrom(type)
                    && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
         }
@@ -109,8 +111,11 @@ namespace UnityEngine.StandIn
                 {
                     var component = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
                     Fill(component, depth + 1);
-                    // A scene's renderer comes with the material of its art: a blank one here.
-                    if (component is Renderer renderer && renderer.sharedMaterial == null) renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
+                    // A scene's renderer (a particle system's too) comes with the material of its art: a blank one here.
+                    foreach (var renderer in go.GetComponents<Renderer>())
+                    {
+                        if (renderer.sharedMaterial == null) renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = name };
+                    }
                     made = component;
                 }
                 go.SetActive(true);

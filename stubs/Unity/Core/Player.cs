@@ -148,6 +148,7 @@ namespace UnityEngine.StandIn
         // A component that is (now) on an active object: Awake once, then OnEnable when enabled.
         internal static void Wake(Component component)
         {
+            if (component is Animator animator && animator.gameObject.activeInHierarchy) AnimatorControllers.Enter(animator);
             var behaviour = component as MonoBehaviour;
             if (behaviour == null || behaviour.destroyed) return;
             if (!behaviour.awoken)

@@ -5,7 +5,11 @@
 // the components its prefab file holds and their serialized values: "<path> <Type> <field>=<value>[,<value>...] ...".
 // Indented lines under a prefab's line are the objects inside it: "  <path below the root> [<Type> <field>=<value> ...]".
 // A value is read as its field's type: text, numbers, enums, vectors "x,y[,z]", lists "a,b"; an object field takes the
-// path of an object of the prefab ("." the root) and gets it or its component of the field's type.
+// path of an object of the prefab ("." the root) and gets it or its component of the field's type; a sprite field
+// takes "w,h", a blank sprite of that size (a pixel a unit).
+// Indented lines under a scene's line are the objects of that scene ("<root>/<path below it> ..."), made in it when
+// it is loaded while its bundle is (their references are paths below the line's root object; the game's components
+// get blanks for the fields left empty).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -54,6 +58,7 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        private static readonly List<AssetBundle> Open = new List<AssetBundle>();
         private readonly List<string> contents;
         private readonly Dictionary<string, string[]> prefabs = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<string[]>> insides = new Dictionary<string, List<string[]>>(StringComparer.OrdinalIgnoreCase);
@@ -73,6 +78,28 @@ namespace UnityEngine
             }
             contents = entries.Select(words => words[0]).ToList();
             foreach (var words in entries.Where(words => words.Length > 1)) prefabs[Path.GetFileNameWithoutExtension(words[0])] = words.Skip(1).ToArray();
+            Open.Add(this);
+        }
+
+        // Makes the objects that a loaded bundle lists for the scene of that name, in the scene being loaded: all
+        // objects first (roots inactive), so that values may refer to any of them; then the roots wake.
+        internal static void BuildScene(string sceneName)
+        {
+            var bundle = Open.LastOrDefault(b => b && b.GetAllScenePaths().Any(path => Path.GetFileNameWithoutExtension(path) == sceneName));
+            if (bundle == null || !bundle.insides.TryGetValue(sceneName, out var inside)) return;
+            var roots = new List<GameObject>();
+            Transform Make(string path)
+            {
+                var top = path.Split('/')[0];
+                var root = roots.FirstOrDefault(go => go.name == top);
+                if (root == null) roots.Add(root = new GameObject(top, false, false));
+                return Child(root.transform, path.Substring(top.Length));
+            }
+            var objects = inside.Select(words => Make(words[0]).gameObject).ToList();
+            for (var i = 0; i < inside.Count; i++) Compose(objects[i], inside[i].Skip(1).ToArray(), objects[i].transform.root.gameObject);
+            // The game's components get blanks for what the listing leaves empty, as missing art does.
+            foreach (var component in objects.SelectMany(go => go.GetComponents<MonoBehaviour>())) Placeholders.Fill(component);
+            foreach (var root in roots) root.SetActive(true);
         }
 
         // A missing file gives null, as in Unity.
@@ -171,6 +198,11 @@ namespace UnityEngine
         public static object Value(Type type, string text, GameObject root)
         {
             if (type == typeof(string)) return text;
+            if (type == typeof(Sprite))
+            {
+                var size = Value(typeof(Vector2), text, root) is Vector2 v ? v : default;
+                return Sprite.Create(new Texture2D((int)size.x, (int)size.y), new Rect(0f, 0f, size.x, size.y), new Vector2(0.5f, 0.5f), 1f);
+            }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 var target = Child(root.transform, text).gameObject;
@@ -232,6 +264,7 @@ namespace UnityEngine
                 foreach (var asset in loaded.Values) DestroyImmediate(asset);
             }
             loaded.Clear();
+            Open.Remove(this);
             destroyed = true;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.SceneManagement: scenes have no files here. A loaded scene is a blank placeholder,
-// a root object named after it holding the MonoBehaviour of that name when one exists, or what the host registered
-// for it (Player.RegisterScene). Single mode destroys all but DontDestroyOnLoad; async loads finish on a later frame.
+// a root object named after it holding the MonoBehaviour of that name when one exists, the objects a loaded bundle
+// lists for it (AssetBundle), or what the host registered for it (Player.RegisterScene). Single mode destroys all but
+// DontDestroyOnLoad; async loads finish on a later frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -171,6 +172,7 @@ namespace UnityEngine.SceneManagement
             {
                 // As in Unity, the scene's objects are all there before the first Awake.
                 var root = BuildPlaceholder(sceneName);
+                AssetBundle.BuildScene(sceneName);
                 if (Builders.TryGetValue(sceneName, out var build)) build(new Scene(scene));
                 root.SetActive(true);
             }

@@ -12,11 +12,17 @@ namespace UnityEngine.StandIn
         // (the object is inactive, a canvas group above it blocks it, or no handler is there).
         public static bool Click(GameObject target)
         {
+            return Reachable(target) && Click(target, ScreenPoint(target));
+        }
+
+        // The same, pressed at that screen position over the target (e.g. a point of a full-screen touch area).
+        public static bool Click(GameObject target, Vector2 position)
+        {
             if (!Reachable(target))
             {
                 return false;
             }
-            var data = Press(target, ScreenPoint(target));
+            var data = Press(target, position);
             var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
             if (data.pointerPress == null)
             {

@@ -38,6 +38,10 @@ namespace UnityEngine
     {
         private readonly List<Keyframe> list = new List<Keyframe>();
 
+        public AnimationCurve()
+        {
+        }
+
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;

@@ -18,8 +18,6 @@ namespace Alsanor.Adv5.Adventure
         public SceneStateService SceneStateService { private get; set; }
         [Inject]
         public LoadingController LoadingController { private get; set; }
-        [Inject]
-        public ConnectionPopupController ConnectionPopupController { private get; set; }
         
         public SceneConfig sceneConfig { get; private set; }
 
@@ -39,6 +37,8 @@ namespace Alsanor.Adv5.Adventure
             var advAssetName = _sceneState.Config.SceneAssetBundleName();
             yield return AdventureSceneController.Init(_sceneState.Id, advAssetName);
             yield return new WaitForEndOfFrame();
+            InjectionFactory.Create<HideLoadingScreenCommand>().Execute();
+            InjectionFactory.Create<StartSceneCommand>().Execute();
 
             yield return AdventureSceneController.UnblurAfterDialogue();
             SceneStateService.SetLastActiveScene(sceneConfig.ChapterNumber, sceneConfig.GetSceneNumber());

@@ -50,6 +50,7 @@ namespace Alsanor.Adv5.Island
             
             return InjectionFactory.Create<ShowVisitFriendLoadingScreenCommand>(false).Execute()
                 .ContinueWith(() => SceneLoader.UnloadAsync(typeof(FriendsIslandRoot)))
+                .ContinueWith(() => SceneLoader.UnloadAsync(typeof(IslandRoot)))
                 .ContinueWith(() => SceneLoader.Load<FriendsIslandController>(typeof(FriendsIslandRoot)));
         }
         

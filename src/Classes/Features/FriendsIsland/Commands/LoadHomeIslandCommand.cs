@@ -44,6 +44,7 @@ namespace Alsanor.Adv5.Island
             return InjectionFactory.Create<ShowVisitFriendLoadingScreenCommand>(true).Execute()
                 .ContinueWith(() => GameStateService.Load())
                 .ContinueWith((GameState gameState) => InjectionFactory.Create<InitStateServicesCommand>(gameState).Execute())
+                .ContinueWith(() => SceneLoader.UnloadAsync(typeof(FriendsIslandRoot)))
                 .ContinueWith(() => SceneLoader.Load<IslandController>(typeof(IslandRoot)));
         }
         

@@ -1,0 +1,147 @@
+// Hidden-object scenes on the returning player's island (jobs.md #36-#38), whose scene 001-02 is unlocked and not yet
+// played (no stars, no clue): the Play button opens the scene browser, the card of scene 001-02 starts it for its energy; a person taps the items the scene lists where they show (the
+// game's own hit-testing finds them), and finding them all finishes the scene with its score, coins and stars.
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.HiddenObject;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Services;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class HiddenObjectTests
+    {
+        private const string SceneId = "001-02";
+
+        [Fact]
+        public void PlayingASceneFromTheSceneBrowserCostsItsEnergy()
+        {
+            var data = OpenSceneBrowser();
+            var energy = StartBehaviour.Binder.GetInstance<EnergyStateService>();
+            var before = energy.EnergyState.CurrentEnergy;
+
+            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+
+            Assert.Equal(before - energy.GetEnergyPerScene(), energy.EnergyState.CurrentEnergy);
+            Assert.Equal(before - energy.GetEnergyPerScene(), (int)Game.SavedUser(data)["energy"]["current"]);
+            var scenes = StartBehaviour.Binder.GetInstance<SceneLoader>();
+            Assert.True(scenes.GetLoadedController<HiddenObjectController>().IsInitialized);
+            Assert.Equal(SceneId, StartBehaviour.Binder.GetInstance<HiddenObjectSession>().Scene.Id);
+            Assert.NotNull(Game.Find("Scene_Root"));
+        }
+
+        [Fact]
+        public void TappingListedItemsFindsThemAndAMissCostsAccuracy()
+        {
+            StartScene();
+            var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
+            var scoring = StartBehaviour.Binder.GetInstance<SceneScoring>();
+            var listed = ListedItems();
+            Assert.Equal(SceneConstants.MaxActiveObjects, listed.Length);
+
+            Tap(listed[0]);
+
+            Assert.Equal(1, session.ItemsFound);
+            Assert.False(listed[0].gameObject.activeSelf);
+            Assert.True(scoring.BaseScore > 0);
+            Assert.DoesNotContain(listed[0], ListedItems());
+
+            // The middle of the scene, where no item is.
+            TapAt(ScreenPoint(Game.Find("Scene_Root").transform.Find("background").position));
+            Assert.False(session.NoMissedTouch);
+            Assert.Equal(1, session.ItemsFound);
+        }
+
+        [Fact]
+        public void FindingEveryItemFinishesTheSceneWithCoinsAndStars()
+        {
+            var data = StartScene();
+            var coins = StartBehaviour.Binder.GetInstance<CurrencyStateService>();
+            var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
+            var coinsBefore = coins.GetUsersAmountOfType(CurrencyType.Coins);
+
+            while (!session.FinishedScene)
+            {
+                var listed = ListedItems();
+                Assert.NotEmpty(listed);
+                Tap(listed[0]);
+            }
+            Player.Run(10f);
+            // "Clue found": a tap goes on to the highscore, whose Island button leads home.
+            Click(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            Click(Game.Find("SceneHighscoreRoot").transform.Find("IslandButton").gameObject, 20f);
+
+            Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
+
+            var scene = StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(SceneId);
+            Assert.True(scene.Stars >= 1);
+            Assert.Equal(1, scene.Clues);
+            Assert.True(scene.Highscore > 0);
+            Assert.True(coins.GetUsersAmountOfType(CurrencyType.Coins) > coinsBefore);
+            var saved = Game.SavedUser(data);
+            Assert.Equal(coins.GetUsersAmountOfType(CurrencyType.Coins), (int)saved["currency"]["coins"]);
+            Assert.Equal(scene.Stars, (int)saved["scenes"].Single(s => (string)s["id"] == SceneId)["st"]);
+        }
+
+        // The returning player's island with the scene browser open.
+        private static string OpenSceneBrowser()
+        {
+            var data = Game.ReturningPlayer();
+            Game.EditSavedUser(data, user =>
+            {
+                var scene = user["scenes"].Single(s => (string)s["id"] == SceneId);
+                scene["st"] = 0;
+                scene["cl"] = 0;
+            });
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject);
+            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject);
+            return data;
+        }
+
+        // Scene 001-02 started from its card and past "tap to start".
+        private static string StartScene()
+        {
+            var data = OpenSceneBrowser();
+            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            return data;
+        }
+
+        // The items whose names the scene lists to find now.
+        private static SceneItem[] ListedItems()
+        {
+            return StartBehaviour.Binder.GetInstance<HiddenObjectUIController>().GetItmeNameViewControllers()
+                .Where(name => !name.IsEmpty && name.Item.IsActiveItem()).Select(name => name.Item).ToArray();
+        }
+
+        // A tap on the scene where the item shows.
+        private static void Tap(SceneItem item)
+        {
+            TapAt(ScreenPoint(item.transform.position));
+        }
+
+        private static void TapAt(Vector2 point)
+        {
+            Click(Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject, 3f, point);
+        }
+
+        private static Vector2 ScreenPoint(Vector3 position)
+        {
+            return Game.Find("HiddenObjectSceneRoot").GetComponent<HiddenObjectSceneRoot>().Camera.WorldToScreenPoint(position);
+        }
+
+        private static void Click(GameObject target, float seconds = 2f, Vector2? at = null)
+        {
+            Assert.True(at.HasValue ? Pointer.Click(target, at.Value) : Pointer.Click(target));
+            Player.Run(seconds);
+        }
+    }
+}

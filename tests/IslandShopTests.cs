@@ -1,0 +1,95 @@
+// The island shop (jobs.md #11: buy an iso item and place it) and collecting coins from a building (#10), on the
+// returning player's island, acted out by clicks as a person would; checks the currencies, the iso item state, the
+// grid and the game state saved to the player's bucket.
+using System.IO;
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class IslandShopTests
+    {
+        // The game state is saved at most every 15 seconds.
+        private const float SaveSeconds = 20f;
+
+        [Fact]
+        public void BuyingAnItemInTheShopPlacesItOnTheIslandForItsCoins()
+        {
+            var data = LandOnTheIsland();
+            var coins = Coins();
+            var cost = StartBehaviour.Binder.GetInstance<IsoItemConfigService>().GetConfig("800").Value.Cost;
+
+            Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+            Click(Game.Find("SeasonalItemsTab").transform.Find("Button").gameObject);
+            var card = Object.FindObjectsOfType<SeasonalShopCard>().Single(c => c.gameObject.activeInHierarchy && c.ItemName.text == "Flower Pot");
+            Assert.Equal(cost.Amount.ToString(), card.CoinsText.text);
+            Click(card.CoinsButton.gameObject);
+            Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject);
+            // The game offers to place another one: a person declines.
+            Click(Game.Find("PlacementView").transform.Find("CancelButton").gameObject, SaveSeconds);
+
+            Assert.Equal(CurrencyType.Coins, cost.CurrencyType);
+            Assert.Equal(coins - cost.Amount, Coins());
+            var placed = StartBehaviour.Binder.GetInstance<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "800");
+            Assert.False(placed.IsInPlacementMode);
+            Assert.Same(placed, StartBehaviour.Binder.GetInstance<GridMap>().IsoItemAt(placed.Origin));
+            var user = SavedUser(data);
+            Assert.Equal(coins - cost.Amount, (int)user["currency"]["coins"]);
+            Assert.Contains(user["iso_items"], item => (string)item["id"] == "800" && (int)item["x"] == placed.Origin.X && (int)item["y"] == placed.Origin.Y);
+        }
+
+        [Fact]
+        public void CollectingCoinsFromABuildingAddsThem()
+        {
+            var data = LandOnTheIsland();
+            var building = StartBehaviour.Binder.GetInstance<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "1");
+            var coins = Coins();
+            // The building has filled up since the island was loaded: its coin tooltip shows.
+            var generated = building.GetCurrentGeneratedCoins(StartBehaviour.Binder.GetInstance<IScheduler>().UtcNow).Amount;
+            Assert.Equal(building.Config.Coins.Max, generated);
+            var tooltip = Game.Find("TooltipsContainer").GetComponentInChildren<CoinTooltipView>();
+            var clicked = StartBehaviour.Binder.GetInstance<IScheduler>().UtcNow;
+
+            Click(tooltip.CollectButton.gameObject, SaveSeconds);
+
+            Assert.Equal(coins + generated, Coins());
+            Assert.InRange(building.LastCoinsCollect, clicked, clicked.AddSeconds(1));
+            Assert.Equal(coins + generated, (int)SavedUser(data)["currency"]["coins"]);
+        }
+
+        // The returning player starts the game and declines the welcome offer that greets them on the island.
+        private static string LandOnTheIsland()
+        {
+            var data = Game.Boot(Game.ReturningPlayer());
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
+            Assert.Null(Game.Find("SalePopupRoot"));
+            return data;
+        }
+
+        private static void Click(GameObject target, float seconds = 2f)
+        {
+            Pointer.Click(target);
+            Player.Run(seconds);
+        }
+
+        private static int Coins()
+        {
+            return StartBehaviour.Binder.GetInstance<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins);
+        }
+
+        private static JToken SavedUser(string data)
+        {
+            var bucket = Directory.GetFiles(Path.Combine(data, "sbs", "kv"), "game_state.json", SearchOption.AllDirectories).Single();
+            return JObject.Parse((string)JObject.Parse(File.ReadAllText(bucket))["Data"])["user"];
+        }
+    }
+}

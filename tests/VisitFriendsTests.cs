@@ -1,0 +1,140 @@
+// Visiting friends on the returning player's island, acted out by clicks as a person would: the visiting-friends
+// tutorial (jobs.md #59) and a visit to a friend's island gifting a shrub from the shrub shop (#44). The friend is the
+// tutorial friend, an account the backend holds (data/sbs/kv). Each test starts from the saved game with the stars
+// that open visiting friends; the coins decide whether the tutorial starts on landing.
+using System.IO;
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class VisitFriendsTests
+    {
+        private static readonly string Friend = SocialUserFactory.GetTutorialNpcSbsId();
+
+        [Fact]
+        public void TheTutorialTakesThePlayerToTheTutorialFriendToGiftAShrub()
+        {
+            var data = ReturningPlayerWithStars(coins: null);
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+
+            var tutorial = Get<TutorialStateService>();
+            Assert.NotNull(Game.Find("VisitingFriendsTutorialRoot"));
+            var received = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == VisitingFriendsTutorialConstants.ShrubIsoItemId);
+            Assert.Equal(Friend, received.SenderId);
+
+            Game.Click("TouchListener", 3f);
+            Assert.Equal(VisitFriendsTutorialState.VisitFriend, tutorial.GetCurrentVisitFriendsTutorialState());
+            Game.Click("VisitButton", 10f);
+            Assert.Equal(Friend, Get<VisitFriendsStateService>().RemoteSbsId);
+            Game.Click("TouchListener", 3f);
+            Assert.Equal(VisitFriendsTutorialState.PlaceShrub, tutorial.GetCurrentVisitFriendsTutorialState());
+            Assert.False(tutorial.HasSeenVisitingFriendsTutorial());
+            GiftTheShrub();
+            Game.Click("TouchListener", 3f);
+
+            Assert.True(tutorial.HasSeenVisitingFriendsTutorial());
+            Assert.Null(Game.Find("VisitingFriendsTutorialRoot"));
+            Assert.True(Get<VisitFriendsStateService>().GetCurrentPlacedShrub(Friend).HasValue);
+            var user = SavedUser(data);
+            Assert.Contains(user["iso_items"], item => (string)item["id"] == received.Id && (string)item["senderId"] == Friend);
+            Assert.NotNull(user["visitor"]["placed_shrubs"][Friend]);
+        }
+
+        [Fact]
+        public void VisitingAFriendAndGiftingAShrubPaysForItAndSendsItToTheFriend()
+        {
+            // Not more than 500 coins: the tutorial does not start.
+            var data = ReturningPlayerWithStars(coins: 500);
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            // The welcome offer shows on landing: a person declines it.
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+            Assert.Null(Game.Find("VisitingFriendsTutorialRoot"));
+
+            Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
+            Game.Click("VisitButton", 10f);
+            Assert.Equal(Friend, Get<VisitFriendsStateService>().RemoteSbsId);
+            Assert.NotNull(Game.Find("FriendsIslandUIRoot"));
+            Game.Click("ShrubShopOpenButton", 3f);
+            var cost = Get<IsoItemConfigService>().GetConfig("700").Value.Cost;
+            var shrub = GiftTheShrub();
+
+            Assert.Equal(CurrencyType.Coins, cost.CurrencyType);
+            Assert.Equal(500 - cost.Amount, Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins));
+            // The shrub stands on the friend's island where it was placed.
+            Assert.NotNull(Get<IsoItemViewControllerService>().GetViewController(shrub));
+            var message = JArray.Parse(File.ReadAllText(Path.Combine(data, "messagequeue", Friend, "visit_friends.json"))).Single();
+            Assert.Equal(OwnUserId(data), (string)message["SenderUserId"]);
+            Assert.Equal("place_shrub", (string)message["Content"]["name"]);
+            Assert.Equal("700", (string)message["Content"]["id"]);
+            Assert.Equal(shrub.Origin.X, (int)message["Content"]["x"]);
+            Assert.Equal(shrub.Origin.Y, (int)message["Content"]["y"]);
+            var user = SavedUser(data);
+            Assert.Equal(500 - cost.Amount, (int)user["currency"]["coins"]);
+            Assert.Equal(1, (int)user["visitor"]["shrub_shop"]["700"]);
+        }
+
+        // In the shrub shop, chooses the shrub and confirms its placement on the friend's island; the shrub placed.
+        private static IsoItemState GiftTheShrub()
+        {
+            var card = Object.FindObjectsOfType<ShrubShopCard>().Single(c => c.gameObject.activeInHierarchy);
+            Click(card.BuyButton.gameObject);
+            Assert.False(Get<VisitFriendsStateService>().GetCurrentPlacedShrub(Friend).HasValue);
+            Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject, 3f);
+            var shrub = Get<VisitFriendsStateService>().GetCurrentPlacedShrub(Friend).Value;
+            Assert.Equal("700", shrub.Id);
+            Assert.False(shrub.IsInPlacementMode);
+            return shrub;
+        }
+
+        // The returning player's data folder, the saved game given 10 stars (and the coins, when named).
+        private static string ReturningPlayerWithStars(int? coins)
+        {
+            var data = Game.ReturningPlayer();
+            var bucket = Bucket(data);
+            var saved = JObject.Parse(File.ReadAllText(bucket));
+            var state = JObject.Parse((string)saved["Data"]);
+            foreach (var scene in state["user"]["scenes"]) scene["str"] = 5;
+            if (coins.HasValue) state["user"]["currency"]["coins"] = coins.Value;
+            saved["Data"] = state.ToString(Newtonsoft.Json.Formatting.None);
+            File.WriteAllText(bucket, saved.ToString());
+            return data;
+        }
+
+        private static string Bucket(string data)
+        {
+            return Directory.GetFiles(Path.Combine(data, "sbs", "kv"), "game_state.json", SearchOption.AllDirectories).Single();
+        }
+
+        private static string OwnUserId(string data)
+        {
+            return Path.GetFileName(Path.GetDirectoryName(Bucket(data)));
+        }
+
+        private static JToken SavedUser(string data)
+        {
+            return JObject.Parse((string)JObject.Parse(File.ReadAllText(Bucket(data)))["Data"])["user"];
+        }
+
+        private static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
+        }
+
+        private static void Click(GameObject target, float seconds = 2f)
+        {
+            Assert.True(Pointer.Click(target));
+            Player.Run(seconds);
+        }
+    }
+}
