@@ -77,6 +77,10 @@ namespace Adv5.Start
                     group.Type = type;
                     group.RectTransform = (RectTransform)group.transform;
                     Placeholders.Fill(group);
+                    // Coins and diamonds show their "+" (to the store) where the store is opened from.
+                    var store = type == HudGroupType.Island || type == HudGroupType.SceneBrowser || type == HudGroupType.EndRound || type == HudGroupType.ShrubShopPopup;
+                    group.CoinsHud.ShowAddButton = store;
+                    group.DiamondsHud.ShowAddButton = store;
                     return group;
                 }).ToArray();
             });
@@ -102,6 +106,22 @@ namespace Adv5.Start
                 foreach (var corner in corners) bounds.Encapsulate(corner);
                 isometry.InteractionBoundary.offset = bounds.center;
                 isometry.InteractionBoundary.size = bounds.size;
+                // The selection grid has a view per item size (1 to 4 tiles a side, the sizes that are selected), with a
+                // tile renderer (and its material) per tile.
+                var selection = isometry.SelectionView;
+                selection.BuildingSizes = Blanks<SelectionViewGridSize>(selection.transform, "BuildingSize", 4);
+                for (var i = 0; i < selection.BuildingSizes.Length; i++)
+                {
+                    var grid = selection.BuildingSizes[i];
+                    foreach (var blank in grid.TileRenderers) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                    grid.TileRenderers = Enumerable.Range(0, (i + 1) * (i + 1)).Select(tile =>
+                    {
+                        var renderer = new GameObject("Tile" + tile).AddComponent<MeshRenderer>();
+                        renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+                        renderer.transform.SetParent(grid.Container, false);
+                        return renderer;
+                    }).ToArray();
+                }
             });
             // A scroll list's cell prefabs are UI objects (a RectTransform) and carry the LayoutElement that the list
             // copies onto each of its cells.
@@ -141,6 +161,29 @@ namespace Adv5.Start
             {
                 var view = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>().HighscoreView;
                 view.StarBar = Blanks<StarView>(view.transform, "StarBar", SceneConstants.MaxStarsPerScene);
+                // The view comes on when the highscore shows (its score tally plays then).
+                view.gameObject.SetActive(false);
+            });
+            // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
+            {
+                var template = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot>().ButtonTemplate;
+                template.gameObject.AddComponent<Button>();
+                template.gameObject.SetActive(false);
+            });
+            // The funnel's speech bubbles: a bubble and a background per arrow position.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelSpeechBubbleRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Tutorial.FunnelSpeechBubbleRoot>();
+                var positions = Enum.GetValues<Alsanor.Adv5.Tutorial.SpeechBubbleArrowPosition>().Length;
+                foreach (var blank in root.Backgrounds) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                root.Backgrounds = Enumerable.Range(0, positions).Select(i =>
+                {
+                    var background = new GameObject("Background" + i, typeof(RectTransform)).AddComponent<CanvasGroup>();
+                    background.transform.SetParent(root.transform, false);
+                    return background;
+                }).ToArray();
+                root.SpeechBubbles = Blanks<Alsanor.Adv5.Tutorial.SpeechBubbleView>(root.transform, "SpeechBubble", positions);
             });
             // The scene browser's scroll view holds a cell per card: the journal card, then a chapter's six scene cards
             // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup.
@@ -182,6 +225,58 @@ namespace Adv5.Start
                 var ui = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Adventure.AdventureUIRoot>();
                 foreach (var slot in ui.SingleSlots) slot.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
                 ui.CombinableSlotView.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
+            });
+            // The star box popup's scene file: the box lids and corner labels draw on canvases of their own, and its card
+            // pool holds a card prefab per rarity and the particles a card dissolves in.
+            Player.RegisterScene(nameof(StarboxPopupRoot), scene =>
+            {
+                var popup = scene.GetRootGameObjects().First().GetComponent<StarboxPopupRoot>();
+                foreach (var part in new Component[] { popup.StarBoxLid, popup.MasteryBoxLid, popup.StarBoxCornerLabel, popup.MasteryBoxCornerLabel }) part.gameObject.AddComponent<Canvas>();
+                GameObject Prefab(string name)
+                {
+                    var prefab = new GameObject(name, typeof(RectTransform));
+                    prefab.SetActive(false);
+                    prefab.transform.SetParent(popup.cardPool.transform, false);
+                    return prefab;
+                }
+                foreach (var rarity in Enum.GetValues<Alsanor.Adv5.Services.Rarity>()) Placeholders.Fill(Prefab("card_" + rarity.ToString().ToLower()).AddComponent<StarBoxCardView>());
+                Prefab("starbox_dissolve_particles").AddComponent<ParticlePlayground.PlaygroundParticlesC>();
+            });
+            // The store list's coin and diamond card prototypes are special-offer cards (an icon per product, a best-value
+            // label).
+            Player.RegisterScene(nameof(Alsanor.Adv5.Store.StorePopupRoot), scene =>
+            {
+                var list = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Store.StorePopupRoot>().StoreListView;
+                Alsanor.Adv5.Store.StoreCardView Card(Alsanor.Adv5.Store.StoreCardView blank)
+                {
+                    var card = new GameObject(blank.name, typeof(RectTransform), typeof(LayoutElement)).AddComponent<Alsanor.Adv5.Store.SpecialOfferStoreCardView>();
+                    card.transform.SetParent(blank.transform.parent, false);
+                    UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                    Placeholders.Fill(card);
+                    return card;
+                }
+                list.CoinsCard = Card(list.CoinsCard);
+                list.DiamondsCard = Card(list.DiamondsCard);
+            });
+            // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
+            // 4, larger items take the last) and one for landmarks, each with its construction view.
+            Player.RegisterScene(nameof(IslandConstructionRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<IslandConstructionRoot>();
+                System.Collections.Generic.List<GameObject> Prefabs(System.Collections.Generic.List<GameObject> blanks, string name, int count)
+                {
+                    foreach (var blank in blanks) UnityEngine.Object.DestroyImmediate(blank);
+                    return Enumerable.Range(0, count).Select(i =>
+                    {
+                        var view = new GameObject(name + i).AddComponent<IsoItemConstructionView>();
+                        view.transform.SetParent(root.transform, false);
+                        Placeholders.Fill(view);
+                        return view.gameObject;
+                    }).ToList();
+                }
+                root.InitialConstructionPrefabs = Prefabs(root.InitialConstructionPrefabs, "InitialConstruction", 3);
+                root.UpgradeConstructionPrefabs = Prefabs(root.UpgradeConstructionPrefabs, "UpgradeConstruction", 4);
+                root.LandmarkConstructionPrefabs = Prefabs(root.LandmarkConstructionPrefabs, "LandmarkConstruction", 1);
             });
             SceneManager.LoadScene(StartScene);
         }

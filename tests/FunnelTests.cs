@@ -1,9 +1,15 @@
 // A new player boots, starts on the login screen and lands in the funnel tutorial: its captions show and a tap on
-// the screen moves them on.
+// the screen moves them on. Played on as a person would, the funnel goes through the hidden-object scene 001-01 to the
+// island, where the player buys, places and finishes the garden chairs.
+using System.Linq;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.HiddenObject;
+using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Tutorial;
 using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
 
@@ -30,6 +36,76 @@ namespace Alsanor.Adv5.Tests
             Game.Click("TouchBlocker");
             Assert.Equal("Who are the people in the picture?", Caption());
             Assert.Equal(1, scenes.GetLoadedController<FunnelCaptionsController>().CurrentCaptionIndex);
+        }
+
+        // The funnel goes on to the scene-unlock popup, which shows when the chairs' flowers unlock the next scene: with the
+        // shipped flowers (the estate's 20 unlock scenes 001-02 to 001-06 from the start) none is left to unlock, so the
+        // funnel waits there.
+        [Fact]
+        public void PlayingTheFunnelPlacesAndFinishesTheGardenChairs()
+        {
+            var data = Game.Boot();
+            Game.Click("StartButton", 5f);
+            for (var i = 0; i < 10 && Game.Find("FunnelCaptionText") != null; i++) Game.Click("TouchBlocker");
+            Player.Run(10f);
+            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
+            for (var i = 0; i < 40 && !session.FinishedScene; i++) Tap(ListedItems().First());
+            Player.Run(10f);
+            // "Clue found", the highscore and its star box; then the funnel highlights the way back to the island.
+            Click(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject, 30f);
+            Click(Game.Find("RewardBoxPopupRoot").transform.Find("ClaimButton").gameObject, 30f);
+            Touch(20f);
+
+            var tutorial = StartBehaviour.Binder.GetInstance<TutorialStateService>();
+            Assert.Equal(FunnelConstants.PlaceChairsOnIslandStep, tutorial.GetCurrentStep());
+            Assert.Equal(1, StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(FunnelConstants.FirstSceneId).Clues);
+
+            // The shop button, the garden chairs' card, the placement's confirm button; June's dialogue, a tap; the chairs
+            // build for a few seconds, then a touch on their timer finishes them.
+            Touch(10f);
+            Touch(10f);
+            Touch(10f);
+            Game.Click("TouchBlocker", 20f);
+            Touch(10f);
+
+            Assert.True(tutorial.IsInTutorial());
+            Assert.Equal(FunnelConstants.FinishChairsOnIslandStep, tutorial.GetCurrentStep());
+            var chairs = StartBehaviour.Binder.GetInstance<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == FunnelConstants.GardenChairsId);
+            Assert.Equal(FunnelConstants.GardenChairsPosition, chairs.Origin);
+            Assert.Equal(1, chairs.Level);
+            Assert.False(chairs.IsUpgradeInProgress);
+            Assert.False(chairs.IsInPlacementMode);
+            Assert.Same(chairs, StartBehaviour.Binder.GetInstance<GridMap>().IsoItemAt(chairs.Origin));
+            // The funnel saves the game state when its step changes: the chairs were placed.
+            var saved = Game.SavedUser(data);
+            Assert.Equal(FunnelConstants.FinishChairsOnIslandStep, (string)saved["tutorial"]["step"]);
+            Assert.Contains(saved["iso_items"], item => (string)item["id"] == FunnelConstants.GardenChairsId && (int)item["x"] == chairs.Origin.X && (int)item["y"] == chairs.Origin.Y);
+        }
+
+        // The funnel lays a button over what the player is to touch.
+        private static void Touch(float seconds)
+        {
+            Click(Game.Find("TouchOverlay").GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.gameObject.activeInHierarchy).gameObject, seconds);
+        }
+
+        // The items whose names the scene lists to find now, and a tap on the scene where one shows.
+        private static SceneItem[] ListedItems()
+        {
+            return StartBehaviour.Binder.GetInstance<HiddenObjectUIController>().GetItmeNameViewControllers()
+                .Where(name => !name.IsEmpty && name.Item.IsActiveItem()).Select(name => name.Item).ToArray();
+        }
+
+        private static void Tap(SceneItem item)
+        {
+            var point = Game.Find("HiddenObjectSceneRoot").GetComponent<HiddenObjectSceneRoot>().Camera.WorldToScreenPoint(item.transform.position);
+            Click(Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject, 3f, point);
+        }
+
+        private static void Click(GameObject target, float seconds, Vector2? at = null)
+        {
+            Assert.True(at.HasValue ? Pointer.Click(target, at.Value) : Pointer.Click(target));
+            Player.Run(seconds);
         }
 
         private static string Caption()

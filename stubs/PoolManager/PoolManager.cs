@@ -74,11 +74,12 @@ namespace PathologicalGames
             return Spawn(prefab.transform, true, pos, rot);
         }
 
-        // The pool's prefabs come from its inspector list, which isn't here: a name it doesn't know yet gets a blank
-        // placeholder prefab of that name.
+        // The pool's prefabs come from its inspector list, which isn't here: a name it doesn't know yet is the pool's
+        // child of that name (a prefab its scene file holds), else a blank placeholder prefab of that name.
         public Transform Spawn(string prefabName)
         {
-            if (!prefabs.TryGetValue(prefabName, out var prefab) || prefab == null)
+            if (!prefabs.TryGetValue(prefabName, out var prefab) || prefab == null) prefab = transform.Find(prefabName);
+            if (prefab == null)
             {
                 var blank = new GameObject(prefabName);
                 blank.SetActive(false);

@@ -66,7 +66,7 @@ namespace Alsanor.Services.Identity
                     choice = null;
                 }
                 if (!more) break;
-                yield return choice.Current;
+                yield return ((IEnumerator)choice).Current;
             }
             var kept = choice?.Current;
             if (kept != local.user_id && kept != remote)

@@ -1,7 +1,9 @@
 // Stand-in for the animator controllers and clips of the game's art (not here): <Shipped>/animators.txt lists, per
 // animator (the end of its path) and trigger, the animation events its clip sends, to an object by relative path:
-// "<animator path> <trigger> <target path> <function> [<int>]". A triggered clip has no length: its events come a frame later.
-// The trigger "(entry)" stands for the state an animator plays when it comes on.
+// "<animator path> <trigger> <target path> <function> [<int or text>]". A triggered clip has no length: its events come a
+// frame later. The trigger "(entry)" stands for the state an animator plays when it comes on; ". Play <state>" names the
+// state a clip leads to.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -33,7 +35,8 @@ namespace UnityEngine.StandIn
                     foreach (var component in target.GetComponents<Component>())
                     {
                         var method = component.GetType().GetMethod(rule[3], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        method?.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { int.Parse(rule[4]) });
+                        method?.Invoke(component, method.GetParameters().Length == 0 ? null : method.GetParameters().Select((p, i) =>
+                            i > 0 ? Type.Missing : p.ParameterType == typeof(string) ? rule[4] : (object)int.Parse(rule[4])).ToArray());
                     }
                 });
             }

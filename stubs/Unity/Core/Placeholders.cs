@@ -103,8 +103,10 @@ namespace UnityEngine.StandIn
             if (++count > MaxObjects) return null;
             if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type))
             {
-                // Built inactive so that the fields are filled before Awake, as a scene's objects are.
-                var go = new GameObject(name, type == typeof(RectTransform) || parent is RectTransform, false) { placeholder = true };
+                // Built inactive so that the fields are filled before Awake, as a scene's objects are. A UI component's
+                // object is laid out by a RectTransform.
+                var rect = type == typeof(RectTransform) || parent is RectTransform || typeof(EventSystems.UIBehaviour).IsAssignableFrom(type);
+                var go = new GameObject(name, rect, false) { placeholder = true };
                 if (parent != null) go.transform.SetParent(parent, false);
                 object made = go;
                 if (type != typeof(GameObject))

@@ -68,6 +68,7 @@ namespace UnityEngine.StandIn
             Operations.Clear();
             Frame = null;
             Time.Reset();
+            Input.Reset();
             SceneManager.Reset();
         }
 

@@ -138,7 +138,8 @@ namespace UnityEngine
             var key = type.FullName + ":" + name;
             if (!loaded.TryGetValue(key, out var asset) || !asset)
             {
-                var text = Path.Combine(Folders.Shipped, name);
+                // A name without its folder finds the listed asset of that file name, as in Unity.
+                var text = Path.Combine(Folders.Shipped, contents.FirstOrDefault(path => Path.GetFileName(path) == name) ?? name);
                 loaded[key] = asset = type == typeof(TextAsset) && File.Exists(text)
                     ? new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileNameWithoutExtension(name) }
                     : Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));

@@ -99,7 +99,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    [RequireComponent(typeof(RectTransform))]
+    public class Slider : Selectable, IDragHandler
     {
         public class SliderEvent : UnityEvent<float>
         {
@@ -123,6 +124,28 @@ namespace UnityEngine.UI
                     valueValue = clamped;
                     onValueChanged.Invoke(clamped);
                 }
+            }
+        }
+
+        // A press or a drag puts the value where the pointer is along the slider's width.
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            MoveTo(eventData);
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            MoveTo(eventData);
+        }
+
+        private void MoveTo(PointerEventData eventData)
+        {
+            var canvas = GetComponentInParent<Canvas>();
+            var rectTransform = (RectTransform)transform;
+            Vector2 local;
+            if (IsActive() && IsInteractable() && RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, eventData.position, canvas != null ? canvas.worldCamera : null, out local))
+            {
+                value = Mathf.Lerp(minValue, maxValue, Mathf.InverseLerp(rectTransform.rect.xMin, rectTransform.rect.xMax, local.x));
             }
         }
     }

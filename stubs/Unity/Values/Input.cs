@@ -51,6 +51,16 @@ namespace UnityEngine
             if (held ? Buttons.Add(button) : Buttons.Remove(button)) (held ? DownFrame : UpFrame)[button] = Time.frameCount + 1;
         }
 
+        // Frame numbers start again when the player is reset: what was pressed before is forgotten.
+        internal static void Reset()
+        {
+            Keys.Clear();
+            Buttons.Clear();
+            DownFrame.Clear();
+            UpFrame.Clear();
+            touchList = new Touch[0];
+        }
+
         public static void SetTouches(params Touch[] current) { touchList = current ?? new Touch[0]; }
         public static void SetAxis(string axisName, float value) { Axes[axisName] = value; }
     }

@@ -317,9 +317,16 @@ namespace UnityEngine.Purchasing
                     callback.OnPurchaseFailed(new PurchaseFailureDescription(product.id, PurchaseFailureReason.PaymentDeclined, "payment declined"));
                     return;
                 }
+                // Unity IAP's receipt in its Google Play form (the game validates Google Play receipts): the payload holds
+                // the purchase data as JSON text and its signature (none here: no key signs for this store).
+                var purchase = JsonConvert.SerializeObject(new Dictionary<string, string>
+                {
+                    { "orderId", transactionId }, { "productId", product.id }, { "purchaseToken", transactionId }
+                });
                 var receipt = JsonConvert.SerializeObject(new Dictionary<string, string>
                 {
-                    { "Store", "StandInBilling" }, { "TransactionID", transactionId }, { "ProductId", product.id }
+                    { "Store", "GooglePlay" }, { "TransactionID", transactionId },
+                    { "Payload", JsonConvert.SerializeObject(new Dictionary<string, string> { { "json", purchase }, { "signature", "" } }) }
                 });
                 callback.OnPurchaseSucceeded(product.storeSpecificId, receipt, transactionId);
             });

@@ -26,7 +26,7 @@ namespace Alsanor.Adv5
 
         public PaymentState()
         {
-            History = new GameStateList<PaymentDetail>(new List<PaymentDetail>());
+            History = new GameStateList<PaymentDetail>(history);
         }
 
         [JsonIgnore]

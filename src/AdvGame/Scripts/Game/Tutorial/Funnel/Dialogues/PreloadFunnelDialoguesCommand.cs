@@ -31,7 +31,7 @@ namespace Alsanor.Adv5.Tutorial
                 .ContinueWith(() => DialogueResourceLoader.DownloadCustomBackgrounds(string.Format(AssetBundleConstants.DialogueBackgroundBundleFormat, GetBundleName())))
                 .OnComplete(backgrounds =>
                 {
-                    InjectionFactory.Create<SetDialogueCustomBackgroundsCommand>(backgrounds).Execute();
+                    InjectionFactory.Create<SetDialogueCustomBackgroundsCommand>(new object[] { backgrounds }).Execute();
                 });
         }
 

@@ -105,7 +105,7 @@ namespace Alsanor.Adv5.Settings
 
 		private void OnLanguageSelection()
 		{
-			PopupLoader.Load<LanguageSelectionPopupRoot, LanguageSelectionPopupController>(LoadSceneMode.Additive);
+			PopupLoader.Load<LanguageSelectionPopupRoot, LanguageSelectionPopupController>(LoadSceneMode.Additive, false);
 		}
 
 		public override void Dispose()

@@ -1,0 +1,168 @@
+// Buying with diamonds and with real money on the returning player's island, acted out by clicks as a person would:
+// the welcome sale (jobs.md #22), the store (#32), out of energy (#30) and out of currency (#31). The billing stand-in
+// declines every payment unless the test itself asks it to deliver the next purchase of a product.
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.OutOfCurrency;
+using Alsanor.Adv5.OutOfEnergy;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class EconomyTests
+    {
+        // The game state is saved at most every 15 seconds.
+        private const float SaveSeconds = 20f;
+
+        [Fact]
+        public void BuyingTheWelcomeSaleClaimsItsRewardsAndEndsTheSale()
+        {
+            var data = Game.Boot(Game.ReturningPlayer());
+            Game.Click("StartButton", 10f);
+            var diamonds = Amount(CurrencyType.Diamonds);
+            var coins = Amount(CurrencyType.Coins);
+            Assert.True(Get<SalesStateService>().IsSaleActive());
+
+            StandInBilling.DeliverNext("sale.welcome.tier5");
+            Click(Game.Find("StoreView").transform.Find("BuyButton").gameObject, SaveSeconds);
+
+            Assert.Null(Game.Find("SalePopupRoot"));
+            Assert.Equal(diamonds + 100, Amount(CurrencyType.Diamonds));
+            Assert.Equal(coins + 2000, Amount(CurrencyType.Coins));
+            Assert.Contains(Get<InventoryStateService>().Items, item => item.Id == "458");
+            Assert.False(Get<SalesStateService>().IsSaleActive());
+            Assert.Null(Game.Find("SaleButton"));
+            var user = Game.SavedUser(data);
+            Assert.Equal(diamonds + 100, (int)user["currency"]["diamonds"]);
+            Assert.Equal(coins + 2000, (int)user["currency"]["coins"]);
+            Assert.Contains(user["inventory"], item => (string)item["id"] == "458");
+            Assert.Contains("sale.welcome", user["sales"]["previous"].Values<string>());
+            var payment = Assert.Single(user["payment"]["history"]);
+            Assert.Equal("sale.welcome.tier5", (string)payment["id"]);
+            Assert.Equal("sale.welcome", (string)payment["sale_id"]);
+        }
+
+        [Fact]
+        public void BuyingDiamondsInTheStoreFailsUnpaidAndAddsThemWhenPaid()
+        {
+            var data = LandOnTheIsland();
+            var diamonds = Amount(CurrencyType.Diamonds);
+            Click(Game.Find("IslandHud").transform.Find("DiamondsHud/AddButton").gameObject, 5f);
+            var card = Object.FindObjectsOfType<Alsanor.Adv5.Store.StoreCardView>().Single(c => c.gameObject.activeInHierarchy && c.TitleText.text == Text("popup.diamonds.diamonds.tier1.title"));
+
+            // The billing answers unpaid: the purchase fails and nothing changes.
+            Click(card.BuyButton.gameObject);
+            Assert.NotNull(Game.Find("PurchaseFailedPopupRoot"));
+            Assert.Equal(diamonds, Amount(CurrencyType.Diamonds));
+            Click(Game.Find("PurchaseFailedPopupRoot").transform.Find("Button").gameObject);
+            Assert.Null(Game.Find("PurchaseFailedPopupRoot"));
+
+            StandInBilling.DeliverNext("diamonds.tier1");
+            Click(card.BuyButton.gameObject, SaveSeconds);
+
+            Assert.Null(Game.Find("PurchaseFailedPopupRoot"));
+            Assert.Equal(diamonds + 20, Amount(CurrencyType.Diamonds));
+            var user = Game.SavedUser(data);
+            Assert.Equal(diamonds + 20, (int)user["currency"]["diamonds"]);
+            var payment = Assert.Single(user["payment"]["history"]);
+            Assert.Equal("diamonds.tier1", (string)payment["id"]);
+        }
+
+        [Fact]
+        public void OutOfEnergyARefillAndAnExtensionAreBoughtWithDiamonds()
+        {
+            var data = LandOnTheIsland(energy: 5);
+            var diamonds = Amount(CurrencyType.Diamonds);
+            var state = Get<EnergyStateService>().EnergyState;
+            Click(Game.Find("IslandHud").transform.Find("EnergyHud/AddButton").gameObject, 5f);
+
+            Click(Card("energy.tier6").BuyButton.gameObject, 10f);
+            Assert.Equal(diamonds - 9, Amount(CurrencyType.Diamonds));
+            Assert.Equal(5 + 2 * 50, state.CurrentEnergy);
+            Click(Card("energy.extension.tier1").BuyButton.gameObject, SaveSeconds);
+
+            Assert.Equal(diamonds - 9 - 20, Amount(CurrencyType.Diamonds));
+            Assert.Equal(60, state.MaxEnergy);
+            Assert.Equal(5 + 2 * 50 + 60, state.CurrentEnergy);
+            var user = Game.SavedUser(data);
+            Assert.Equal(diamonds - 29, (int)user["currency"]["diamonds"]);
+            Assert.Equal(60, (int)user["energy"]["max"]);
+            Assert.Equal(165, (int)user["energy"]["current"]);
+            Assert.Contains("energy.extension.tier1", user["energy"]["extensions"].Values<string>());
+        }
+
+        [Fact]
+        public void BuyingWithoutEnoughDiamondsOpensOutOfCurrencyToBuyTheMissingOnes()
+        {
+            LandOnTheIsland(energy: 5, diamonds: 3);
+            Click(Game.Find("IslandHud").transform.Find("EnergyHud/AddButton").gameObject, 5f);
+
+            Click(Card("energy.tier6").BuyButton.gameObject, 5f);
+
+            // It offers the diamond products from the smallest that covers the 6 missing diamonds; nothing was bought.
+            var popup = Game.Find("OutOfCurrencyPopupRoot").GetComponent<OutOfCurrencyPopupRoot>();
+            var cards = popup.Cards.Where(c => c.gameObject.activeInHierarchy).ToList();
+            Assert.Equal(new[] { Text("popup.diamonds.diamonds.tier1.title"), Text("popup.diamonds.diamonds.tier2.title") }, cards.Select(c => c.TitleText.text));
+            Assert.Equal(3, Amount(CurrencyType.Diamonds));
+            Assert.Equal(5, Get<EnergyStateService>().EnergyState.CurrentEnergy);
+
+            StandInBilling.DeliverNext("diamonds.tier1");
+            Click(cards[0].BuyButton.gameObject, 5f);
+
+            Assert.Null(Game.Find("OutOfCurrencyPopupRoot"));
+            Assert.Equal(3 + 20, Amount(CurrencyType.Diamonds));
+        }
+
+        // The returning player (with that much energy and diamonds) starts the game and declines the welcome offer.
+        private static string LandOnTheIsland(int? energy = null, int? diamonds = null)
+        {
+            var data = Game.ReturningPlayer();
+            Game.EditSavedUser(data, user =>
+            {
+                // Low energy refills one point every two minutes: the next point is still due.
+                if (energy.HasValue) user["energy"]["current"] = energy.Value;
+                if (energy.HasValue) user["energy"]["next"] = System.DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds();
+                if (diamonds.HasValue) user["currency"]["diamonds"] = diamonds.Value;
+            });
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 5f);
+            return data;
+        }
+
+        // The out-of-energy popup's card of that offer, by the title it shows.
+        private static OutOfEnergyCardView Card(string offer)
+        {
+            return Object.FindObjectsOfType<OutOfEnergyCardView>()
+                .Single(c => c.gameObject.activeInHierarchy && c.TitleText.text == Text("popup.energy." + offer + ".title"));
+        }
+
+        private static void Click(GameObject target, float seconds = 2f)
+        {
+            Pointer.Click(target);
+            Player.Run(seconds);
+        }
+
+        private static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
+        }
+
+        private static string Text(string key)
+        {
+            return Get<LocalisationService>().GetText(key);
+        }
+
+        private static int Amount(CurrencyType type)
+        {
+            return Get<CurrencyStateService>().GetUsersAmountOfType(type);
+        }
+    }
+}

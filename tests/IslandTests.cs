@@ -1,0 +1,189 @@
+// Island jobs on the returning player's island, acted out by clicks and taps as a person would: clearing an obstacle
+// (jobs.md #17), unlocking a locked region (#18), opening a star box (#20) and the scene-unlock popup when the island's
+// flowers reach a new scene (#23). Each test starts from the saved game with what its job needs (a locked region, an
+// obstacle, star boxes, a finished construction); checks the state the job changes and the game state saved.
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class IslandTests
+    {
+        // The game state is saved at most every 15 seconds.
+        private const float SaveSeconds = 20f;
+
+        [Fact]
+        public void ClearingAnObstaclePaysItsCostAndRemovesIt()
+        {
+            var data = LandOnTheIsland(user => AddIsoItem(user, "600", 44, 46));
+            var obstacle = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "600");
+            var cost = obstacle.Config.Cost;
+            var coins = Amount(CurrencyType.Coins);
+            var diamonds = Amount(CurrencyType.Diamonds);
+
+            TapOnTheIsland(obstacle.Origin);
+            var menu = Game.Find("IslandContextMenuRoot").GetComponentInChildren<ContextMenuClearView>();
+            Assert.Equal(cost.Amount.ToString(), menu.CoinsText.text);
+            // The clear button asks once more before it clears.
+            Click(menu.ClearButton.gameObject);
+            Assert.Contains(obstacle, Get<IsoItemStateService>().CurrentIsoItems);
+            Click(menu.ClearButton.gameObject, SaveSeconds);
+
+            Assert.Equal(CurrencyType.Coins, cost.CurrencyType);
+            Assert.Equal(coins - cost.Amount, Amount(CurrencyType.Coins));
+            // Each of its tiles hides a random reward of 0 to 2 diamonds (data/config/obstacle_rewards.json).
+            var reward = Amount(CurrencyType.Diamonds) - diamonds;
+            Assert.InRange(reward, 0, 2 * obstacle.Config.Size * obstacle.Config.Size);
+            Assert.DoesNotContain(obstacle, Get<IsoItemStateService>().CurrentIsoItems);
+            Assert.Null(Get<GridMap>().IsoItemAt(obstacle.Origin));
+            var user = Game.SavedUser(data);
+            Assert.DoesNotContain(user["iso_items"], item => (string)item["id"] == "600");
+            Assert.Equal(coins - cost.Amount, (int)user["currency"]["coins"]);
+            Assert.Equal(diamonds + reward, (int)user["currency"]["diamonds"]);
+        }
+
+        [Fact]
+        public void UnlockingARegionPaysItsCompassesInDiamondsAndOpensTheLand()
+        {
+            // The locked region east of the open land (data/config/regions.json: 3 stars, 1 compass, linked to the
+            // subregion at 72,79, one large and two small obstacles); the player has 4 stars and no compass.
+            var data = LandOnTheIsland(user =>
+            {
+                AddIsoItem(user, "300", 60, 40);
+                foreach (var scene in user["scenes"]) scene["str"] = 2;
+            });
+            var region = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "300");
+            var config = Get<RegionConfigService>().ConfigAt(region.Origin);
+            var price = Get<CurrencyStateService>().ConvertAmountToDiamondCostConfig(config.Cost);
+            var diamonds = Amount(CurrencyType.Diamonds);
+            Assert.Equal(CurrencyType.Compasses, config.Cost.CurrencyType);
+            Assert.Equal(0, Amount(CurrencyType.Compasses));
+
+            var tooltip = Game.Find("TooltipsContainer").GetComponentInChildren<RegionTooltipView>();
+            Click(tooltip.InstantUnlockButton.gameObject, 3f);
+            var popup = Game.Find("RegionUnlockPopupRoot").GetComponent<RegionUnlockPopupRoot>();
+            Assert.False(popup.UnlockButton.gameObject.activeInHierarchy);
+            Click(popup.InstantUnlockButton.gameObject, SaveSeconds);
+
+            Assert.Equal(CurrencyType.Diamonds, price.CurrencyType);
+            Assert.Equal(diamonds - price.Amount, Amount(CurrencyType.Diamonds));
+            var items = Get<IsoItemStateService>().CurrentIsoItems;
+            Assert.DoesNotContain(region, items);
+            Assert.DoesNotContain(items, item => item.Id == "301");
+            var obstacles = items.Where(item => item.Config.Category == IsoItemCategory.Obstacle).ToList();
+            Assert.Equal(config.Obstacles.LargeAmount, obstacles.Count(item => item.Config.Size == 2));
+            Assert.Equal(config.Obstacles.SmallAmount, obstacles.Count(item => item.Config.Size == 1));
+            Assert.All(obstacles, item => Assert.Same(item, Get<GridMap>().IsoItemAt(item.Origin)));
+            Assert.All(obstacles, item => Assert.InRange(item.Origin.X, 60, 71));
+            Assert.All(obstacles, item => Assert.InRange(item.Origin.Y, 40, 51));
+            var user = Game.SavedUser(data);
+            Assert.Equal(diamonds - price.Amount, (int)user["currency"]["diamonds"]);
+            Assert.DoesNotContain(user["iso_items"], item => (string)item["id"] == "300" || (string)item["id"] == "301");
+            Assert.Equal(obstacles.Count, user["iso_items"].Count(item => (string)item["id"] == "600" || (string)item["id"] == "601"));
+        }
+
+        [Fact]
+        public void OpeningAStarBoxConsumesItAndGivesTheRewardsOfItsCards()
+        {
+            var data = LandOnTheIsland(user => user["reward_boxes"] = JObject.Parse("{\"starboxes\": 2, \"masteryboxes\": 0}"));
+            var coins = Amount(CurrencyType.Coins);
+            var diamonds = Amount(CurrencyType.Diamonds);
+
+            Click(Game.Find("StarBoxButton").transform.Find("Button").gameObject, 5f);
+            Click(Game.Find("OpenStarboxButton"), 5f);
+            var cards = Object.FindObjectsOfType<StarBoxCardView>().Where(card => card.gameObject.activeInHierarchy).ToList();
+            Click(Game.Find("DoneButton"), 5f);
+            Click(Game.Find("StarboxPopupRoot").GetComponent<StarboxPopupRoot>().CloseButton.gameObject, SaveSeconds);
+
+            Assert.Equal(3, cards.Count);
+            int Won(string title) => cards.Where(card => card.Title.text == title).Sum(card => int.Parse(card.Subtitle.text));
+            Assert.Equal(1, Get<StarBoxStateService>().GetAmount(BoxType.StarBox));
+            Assert.Equal(coins + Won("Coins"), Amount(CurrencyType.Coins));
+            Assert.Equal(diamonds + Won("Diamonds"), Amount(CurrencyType.Diamonds));
+            Assert.Null(Game.Find("StarboxPopupRoot"));
+            var user = Game.SavedUser(data);
+            Assert.Equal(1, (int)user["reward_boxes"]["starboxes"]);
+            Assert.Equal(coins + Won("Coins"), (int)user["currency"]["coins"]);
+        }
+
+        [Fact]
+        public void FinishingAConstructionThatReachesANewSceneShowsTheSceneUnlockPopup()
+        {
+            // The island's building has finished its upgrade to level 2 (40 flowers, the 20 of level 1 so far): scene
+            // 002-01 opens at 40 flowers (data/config/scenes.json).
+            var data = LandOnTheIsland(user =>
+            {
+                var building = user["iso_items"].Single(item => (string)item["id"] == "1");
+                building["upgr_in_prg"] = true;
+                building["upgr_fin"] = 1000000000;
+            });
+            var building = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "1");
+            var flowers = Get<FlowerStateService>();
+            Assert.Equal(20, flowers.MaxFlowers);
+            Assert.Null(Game.Find("SceneUnlockPopupRoot"));
+
+            // The first tap collects the building's coins, the next finishes its construction.
+            TapOnTheIsland(building.Origin);
+            TapOnTheIsland(building.Origin, 10f);
+
+            Assert.Equal(2, building.Level);
+            Assert.Equal(40, flowers.MaxFlowers);
+            var scene = Get<SceneConfigService>().GetConfig("002-01");
+            var popup = Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>();
+            Assert.Equal(scene.GetGlobalSceneNumber().ToString(), popup.SceneNumber.text);
+            Click(popup.CancelButton.gameObject, SaveSeconds);
+            Assert.Null(Game.Find("SceneUnlockPopupRoot"));
+            Assert.Equal(40, (int)Game.SavedUser(data)["flowers"]["max_flowers"]);
+        }
+
+        // The returning player, their saved game changed as the test needs, starts the game and declines the welcome
+        // offer that greets them on the island.
+        private static string LandOnTheIsland(System.Action<JToken> edit)
+        {
+            var data = Game.ReturningPlayer();
+            Game.EditSavedUser(data, edit);
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
+            return data;
+        }
+
+        private static void AddIsoItem(JToken user, string id, int x, int y)
+        {
+            ((JArray)user["iso_items"]).Add(new JObject { ["id"] = id, ["level"] = 0, ["x"] = x, ["y"] = y });
+        }
+
+        // A tap on the island, in the middle of the given grid tile, where the iso camera shows it.
+        private static void TapOnTheIsland(IntVector tile, float seconds = 3f)
+        {
+            var camera = Game.Find("IslandIsometryRoot").GetComponent<IslandIsometryRoot>().IsoCamera;
+            var point = camera.WorldToScreenPoint(Grid.GridToWorldPosition(new Vector2(tile.X + 0.5f, tile.Y + 0.5f)));
+            Assert.True(Pointer.Click(Game.Find("TouchInteractionReceiver"), point));
+            Player.Run(seconds);
+        }
+
+        private static int Amount(CurrencyType type)
+        {
+            return Get<CurrencyStateService>().GetUsersAmountOfType(type);
+        }
+
+        private static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
+        }
+
+        private static void Click(GameObject target, float seconds = 2f)
+        {
+            Assert.True(Pointer.Click(target));
+            Player.Run(seconds);
+        }
+    }
+}

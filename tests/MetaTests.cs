@@ -1,0 +1,146 @@
+// Meta jobs on the returning player's island, acted out by clicks and taps as a person would: renovating the landmark
+// (jobs.md #19) with an extra shift from a rewarded video (#35), the energy discount video in the scene browser (#34) and
+// the seasonal set (#21); checks the landmark, energy and seasonal state and the game state saved to the player's bucket.
+using System;
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.SceneBrowser;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class MetaTests
+    {
+        // The game state is saved at most every 15 seconds.
+        private const float SaveSeconds = 20f;
+
+        // The lighthouse (iso item 50) one bar short of its next level: its second dot has one of its two bars.
+        [Fact]
+        public void RenovatingTheLandmarkWithAnExtraShiftFromAVideoTakesItToTheNextLevel()
+        {
+            var data = Game.ReturningPlayer();
+            Game.EditSavedUser(data, user => ((JArray)user["iso_items"]).Add(new JObject { ["id"] = "50", ["level"] = 1, ["x"] = 30, ["y"] = 56, ["bar"] = 4 }));
+            LandOnTheIsland(data);
+            var landmark = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "50");
+            var scheduler = Get<IScheduler>();
+
+            Click(Game.Find("TooltipsContainer").GetComponentInChildren<LandmarkTooltipView>().RenovationAvailableButton.gameObject);
+            var renovated = scheduler.UtcNow;
+            Click(Game.Find("LandmarkPopupRoot").transform.Find("RenovationButton").gameObject);
+
+            // A bar more, and the workers rest for the dots' cooldown; a video offers an extra shift.
+            Assert.Equal(5, landmark.LevelBarProgress);
+            Assert.InRange(landmark.LastCooldownFinished, renovated.AddSeconds(600), renovated.AddSeconds(601));
+            Assert.Equal(LandmarkState.VideoAdsAvailable, landmark.GetLandmarkState(scheduler.UtcNow));
+
+            // The MoPub stand-in's rewarded video plays to its end.
+            Click(Game.Find("LandmarkPopupRoot").transform.Find("WatchAdButton").gameObject, 5f);
+            Assert.Equal(LandmarkVideoAdState.Watched, landmark.VideoAdState);
+            Assert.Equal(LandmarkState.ExtraShift, landmark.GetLandmarkState(scheduler.UtcNow));
+
+            // The extra shift fills the level's last bar: the lighthouse goes up a level, Mr. Talbot tells of it, and a
+            // tap on the lighthouse finishes its construction.
+            Click(Game.Find("LandmarkPopupRoot").transform.Find("RenovationButton").gameObject, 10f);
+            Assert.True(landmark.IsUpgradeInProgress);
+            Assert.Equal(LandmarkVideoAdState.Claimed, landmark.VideoAdState);
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            Tap(landmark, SaveSeconds);
+
+            Assert.Equal(2, landmark.Level);
+            Assert.False(landmark.IsUpgradeInProgress);
+            Assert.Equal(0, landmark.LevelBarProgress);
+            var saved = Game.SavedUser(data)["iso_items"].Single(item => (string)item["id"] == "50");
+            Assert.Equal(2, (int)saved["level"]);
+            Assert.Equal(new DateTimeOffset(landmark.LastCooldownFinished).ToUnixTimeSeconds(), (long)saved["cd_fin"]);
+        }
+
+        // The scene browser offers cheaper scenes for a video: the MoPub stand-in's video plays to its end, and the
+        // scenes cost the discounted energy for the discount's time.
+        [Fact]
+        public void WatchingTheEnergyDiscountVideoMakesScenesCheaper()
+        {
+            var data = Game.ReturningPlayer();
+            LandOnTheIsland(data);
+            var energy = Get<EnergyStateService>();
+            var constants = Get<ConstantsConfigService>().EnergyConstantsConfig;
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject);
+            Assert.False(energy.AreScenesDiscounted());
+            var watched = Get<IScheduler>().UtcNow;
+
+            Click(Game.Find("SceneBrowserRoot").GetComponent<SceneBrowserRoot>().EnergyDiscountButton.gameObject);
+            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("WatchButton").gameObject, 5f);
+
+            Assert.Null(Game.Find("EnergyDiscountPopupRoot"));
+            Assert.True(energy.AreScenesDiscounted());
+            Assert.Equal(1, energy.EnergyState.DiscountAmount);
+            Assert.InRange(energy.EnergyState.SceneDiscount, watched.AddMinutes(constants.SceneEnergyDiscountDuration), watched.AddMinutes(constants.SceneEnergyDiscountDuration).AddSeconds(6));
+            var before = energy.EnergyState.CurrentEnergy;
+            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, SaveSeconds);
+
+            Assert.Equal(before - constants.DiscountedEnergyPerScene, energy.EnergyState.CurrentEnergy);
+            Assert.True(constants.DiscountedEnergyPerScene < constants.EnergyPerScene);
+            var saved = Game.SavedUser(data)["energy"];
+            Assert.Equal(energy.EnergyState.CurrentEnergy, (int)saved["current"]);
+            Assert.Equal(new DateTimeOffset(energy.EnergyState.SceneDiscount).ToUnixTimeSeconds(), (long)saved["scene_discount"]);
+        }
+
+        // The garden season collects its flower pot (iso item 800): one finished building on the island, its construction
+        // done, and a tap on it finishes it and adds its seasonal currency to the set.
+        [Fact]
+        public void FinishingASeasonalItemAddsItsCurrencyToTheSeasonalSet()
+        {
+            var data = Game.ReturningPlayer();
+            var finished = DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeSeconds();
+            Game.EditSavedUser(data, user => ((JArray)user["iso_items"]).Add(new JObject { ["id"] = "800", ["level"] = 0, ["x"] = 30, ["y"] = 56, ["upgr_in_prg"] = true, ["upgr_fin"] = finished }));
+            LandOnTheIsland(data);
+            var seasonal = Get<SeasonalStateService>();
+            Assert.True(seasonal.IsSeasonalActive);
+            Assert.Equal("garden", seasonal.SeasonalState.Config.Id);
+            Assert.Equal(0, seasonal.SeasonalState.CollectedCurrency);
+            var pot = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "800");
+
+            Tap(pot, SaveSeconds);
+
+            Assert.Equal(1, pot.Level);
+            Assert.Equal(1, seasonal.SeasonalState.CollectedCurrency);
+            Assert.Contains("800", seasonal.SeasonalState.CollectedIsoItems);
+            var saved = Game.SavedUser(data)["seasonal"];
+            Assert.Equal("garden", (string)saved["id"]);
+            Assert.Equal(1, (int)saved["collected_currency"]);
+        }
+
+        // The returning player starts the game and declines the welcome offer that greets them on the island.
+        private static void LandOnTheIsland(string data)
+        {
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
+        }
+
+        // A tap on the island where the item shows.
+        private static void Tap(IsoItemState item, float seconds = 2f)
+        {
+            var island = UnityEngine.Object.FindObjectOfType<IslandIsometryRoot>();
+            Assert.True(Pointer.Click(island.TouchInteractionReceiver.gameObject, Grid.CenteredScreenPosition(item.Origin, item.Config.Size, island.IsoCamera)));
+            Player.Run(seconds);
+        }
+
+        private static void Click(GameObject target, float seconds = 2f)
+        {
+            Assert.True(Pointer.Click(target));
+            Player.Run(seconds);
+        }
+
+        private static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
+        }
+    }
+}

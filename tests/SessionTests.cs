@@ -1,0 +1,206 @@
+// Session jobs on the returning player's data folder, acted out as a person would: a support command from the admin
+// tool applied at boot (jobs.md #5), the hard reload after a minute in the background (#7), connecting Facebook from
+// the login screen (#43) and the merge offered to a second user of the same Facebook user (#4), a friend's shrub
+// received on the island and cleared for its reward (#45).
+using System.IO;
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.FacebookConnect;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class SessionTests
+    {
+        private const string ReturningUser = "5e7a1d0c2b9f4e8a9c3d6b1f0a2e4c7d";
+
+        [Fact]
+        public void APendingAdminToolCommandIsAppliedOnceAtBoot()
+        {
+            var data = Game.ReturningPlayer();
+            var diamonds = (int)Game.SavedUser(data)["currency"]["diamonds"];
+            var commands = new JArray
+            {
+                new JObject
+                {
+                    ["name"] = "AddCurrency", ["uuid"] = "c-1", ["success"] = false, ["created_at"] = 1700000000,
+                    ["argument"] = new JObject { ["type"] = "Diamonds", ["amount"] = 25 }
+                }
+            };
+            File.WriteAllText(Path.Combine(data, "sbs", "kv", ReturningUser, "command.json"),
+                new JObject { ["Data"] = commands.ToString(Newtonsoft.Json.Formatting.None), ["Version"] = 1, ["FormatVersion"] = 1 }.ToString());
+
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+
+            Assert.Equal(diamonds + 25, Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Diamonds));
+            Assert.Equal(diamonds + 25, (int)Game.SavedUser(data)["currency"]["diamonds"]);
+            var done = JArray.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(data, "sbs", "kv", ReturningUser, "command.json")))["Data"]).Single();
+            Assert.True((bool)done["success"]);
+            Assert.True((long)done["completed_at"] > 1700000000);
+
+            // Applied once: the next start leaves the diamonds as they are.
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Assert.Equal(diamonds + 25, Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Diamonds));
+        }
+
+        [Fact]
+        public void AMinuteInTheBackgroundReloadsTheGameWithItsState()
+        {
+            Game.Boot(Game.ReturningPlayer());
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 5f);
+            var binder = StartBehaviour.Binder;
+            var coins = Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins);
+
+            // The player leaves the game for more than a minute and comes back: the game starts again on its saved state.
+            Player.SendApplicationPause(true);
+            Player.Step();
+            System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(61));
+            Player.SendApplicationPause(false);
+            Player.Run(10f);
+
+            Assert.NotSame(binder, StartBehaviour.Binder);
+            Assert.NotNull(Game.Find("LoginRoot"));
+            Assert.Null(Game.Find("IslandRoot"));
+            Game.Click("StartButton", 10f);
+            Assert.True(Get<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
+            Assert.Equal(coins, Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins));
+        }
+
+        [Fact]
+        public void ConnectingFacebookFromTheLoginScreenAssociatesTheUser()
+        {
+            var data = Game.ReturningPlayer();
+            WithFacebookUser(() =>
+            {
+                ConnectFacebook(data);
+
+                Assert.True(Get<IFacebookService>().IsLoggedIn());
+                Assert.True(Get<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
+                var facebookId = Get<IFacebookService>().FacebookId();
+                Assert.Equal(ReturningUser, Backend(data, "facebook")[facebookId]);
+                Assert.Equal(facebookId, (string)Game.SavedUser(data)["social"]["fb"]["fb_id"]);
+            });
+        }
+
+        [Fact]
+        public void ASecondUserOfTheSameFacebookUserIsOfferedTheMergeAndKeepsTheSavedGame()
+        {
+            var data = Game.ReturningPlayer();
+            WithFacebookUser(() =>
+            {
+                ConnectFacebook(data);
+                var coins = (int)Game.SavedUser(data)["currency"]["coins"];
+                // Another device: not logged in to Facebook, a new user of the game on the same backend.
+                Facebook.Unity.FB.LogOut();
+                File.Delete(Path.Combine(data, "sbs", "credentials.json"));
+                Game.Boot(data);
+                var newUser = Credentials(data);
+                Assert.NotEqual(ReturningUser, newUser);
+
+                Game.Click("ConnectButton", 10f);
+                var merge = Object.FindObjectOfType<GameStateMergePopupRoot>();
+                Assert.True(merge.gameObject.activeInHierarchy);
+                Click(merge.RemoteCard.ChooseButton.gameObject);
+                Click(merge.ConfirmationScreen.ConfirmButton.gameObject, 5f);
+                Game.Click("OkayButton", 15f);
+
+                Assert.Equal(ReturningUser, Credentials(data));
+                Assert.Equal(ReturningUser, Backend(data, "facebook")[Get<IFacebookService>().FacebookId()]);
+                Assert.Equal(coins, Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins));
+            });
+        }
+
+        [Fact]
+        public void AFriendsShrubIsPlacedOnLandingAndClearingItGivesItsReward()
+        {
+            var data = Game.ReturningPlayer();
+            var friend = SocialUserFactory.GetTutorialNpcSbsId();
+            var gift = new JObject
+            {
+                ["SenderUserId"] = friend, ["TimestampInMicroSeconds"] = 1,
+                ["Content"] = new JObject { ["name"] = "place_shrub", ["id"] = "700", ["x"] = 44, ["y"] = 56 }
+            };
+            Directory.CreateDirectory(Path.Combine(data, "messagequeue", ReturningUser));
+            File.WriteAllText(Path.Combine(data, "messagequeue", ReturningUser, "visit_friends.json"), new JArray { gift }.ToString());
+
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 20f);
+
+            var shrub = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "700");
+            Assert.Equal(friend, shrub.SenderId);
+            Assert.Same(shrub, Get<GridMap>().IsoItemAt(shrub.Origin));
+            Assert.Contains(Game.SavedUser(data)["iso_items"], item => (string)item["id"] == "700" && (string)item["senderId"] == friend);
+            var coins = Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins);
+
+            var camera = Object.FindObjectOfType<IslandIsometryRoot>().IsoCamera;
+            Assert.True(Pointer.Click(Game.Find("TouchInteractionReceiver"), Grid.CenteredScreenPosition(shrub.Origin, shrub.Config.Size, camera)));
+            Player.Run(2f);
+            Click(Game.Find("ClearView").transform.Find("ClearButton").gameObject, 20f);
+
+            var reward = shrub.Config.Shrub.RewardConfig;
+            Assert.Equal(CurrencyType.Coins, reward.GetCurrencyType());
+            Assert.DoesNotContain(Get<IsoItemStateService>().CurrentIsoItems, item => item.Id == "700");
+            Assert.Null(Get<GridMap>().IsoItemAt(shrub.Origin));
+            Assert.Equal(coins + reward.Amount, Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins));
+            var user = Game.SavedUser(data);
+            Assert.Equal(coins + reward.Amount, (int)user["currency"]["coins"]);
+            Assert.DoesNotContain(user["iso_items"], item => (string)item["id"] == "700");
+        }
+
+        // The returning player connects Facebook from the login screen and confirms the success; the game reloads.
+        private static void ConnectFacebook(string data)
+        {
+            Game.Boot(data);
+            Game.Click("ConnectButton", 5f);
+            Game.Click("OkayButton", 15f);
+        }
+
+        // The Facebook stand-in logs in that local user while the action runs; the login does not outlive the test.
+        private static void WithFacebookUser(System.Action action)
+        {
+            System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", "Ann Example");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Facebook.Unity.FB.LogOut();
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", null);
+            }
+        }
+
+        private static string Credentials(string data)
+        {
+            return (string)JObject.Parse(File.ReadAllText(Path.Combine(data, "sbs", "credentials.json")))["user_id"];
+        }
+
+        private static JObject Backend(string data, string table)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(data, "sbs", table + ".json")));
+        }
+
+        private static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
+        }
+
+        private static void Click(GameObject target, float seconds = 2f)
+        {
+            Assert.True(Pointer.Click(target));
+            Player.Run(seconds);
+        }
+    }
+}
