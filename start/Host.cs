@@ -212,6 +212,12 @@ namespace Adv5.Start
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
             });
+            // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each).
+            Player.RegisterScene(nameof(Alsanor.Adv5.Journal.JournalPopupRoot), scene =>
+            {
+                var clues = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>().JournalClues;
+                clues.Clues = Blanks<Alsanor.Adv5.Journal.JournalClueView>(clues.transform, "Clue", 5 * SceneConstants.StarThresholdsForClues.Length).ToList();
+            });
             // The update popup's button texts sit on their buttons.
             Player.RegisterScene(nameof(Alsanor.Adv5.ForceUpdate.UpdatePopupRoot), scene =>
             {

@@ -1,10 +1,12 @@
 // A new player boots, starts on the login screen and lands in the funnel tutorial: its captions show and a tap on
 // the screen moves them on. Played on as a person would, the funnel goes through the hidden-object scene 001-01 to the
-// island, where the player buys, places and finishes the garden chairs.
+// island, where the player buys, places and finishes the garden chairs, whose flowers open scene 001-02; the Play button
+// then leads to the scene browser and the funnel ends.
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Island;
+using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Tutorial;
 using TMPro;
@@ -38,9 +40,8 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(1, scenes.GetLoadedController<FunnelCaptionsController>().CurrentCaptionIndex);
         }
 
-        // The funnel goes on to the scene-unlock popup, which shows when the chairs' flowers unlock the next scene: with the
-        // shipped flowers (the estate's 20 unlock scenes 001-02 to 001-06 from the start) none is left to unlock, so the
-        // funnel waits there.
+        // The chairs' flowers (5, the estate's 20 so far) reach scene 001-02 (25 flowers): the funnel shows its unlock
+        // popup, points at the Play button once it is closed, opens the scene browser and ends at the tutorial season.
         [Fact]
         public void PlayingTheFunnelPlacesAndFinishesTheGardenChairs()
         {
@@ -81,12 +82,41 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data);
             Assert.Equal(FunnelConstants.FinishChairsOnIslandStep, (string)saved["tutorial"]["step"]);
             Assert.Contains(saved["iso_items"], item => (string)item["id"] == FunnelConstants.GardenChairsId && (int)item["x"] == chairs.Origin.X && (int)item["y"] == chairs.Origin.Y);
+
+            // The unlock popup of scene 001-02; a touch beside it (the first of the two places offered, before its
+            // Investigate button) closes it, then a touch on the Play button opens the scene browser.
+            var sceneStates = StartBehaviour.Binder.GetInstance<SceneStateService>();
+            Assert.Equal(25, StartBehaviour.Binder.GetInstance<FlowerStateService>().MaxFlowers);
+            Assert.True(sceneStates.CanBeUnlocked(SecondSceneId));
+            var popup = Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>();
+            Assert.Equal(StartBehaviour.Binder.GetInstance<SceneConfigService>().GetConfig(SecondSceneId).GetGlobalSceneNumber().ToString(), popup.SceneNumber.text);
+            Touch(10f, 0, 2);
+            Assert.Null(Game.Find("SceneUnlockPopupRoot"));
+            Touch(10f);
+
+            Assert.Equal(FunnelConstants.UnlockSeasonStep, tutorial.GetCurrentStep());
+            Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().HasRootLoaded(typeof(SceneBrowserRoot)));
+            saved = Game.SavedUser(data);
+            Assert.Equal(FunnelConstants.UnlockSeasonStep, (string)saved["tutorial"]["step"]);
+            Assert.Equal(25, (int)saved["flowers"]["max_flowers"]);
+            // Level 1 is the default the save leaves out; the construction is over.
+            Assert.Contains(saved["iso_items"], item => (string)item["id"] == FunnelConstants.GardenChairsId && (int)(item["level"] ?? 1) == 1 && !(bool)(item["upgr_in_prg"] ?? false));
         }
+
+        private const string SecondSceneId = "001-02";
 
         // The funnel lays a button over what the player is to touch.
         private static void Touch(float seconds)
         {
             Click(Game.Find("TouchOverlay").GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.gameObject.activeInHierarchy).gameObject, seconds);
+        }
+
+        // Where the funnel offers several, the one laid in the given place of its list.
+        private static void Touch(float seconds, int index, int count)
+        {
+            var buttons = Game.Find("TouchOverlay").GetComponentsInChildren<UnityEngine.UI.Button>().Where(b => b.gameObject.activeInHierarchy).ToArray();
+            Assert.Equal(count, buttons.Length);
+            Click(buttons[index].gameObject, seconds);
         }
 
         // The items whose names the scene lists to find now, and a tap on the scene where one shows.

@@ -25,6 +25,8 @@ namespace Alsanor.Adv5.Tests
             var before = energy.EnergyState.CurrentEnergy;
 
             Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+            // June's story line before the scene whose clue is still to find: a tap goes on.
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
 
             Assert.Equal(before - energy.GetEnergyPerScene(), energy.EnergyState.CurrentEnergy);
             Assert.Equal(before - energy.GetEnergyPerScene(), (int)Game.SavedUser(data)["energy"]["current"]);
@@ -71,8 +73,9 @@ namespace Alsanor.Adv5.Tests
                 Tap(listed[0]);
             }
             Player.Run(10f);
-            // "Clue found": a tap goes on to the highscore, whose Island button leads home.
+            // "Clue found": a tap goes on to June's story line after the scene, a tap to the highscore, whose Island button leads home.
             Click(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("SceneHighscoreRoot").transform.Find("IslandButton").gameObject, 20f);
 
             Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
@@ -88,7 +91,7 @@ namespace Alsanor.Adv5.Tests
         }
 
         // The returning player's island with the scene browser open.
-        private static string OpenSceneBrowser()
+        internal static string OpenSceneBrowser()
         {
             var data = Game.ReturningPlayer();
             Game.EditSavedUser(data, user =>
@@ -106,24 +109,25 @@ namespace Alsanor.Adv5.Tests
             return data;
         }
 
-        // Scene 001-02 started from its card and past "tap to start".
-        private static string StartScene()
+        // Scene 001-02 started from its card, past June's story line and "tap to start".
+        internal static string StartScene()
         {
             var data = OpenSceneBrowser();
             Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             return data;
         }
 
         // The items whose names the scene lists to find now.
-        private static SceneItem[] ListedItems()
+        internal static SceneItem[] ListedItems()
         {
             return StartBehaviour.Binder.GetInstance<HiddenObjectUIController>().GetItmeNameViewControllers()
                 .Where(name => !name.IsEmpty && name.Item.IsActiveItem()).Select(name => name.Item).ToArray();
         }
 
         // A tap on the scene where the item shows.
-        private static void Tap(SceneItem item)
+        internal static void Tap(SceneItem item)
         {
             TapAt(ScreenPoint(item.transform.position));
         }
@@ -138,7 +142,7 @@ namespace Alsanor.Adv5.Tests
             return Game.Find("HiddenObjectSceneRoot").GetComponent<HiddenObjectSceneRoot>().Camera.WorldToScreenPoint(position);
         }
 
-        private static void Click(GameObject target, float seconds = 2f, Vector2? at = null)
+        internal static void Click(GameObject target, float seconds = 2f, Vector2? at = null)
         {
             Assert.True(at.HasValue ? Pointer.Click(target, at.Value) : Pointer.Click(target));
             Player.Run(seconds);

@@ -116,8 +116,8 @@ namespace Alsanor.Adv5.Tests
         [Fact]
         public void FinishingAConstructionThatReachesANewSceneShowsTheSceneUnlockPopup()
         {
-            // The island's building has finished its upgrade to level 2 (40 flowers, the 20 of level 1 so far): scene
-            // 002-01 opens at 40 flowers (data/config/scenes.json).
+            // The island's building has finished its upgrade to level 2 (40 flowers, the 20 of level 1 so far; the garden
+            // chairs give 5 more): scene 002-01 opens at 40 flowers (data/config/scenes.json).
             var data = LandOnTheIsland(user =>
             {
                 var building = user["iso_items"].Single(item => (string)item["id"] == "1");
@@ -126,7 +126,7 @@ namespace Alsanor.Adv5.Tests
             });
             var building = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "1");
             var flowers = Get<FlowerStateService>();
-            Assert.Equal(20, flowers.MaxFlowers);
+            Assert.Equal(25, flowers.MaxFlowers);
             Assert.Null(Game.Find("SceneUnlockPopupRoot"));
 
             // The first tap collects the building's coins, the next finishes its construction.
@@ -134,13 +134,13 @@ namespace Alsanor.Adv5.Tests
             TapOnTheIsland(building.Origin, 10f);
 
             Assert.Equal(2, building.Level);
-            Assert.Equal(40, flowers.MaxFlowers);
+            Assert.Equal(45, flowers.MaxFlowers);
             var scene = Get<SceneConfigService>().GetConfig("002-01");
             var popup = Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>();
             Assert.Equal(scene.GetGlobalSceneNumber().ToString(), popup.SceneNumber.text);
             Click(popup.CancelButton.gameObject, SaveSeconds);
             Assert.Null(Game.Find("SceneUnlockPopupRoot"));
-            Assert.Equal(40, (int)Game.SavedUser(data)["flowers"]["max_flowers"]);
+            Assert.Equal(45, (int)Game.SavedUser(data)["flowers"]["max_flowers"]);
         }
 
         // The returning player, their saved game changed as the test needs, starts the game and declines the welcome

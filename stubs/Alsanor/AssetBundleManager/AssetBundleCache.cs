@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Alsanor.Services.AssetBundleManager
 {
@@ -21,27 +22,29 @@ namespace Alsanor.Services.AssetBundleManager
 
     public class AssetBundleCache
     {
-        private static readonly AssetBundleCache Instance = new AssetBundleCache();
+        // One cache per data folder: each device (a test's own folder) has its own loaded and downloaded bundles.
+        private static readonly Dictionary<string, AssetBundleCache> Instances = new Dictionary<string, AssetBundleCache>();
 
         private readonly Dictionary<string, (AssetBundle Bundle, string Url)> loaded = new Dictionary<string, (AssetBundle, string)>();
         private readonly HashSet<string> downloaded = new HashSet<string>();
 
         public static AssetBundleCache GetInstance()
         {
-            return Instance;
+            if (!Instances.TryGetValue(Folders.Persistent, out var instance)) Instances[Folders.Persistent] = instance = new AssetBundleCache();
+            return instance;
         }
 
         public static bool HasBundles()
         {
-            return Instance.loaded.Count > 0;
+            return GetInstance().loaded.Count > 0;
         }
 
         // Unloads every loaded bundle; the assets already taken from them stay.
         public static void Clear()
         {
-            foreach (var name in Instance.loaded.Keys.ToList())
+            foreach (var name in GetInstance().loaded.Keys.ToList())
             {
-                Instance.Unload(name, false);
+                GetInstance().Unload(name, false);
             }
         }
 

@@ -175,6 +175,7 @@ namespace Alsanor.Services.AssetBundleManager
             {
                 monitor?.Report(key, 0f);
                 yield return null;
+                if (Network.Offline) throw new WwwErrorException(0, "Cannot connect to destination host", url);
             }
 
             // Another load of the same bundle may have finished meanwhile.

@@ -1,6 +1,6 @@
 // Stand-in for the Helpshift SDK (Helpshift.HelpshiftSdk, Helpshift.Campaigns.HelpshiftCampaigns): keeps what the
-// game tells it (language, user, metadata, properties); the FAQ and conversation screens are not shown, only logged,
-// and there are never unread messages.
+// game tells it (language, user, metadata, properties) and which screens were asked for (FAQs, one FAQ, a
+// conversation), which are not shown, only logged; there are never unread messages.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,6 +16,7 @@ namespace Helpshift
         public string Language { get; private set; }
         public string UserIdentifier { get; private set; }
         public Dictionary<string, object> MetaData { get; private set; } = new Dictionary<string, object>();
+        public List<string> Shown { get; } = new List<string>();
 
         public static HelpshiftSdk getInstance()
         {
@@ -54,16 +55,19 @@ namespace Helpshift
 
         public void showFAQs()
         {
+            Shown.Add("faqs");
             Debug.Log("Helpshift (stand-in): FAQs would be shown");
         }
 
         public void showSingleFAQ(string faqId)
         {
+            Shown.Add("faq " + faqId);
             Debug.Log("Helpshift (stand-in): FAQ " + faqId + " would be shown");
         }
 
         public void showConversation()
         {
+            Shown.Add("conversation");
             Debug.Log("Helpshift (stand-in): a conversation would be shown");
         }
 

@@ -14,6 +14,9 @@ namespace UnityEngine.StandIn
 
     public static class Network
     {
+        // The device has no connection (a test's switch, as flight mode would be): no request reaches anything.
+        public static bool Offline;
+
         // A handler answers the requests it knows, and returns null for the others.
         private static readonly List<Func<string, string, byte[], NetworkResponse>> Handlers =
             new List<Func<string, string, byte[], NetworkResponse>>();
@@ -27,7 +30,7 @@ namespace UnityEngine.StandIn
         public static NetworkResponse Send(string url, string method, byte[] body)
         {
             // A malformed address (e.g. empty) reaches no host.
-            if (!Uri.TryCreate(url, UriKind.Absolute, out _)) return null;
+            if (Offline || !Uri.TryCreate(url, UriKind.Absolute, out _)) return null;
             foreach (var handler in Handlers)
             {
                 var response = handler(url, method, body);

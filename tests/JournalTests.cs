@@ -1,0 +1,127 @@
+// The story of chapter 001 on the returning player's island: the journal opened from the scene browser's journal card
+// shows the clues found per scene and replays a clue's dialogue (jobs.md #42); June's story line before scene 001-02,
+// whose clue is still to find (#40); and the friends' highscores on the highscore screen after the scene (#46): the
+// tutorial friend Jack (an account the backend holds, with his chapter bucket, in data/sbs/kv) ranks with the player.
+using System.IO;
+using System.Linq;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Dialogues;
+using Alsanor.Adv5.HiddenObject;
+using Alsanor.Adv5.Journal;
+using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Alsanor.Adv5.Tests
+{
+    public class JournalTests
+    {
+        private const string SceneId = "001-02";
+        // June's lines of scene 001-02's clue (data/Assets/Content/locales/en/chapter-001/jj-chapter-001-dialogues.json).
+        private const string Before = "The library. If Grandma hid anything, it would be between the books.";
+        private const string After = "A pressed flower in the library... someone wanted it to be found.";
+
+        [Fact]
+        public void TheJournalShowsTheCluesFoundPerSceneAndReplaysAClue()
+        {
+            var data = Game.ReturningPlayer();
+            // Scene 001-02 played for its clue (the save's fields before the game's scene-state migration).
+            Game.EditSavedUser(data, user =>
+            {
+                var scene = user["scenes"].Single(s => (string)s["id"] == SceneId);
+                scene["str"] = 2;
+                scene["clu"] = 1;
+            });
+            LandAndOpenTheSceneBrowser(data);
+
+            HiddenObjectTests.Click(Game.Find("JournalCard").transform.Find("Button").gameObject, 10f);
+
+            var clues = Game.Find("JournalPopupRoot").GetComponent<JournalPopupRoot>().JournalClues.Clues;
+            // A place per clue of the chapter's five hidden-object scenes, one each: 001-01's not found, 001-02's found.
+            Assert.Equal(5, clues.Count(clue => clue.Container.activeInHierarchy));
+            Assert.True(clues[0].Unknown.gameObject.activeSelf);
+            Assert.False(clues[0].Image.gameObject.activeSelf);
+            Assert.True(clues[1].Image.gameObject.activeSelf);
+            Assert.False(clues[1].Unknown.gameObject.activeSelf);
+
+            // The found clue replays its story: June's line before, the clue found, her line after, back to the journal.
+            HiddenObjectTests.Click(clues[1].ClueButton.gameObject, 10f);
+            Assert.Equal(Before, SpeechBubble());
+            Tap(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject);
+            Tap(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject);
+            Assert.Equal(After, SpeechBubble());
+            Tap(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject);
+            Assert.Null(Game.Find("DialogueUIRoot"));
+            Assert.NotNull(Game.Find("JournalPopupRoot"));
+            Assert.Equal(1, StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(SceneId).Clues);
+        }
+
+        [Fact]
+        public void JuneTellsTheStoryBeforeTheSceneWhoseClueIsToFind()
+        {
+            HiddenObjectTests.OpenSceneBrowser();
+
+            HiddenObjectTests.Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
+
+            Assert.Equal(Before, SpeechBubble());
+            Assert.Equal("June", Game.Find("DialogueUIRoot").transform.Find("Tabs0/Text").GetComponent<TextMeshProUGUI>().text);
+            Assert.Null(Game.Find("Scene_Root"));
+            Tap(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject);
+            Assert.Null(Game.Find("DialogueUIRoot"));
+            Assert.NotNull(Game.Find("Scene_Root"));
+            Assert.NotNull(Game.Find("HiddenObjectTapToStartRoot"));
+            Assert.True(StartBehaviour.Binder.GetInstance<DialogueSession>().HasFinishedDialogue());
+        }
+
+        [Fact]
+        public void TheHighscoreRanksThePlayerAmongFriends()
+        {
+            var data = HiddenObjectTests.StartScene();
+            var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
+            var jack = session.HighScoreList.Single();
+            Assert.Equal(SocialUserFactory.GetTutorialNpcSbsId(), jack.GetSbsUserId());
+
+            while (!session.FinishedScene) HiddenObjectTests.Tap(HiddenObjectTests.ListedItems()[0]);
+            Player.Run(10f);
+            Tap(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject);
+            Tap(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject);
+            // The star won: its box is claimed, then the leaderboard shows.
+            Tap(Game.Find("RewardBoxPopupRoot").transform.Find("ClaimButton").gameObject);
+            Player.Run(20f);
+
+            var highscore = StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(SceneId).Highscore;
+            Assert.InRange(highscore, 1, jack.GetHighScore("001", 2) - 1);
+            var cards = Game.Find("SceneHighscoreRoot").GetComponentsInChildren<LeaderboardCardView>()
+                .Where(card => card.gameObject.activeInHierarchy).Select(card => (card.Rank.text, card.Name.text, card.HighScore.text)).ToArray();
+            Assert.Equal(new[] { ("1", "Jack", jack.GetHighScore("001", 2).ToString()), ("2", cards[1].Item2, highscore.ToString()) }, cards);
+            // The player's score is saved in the player's own chapter bucket, the one friends read.
+            var bucket = Directory.GetFiles(Path.Combine(data, "sbs", "kv"), "z_chapter_001.json", SearchOption.AllDirectories).Single();
+            var state = JObject.Parse((string)JObject.Parse(File.ReadAllText(bucket))["Data"]);
+            Assert.Equal(highscore, (long)state["hs"][1]);
+        }
+
+        private static void LandAndOpenTheSceneBrowser(string data)
+        {
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Tap(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Tap(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+            Tap(Game.Find("PlayButton").transform.Find("Button").gameObject);
+            Tap(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject);
+        }
+
+        private static void Tap(GameObject target)
+        {
+            HiddenObjectTests.Click(target, 10f);
+        }
+
+        private static string SpeechBubble()
+        {
+            return Game.Find("DialogueUIRoot").transform.Find("SpeechBubbleText").GetComponent<TextMeshProUGUI>().text;
+        }
+    }
+}
