@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -62,20 +63,9 @@ namespace Alsanor.Adv5.Tests
             return camera.WorldToScreenPoint(Game.Find(name).transform.position);
         }
 
-        private static void Click(GameObject target, float seconds = 2f, Vector2? at = null)
-        {
-            Assert.True(at.HasValue ? Pointer.Click(target, at.Value) : Pointer.Click(target));
-            Player.Run(seconds);
-        }
-
         private static string Bucket(string data)
         {
             return Directory.GetFiles(Path.Combine(data, "sbs", "kv"), "game_state.json", SearchOption.AllDirectories).Single();
-        }
-
-        private static JToken SavedUser(string data)
-        {
-            return JObject.Parse((string)JObject.Parse(File.ReadAllText(Bucket(data)))["Data"])["user"];
         }
 
         private static void EditSavedUser(string data, System.Action<JToken> edit)

@@ -12,6 +12,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -122,19 +123,13 @@ namespace Alsanor.Adv5.Tests
         // The returning player (with that much energy and diamonds) starts the game and declines the welcome offer.
         private static string LandOnTheIsland(int? energy = null, int? diamonds = null)
         {
-            var data = Game.ReturningPlayer();
-            Game.EditSavedUser(data, user =>
+            return Game.LandOnTheIsland(user =>
             {
                 // Low energy refills one point every two minutes: the next point is still due.
                 if (energy.HasValue) user["energy"]["current"] = energy.Value;
                 if (energy.HasValue) user["energy"]["next"] = System.DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds();
                 if (diamonds.HasValue) user["currency"]["diamonds"] = diamonds.Value;
             });
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 5f);
-            return data;
         }
 
         // The out-of-energy popup's card of that offer, by the title it shows.
@@ -144,25 +139,9 @@ namespace Alsanor.Adv5.Tests
                 .Single(c => c.gameObject.activeInHierarchy && c.TitleText.text == Text("popup.energy." + offer + ".title"));
         }
 
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Pointer.Click(target);
-            Player.Run(seconds);
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
         private static string Text(string key)
         {
             return Get<LocalisationService>().GetText(key);
-        }
-
-        private static int Amount(CurrencyType type)
-        {
-            return Get<CurrencyStateService>().GetUsersAmountOfType(type);
         }
     }
 }

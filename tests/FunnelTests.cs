@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -130,12 +131,6 @@ namespace Alsanor.Adv5.Tests
         {
             var point = Game.Find("HiddenObjectSceneRoot").GetComponent<HiddenObjectSceneRoot>().Camera.WorldToScreenPoint(item.transform.position);
             Click(Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject, 3f, point);
-        }
-
-        private static void Click(GameObject target, float seconds, Vector2? at = null)
-        {
-            Assert.True(at.HasValue ? Pointer.Click(target, at.Value) : Pointer.Click(target));
-            Player.Run(seconds);
         }
 
         private static string Caption()

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Adv5.Start;
+using Alsanor.Adv5.Services;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -77,6 +78,42 @@ namespace Alsanor.Adv5.Tests
             return UnityEngine.Object.FindObjectsOfType<Transform>()
                 .Select(t => t.gameObject)
                 .FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+        }
+
+        // A returning player, with that change to the saved game, lands on the island and closes the welcome sale.
+        public static string LandOnTheIsland(Action<JToken> edit = null)
+        {
+            var data = ReturningPlayer();
+            if (edit != null) EditSavedUser(data, edit);
+            return Land(data);
+        }
+
+        // Boots on the data folder, goes past the login screen and closes the welcome sale on the island.
+        public static string Land(string dataFolder)
+        {
+            Boot(dataFolder);
+            Click("StartButton", 10f);
+            Click(Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Find("NagView").transform.Find("CloseButton").gameObject, 10f);
+            return dataFolder;
+        }
+
+        // A service of the running game, to read the state a job changed.
+        public static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
+        }
+
+        public static int Amount(CurrencyType type)
+        {
+            return Get<CurrencyStateService>().GetUsersAmountOfType(type);
+        }
+
+        // Clicks the object (at that screen point, when given) as a person would; something must take the click.
+        public static void Click(GameObject target, float seconds = 2f, Vector2? at = null)
+        {
+            Xunit.Assert.True(at.HasValue ? Pointer.Click(target, at.Value) : Pointer.Click(target));
+            Player.Run(seconds);
         }
 
         // Clicks the active object of that name and lets the game react.

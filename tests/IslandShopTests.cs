@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -64,32 +65,9 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(coins + generated, (int)SavedUser(data)["currency"]["coins"]);
         }
 
-        // The returning player starts the game and declines the welcome offer that greets them on the island.
-        private static string LandOnTheIsland()
-        {
-            var data = Game.Boot(Game.ReturningPlayer());
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
-            Assert.Null(Game.Find("SalePopupRoot"));
-            return data;
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Pointer.Click(target);
-            Player.Run(seconds);
-        }
-
         private static int Coins()
         {
             return StartBehaviour.Binder.GetInstance<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins);
-        }
-
-        private static JToken SavedUser(string data)
-        {
-            var bucket = Directory.GetFiles(Path.Combine(data, "sbs", "kv"), "game_state.json", SearchOption.AllDirectories).Single();
-            return JObject.Parse((string)JObject.Parse(File.ReadAllText(bucket))["Data"])["user"];
         }
     }
 }

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -143,19 +144,6 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(45, (int)Game.SavedUser(data)["flowers"]["max_flowers"]);
         }
 
-        // The returning player, their saved game changed as the test needs, starts the game and declines the welcome
-        // offer that greets them on the island.
-        private static string LandOnTheIsland(System.Action<JToken> edit)
-        {
-            var data = Game.ReturningPlayer();
-            Game.EditSavedUser(data, edit);
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
-            return data;
-        }
-
         private static void AddIsoItem(JToken user, string id, int x, int y)
         {
             ((JArray)user["iso_items"]).Add(new JObject { ["id"] = id, ["level"] = 0, ["x"] = x, ["y"] = y });
@@ -167,22 +155,6 @@ namespace Alsanor.Adv5.Tests
             var camera = Game.Find("IslandIsometryRoot").GetComponent<IslandIsometryRoot>().IsoCamera;
             var point = camera.WorldToScreenPoint(Grid.GridToWorldPosition(new Vector2(tile.X + 0.5f, tile.Y + 0.5f)));
             Assert.True(Pointer.Click(Game.Find("TouchInteractionReceiver"), point));
-            Player.Run(seconds);
-        }
-
-        private static int Amount(CurrencyType type)
-        {
-            return Get<CurrencyStateService>().GetUsersAmountOfType(type);
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
             Player.Run(seconds);
         }
     }

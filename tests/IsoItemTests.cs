@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -119,17 +120,11 @@ namespace Alsanor.Adv5.Tests
         // declines the welcome offer that greets them on the island.
         private static string LandOnTheIsland(string item)
         {
-            var data = Game.ReturningPlayer();
-            Game.EditSavedUser(data, user =>
+            return Game.LandOnTheIsland(user =>
             {
                 ((JArray)user["iso_items"]).Add(new JObject { ["id"] = item, ["level"] = 1, ["x"] = 44, ["y"] = 56 });
                 user["materials"] = new JObject { ["wood"] = 5, ["stone"] = 2 };
             });
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
-            return data;
         }
 
         // A tap on a building whose coins are ready collects them; the next one selects it and shows its menu.
@@ -161,22 +156,6 @@ namespace Alsanor.Adv5.Tests
         private static IsoItemState Item(string id)
         {
             return Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == id);
-        }
-
-        private static int Amount(CurrencyType type)
-        {
-            return Get<CurrencyStateService>().GetUsersAmountOfType(type);
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
         }
     }
 }

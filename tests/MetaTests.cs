@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -130,17 +131,6 @@ namespace Alsanor.Adv5.Tests
             var island = UnityEngine.Object.FindObjectOfType<IslandIsometryRoot>();
             Assert.True(Pointer.Click(island.TouchInteractionReceiver.gameObject, Grid.CenteredScreenPosition(item.Origin, item.Config.Size, island.IsoCamera)));
             Player.Run(seconds);
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
         }
     }
 }

@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -31,7 +32,7 @@ namespace Alsanor.Adv5.Tests
                 user["energy"]["current"] = 3;
                 user["energy"]["next"] = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds();
             });
-            LandOnTheIsland(data);
+            Land(data);
 
             Click(Game.Find("TooltipsContainer").GetComponentInChildren<AlsanorNetworkTooltipView>().Button.gameObject);
             Click(Game.Find("AlsanorNetworkPopupRoot").transform.Find("PlayButton").gameObject);
@@ -46,7 +47,7 @@ namespace Alsanor.Adv5.Tests
         [Fact]
         public void TheHelpButtonInTheSettingsShowsTheFaqWithThePlayersTags()
         {
-            LandOnTheIsland(Game.ReturningPlayer());
+            Land(Game.ReturningPlayer());
             OpenSettings();
             var helpshift = HelpshiftSdk.getInstance();
             var shown = helpshift.Shown.Count;
@@ -63,7 +64,7 @@ namespace Alsanor.Adv5.Tests
         [Fact]
         public void SigningInToPlayGamesWithoutPlayGamesLeavesThePlayerDisconnected()
         {
-            var data = LandOnTheIsland(Game.ReturningPlayer());
+            var data = Land(Game.ReturningPlayer());
             OpenSettings();
             Game.Click("Tabs1");
             var login = Get<LocalisationService>().GetText("popup.social.login");
@@ -115,7 +116,7 @@ namespace Alsanor.Adv5.Tests
         // The returning player's island, from where scene 001-02 is played without a connection: the connection popup.
         private static ConnectionPopupRoot PlaySceneOffline()
         {
-            LandOnTheIsland(Game.ReturningPlayer());
+            Land(Game.ReturningPlayer());
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject);
             Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject);
             Network.Offline = true;
@@ -123,30 +124,10 @@ namespace Alsanor.Adv5.Tests
             return Game.Find("ConnectionPopupRoot").GetComponent<ConnectionPopupRoot>();
         }
 
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
         // The player starts the game and declines the welcome offer that greets them on the island.
-        private static string LandOnTheIsland(string data)
-        {
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 5f);
-            return data;
-        }
-
         private static void OpenSettings()
         {
             Click(Game.Find("SettingsButton").transform.Find("Button").gameObject);
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
         }
     }
 }

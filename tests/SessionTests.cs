@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -190,17 +191,6 @@ namespace Alsanor.Adv5.Tests
         private static JObject Backend(string data, string table)
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(data, "sbs", table + ".json")));
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
         }
     }
 }

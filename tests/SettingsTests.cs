@@ -16,6 +16,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -156,21 +157,6 @@ namespace Alsanor.Adv5.Tests
             }
         }
 
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
-        // The returning player starts the game and declines the welcome offer that greets them on the island.
-        private static string LandOnTheIsland()
-        {
-            var data = Game.Boot(Game.ReturningPlayer());
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 5f);
-            return data;
-        }
-
         // The screen point at the left end of a slider, where a tap sets its lowest value.
         private static Vector2 LeftEnd(Slider slider)
         {
@@ -183,12 +169,6 @@ namespace Alsanor.Adv5.Tests
         private static void OpenSettings()
         {
             Click(Game.Find("SettingsButton").transform.Find("Button").gameObject);
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
         }
     }
 }

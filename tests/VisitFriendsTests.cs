@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -119,22 +120,6 @@ namespace Alsanor.Adv5.Tests
         private static string OwnUserId(string data)
         {
             return Path.GetFileName(Path.GetDirectoryName(Bucket(data)));
-        }
-
-        private static JToken SavedUser(string data)
-        {
-            return JObject.Parse((string)JObject.Parse(File.ReadAllText(Bucket(data)))["Data"])["user"];
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
         }
     }
 }
