@@ -51,6 +51,10 @@ namespace Adv5.Start
                 prefabs.VideoPlayerPrefab.targetCamera = prefabs.VideoPlayerPrefab.gameObject.AddComponent<Camera>();
                 // The life cycle prefab outlives scene loads (InitLifeCycleServiceCommand finds it again on a reload).
                 prefabs.LifeCyclePrefab.gameObject.AddComponent<DontDestroyOnLoad>();
+                // So does the UI camera (InitUICameraCommand finds it by name again on a reload), which stands back from
+                // the canvases it looks at (the puzzle's pieces are found by a ray from it).
+                prefabs.UICamera.gameObject.AddComponent<DontDestroyOnLoad>();
+                prefabs.UICamera.transform.position = new Vector3(0f, 0f, -100f);
                 start.AddComponent<StartBehaviour>().StartPrefabs = prefabs;
                 start.SetActive(true);
             });
@@ -284,7 +288,54 @@ namespace Adv5.Start
                 root.UpgradeConstructionPrefabs = Prefabs(root.UpgradeConstructionPrefabs, "UpgradeConstruction", 4);
                 root.LandmarkConstructionPrefabs = Prefabs(root.LandmarkConstructionPrefabs, "LandmarkConstruction", 1);
             });
+            // The photobook puzzle's scene file: its Canvas field is the scene's canvas; a template library with a plain
+            // grid cut of square pieces for each piece count the photos use (3x3, 4x3), enough start positions in two
+            // rows around the board, and a piece view whose renderer, mesh and collider sit on its own object.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Puzzle.PuzzleRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Puzzle.PuzzleRoot>();
+                UnityEngine.Object.DestroyImmediate(root.Canvas.gameObject);
+                root.Canvas = root.GetComponent<Canvas>();
+                root.TemplateLibrary.Templates.Add(PuzzleGrid(3, 3));
+                root.TemplateLibrary.Templates.Add(PuzzleGrid(4, 3));
+                root.PuzzleBoard.anchorMin = root.PuzzleBoard.anchorMax = new Vector2(0.5f, 0.5f);
+                root.PuzzleBoard.sizeDelta = new Vector2(1200f, 1200f);
+                foreach (var blank in root.StartPositions) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+                root.StartPositions = Enumerable.Range(0, 12).Select(i =>
+                {
+                    var start = new GameObject("StartPosition" + i).transform;
+                    start.SetParent(root.PuzzleBoard, false);
+                    start.localPosition = new Vector3(-375f + 150f * (i % 6), i < 6 ? 400f : -400f, 0f);
+                    return start;
+                }).ToArray();
+                var view = root.PuzzlePieceView;
+                foreach (var part in new Component[] { view.Renderer, view.Filter, view.Collider }) UnityEngine.Object.DestroyImmediate(part.gameObject);
+                view.Renderer = view.gameObject.AddComponent<MeshRenderer>();
+                view.Renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+                view.Filter = view.gameObject.AddComponent<MeshFilter>();
+                view.Collider = view.gameObject.AddComponent<MeshCollider>();
+            });
             SceneManager.LoadScene(StartScene);
+        }
+
+        // A puzzle cut into a grid of square pieces (100 units a side, numbered row by row from 1), each joined to the
+        // pieces beside it.
+        private static Alsanor.Adv5.Puzzle.PuzzleTemplate PuzzleGrid(int columns, int rows)
+        {
+            const float size = 100f;
+            var pieces = Enumerable.Range(0, columns * rows).Select(i =>
+            {
+                int column = i % columns, row = i / columns;
+                var corners = new[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) };
+                var uv = corners.Select(corner => new Vector2((column + corner.x) / columns, 1f - (row + 1f - corner.y) / rows)).ToArray();
+                var neighbours = new[] { i - columns, i + columns, column > 0 ? i - 1 : -1, column < columns - 1 ? i + 1 : -1 };
+                return new Alsanor.Adv5.Puzzle.PuzzlePiece(i + 1,
+                    new Vector2((column - (columns - 1) / 2f) * size, ((rows - 1) / 2f - row) * size),
+                    corners.Select(corner => new Vector3((corner.x - 0.5f) * size, (corner.y - 0.5f) * size, 0f)).ToArray(),
+                    new[] { 0, 1, 2, 0, 2, 3 }, uv,
+                    neighbours.Where(n => n >= 0 && n < columns * rows).Select(n => n + 1).ToArray());
+            }).ToArray();
+            return new Alsanor.Adv5.Puzzle.PuzzleTemplate(columns + "x" + rows, pieces);
         }
 
         // Where a scene file holds a set number of views: that many blank ones under the parent.

@@ -1,15 +1,18 @@
-// The photobook and goldifying on the returning player's island (jobs.md #24 character cards from star boxes, #16 a
-// max-level building offered to be goldified), acted out by clicks as a person would; checks the photobook state,
-// the building and the game state saved to the player's bucket.
+// The photobook and goldifying on the returning player's island (jobs.md #24 character cards from star boxes, #25 the
+// photo's puzzle, #58 the photobook tutorial, #16 a max-level building offered to be goldified), acted out by clicks
+// and drags as a person would; checks the photobook state, the energy, the tutorial state, the building and the game
+// state saved to the player's bucket.
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Puzzle;
 using Alsanor.Adv5.Services;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Assert = Xunit.Assert;
+using static Alsanor.Adv5.Tests.Game;
 
 namespace Alsanor.Adv5.Tests
 {
@@ -83,36 +86,90 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(2, (int)saved["level"]);
         }
 
+        [Fact]
+        public void ACompletePhotoCollectionOpensAPuzzleThatFillsTheEnergy()
+        {
+            // Virginia's first photo has all its cards (a puzzle of 9 pieces, data/config/photobook.json): the journal
+            // opens on it; the player starts the puzzle and drags each piece beside its neighbour.
+            var data = LandOnTheIsland(user =>
+            {
+                user["photobook"] = JObject.Parse("{\"cards\": 0, \"puzzles\": [\"virginia_1\"], \"photos\": []}");
+                foreach (var scene in user["scenes"]) scene["str"] = 2;
+            });
+            var photobook = Get<PhotobookStateService>();
+            var energy = Get<EnergyStateService>().EnergyState;
+            var before = energy.CurrentEnergy;
+            Assert.Equal(PhotobookStateService.PhotoState.CollectionCompleted, photobook.GetPhotoState("virginia_1"));
+
+            Click(Game.Find("JournalButtonContainer").GetComponentInChildren<NotificationButtonView>().Button.gameObject, 5f);
+            var puzzle = Game.Find("PuzzleRoot").GetComponent<PuzzleRoot>();
+            Click(puzzle.StartPuzzleButton.gameObject, 3f);
+
+            var template = puzzle.TemplateLibrary.Templates.Single(t => t.PieceCount == 9);
+            Transform Piece(int id) => Game.Find("piece_" + id).transform;
+            var camera = puzzle.Canvas.worldCamera;
+            // A drag picks up the piece under its first move: a long way goes in short drags (a dropped piece that lies
+            // near its place beside a neighbour joins it).
+            void Drag(Transform piece, Vector3 to)
+            {
+                var from = piece.position;
+                var moves = Mathf.CeilToInt((to - from).magnitude / 50f);
+                for (var move = 1; move <= moves; move++)
+                {
+                    var next = from + (to - from) * move / moves;
+                    Assert.True(Pointer.Drag(puzzle.TouchInteractionReceiver.gameObject, camera.WorldToScreenPoint(piece.position), camera.WorldToScreenPoint(next)));
+                    Player.Run(0.5f);
+                }
+            }
+            // The first piece to the middle of the board, then each next one where it joins the pieces laid.
+            Drag(Piece(1), puzzle.PuzzleBoard.position);
+            var scale = Piece(1).lossyScale.x;
+            for (var id = 2; id <= 9; id++)
+            {
+                Vector3 offset = (template.GetPuzzlePiece(id).Position - template.GetPuzzlePiece(1).Position) * scale;
+                Drag(Piece(id), Piece(1).position + offset);
+            }
+            Player.Run(SaveSeconds);
+
+            Assert.Equal(PhotobookStateService.PhotoState.PuzzleCompleted, photobook.GetPhotoState("virginia_1"));
+            Assert.Equal(before + energy.MaxEnergy, energy.CurrentEnergy);
+            var saved = Game.SavedUser(data);
+            Assert.Equal(new[] { "virginia_1" }, saved["photobook"]["photos"].Values<string>());
+            Assert.Empty(saved["photobook"]["puzzles"]);
+            Assert.Equal(energy.CurrentEnergy, (int)saved["energy"]["current"]);
+        }
+
+        [Fact]
+        public void TheFirstOpenedPhotobookShowsItsTutorialOnce()
+        {
+            // A player with their first card who hasn't seen the photobook's tutorial: the journal opens on Virginia's
+            // photo with the tutorial's two bubbles, each tapped away.
+            var data = LandOnTheIsland(user =>
+            {
+                user["photobook"] = JObject.Parse("{\"current\": \"virginia_1\", \"cards\": 1, \"puzzles\": [], \"photos\": []}");
+                user["tutorial"]["photobook"] = false;
+                foreach (var scene in user["scenes"]) scene["str"] = 2;
+            });
+            var tutorials = Get<TutorialStateService>();
+            Assert.False(tutorials.HasSeenPhotobookTutorial());
+
+            Click(Game.Find("JournalButtonContainer").GetComponentInChildren<NotificationButtonView>().Button.gameObject, 5f);
+            var tutorial = Game.Find("PhotobookTutorialRoot").GetComponent<Alsanor.Adv5.Tutorial.PhotobookTutorialRoot>();
+            Click(tutorial.PointerListener.gameObject);
+            Click(tutorial.PointerListener.gameObject, SaveSeconds);
+
+            Assert.Null(Game.Find("PhotobookTutorialRoot"));
+            Assert.True(tutorials.HasSeenPhotobookTutorial());
+            // Seen, the default, is saved by leaving the flag out.
+            Assert.True((bool?)Game.SavedUser(data)["tutorial"]["photobook"] ?? true);
+        }
+
         private static void Tap(IsoItemState item)
         {
             var isometry = Object.FindObjectOfType<IslandIsometryRoot>();
             var point = Grid.CenteredScreenPosition(item.Origin, item.Config.Size, isometry.IsoCamera);
             Assert.True(Pointer.Click(isometry.TouchInteractionReceiver.gameObject, point));
             Player.Run(2f);
-        }
-
-        // The returning player, their saved game changed as the test needs, starts the game and declines the welcome
-        // offer that greets them on the island.
-        private static string LandOnTheIsland(System.Action<JToken> edit)
-        {
-            var data = Game.ReturningPlayer();
-            Game.EditSavedUser(data, edit);
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
-            return data;
-        }
-
-        private static T Get<T>()
-        {
-            return StartBehaviour.Binder.GetInstance<T>();
-        }
-
-        private static void Click(GameObject target, float seconds = 2f)
-        {
-            Assert.True(Pointer.Click(target));
-            Player.Run(seconds);
         }
     }
 }

@@ -91,6 +91,8 @@ namespace DG.Tweening
                 if (callbacks) onStart?.Invoke();
             }
             var t = time - delay;
+            // At the end of the timeline (time - delay can round below full).
+            var end = time >= delay + full;
             var d = Duration();
             int loop;
             float fraction;
@@ -103,7 +105,7 @@ namespace DG.Tweening
             {
                 loop = (int)(t / d);
                 fraction = (t - loop * d) / d;
-                if (!float.IsInfinity(full) && t >= full)
+                if (!float.IsInfinity(full) && (t >= full || end))
                 {
                     loop = (int)Math.Round(full / d) - 1;
                     fraction = 1f;
@@ -113,7 +115,7 @@ namespace DG.Tweening
             if (TargetGone()) return;
             Apply(fraction, loop, callbacks);
             if (callbacks) onUpdate?.Invoke();
-            var done = t >= full;
+            var done = t >= full || end;
             if (done && !completed)
             {
                 completed = true;

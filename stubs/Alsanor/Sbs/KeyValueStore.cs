@@ -29,9 +29,10 @@ namespace Alsanor.Services.KeyValueStore
     {
         public ISbsData Data;
 
+        // A bucket holding an empty document ("{}", as a user reset writes it) holds no data.
         public bool IsEmpty()
         {
-            return Data == null;
+            return Data == null || Data.Data == "{}";
         }
     }
 

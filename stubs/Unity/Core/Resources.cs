@@ -38,7 +38,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            var key = type.FullName + ":" + path;
+            var key = type.FullName + ":" + Path.Combine(Folders.Shipped, path);
             if (Loaded.TryGetValue(key, out var cached) && cached) return cached;
             Object asset;
             if (type.IsAssignableFrom(typeof(TextAsset)))

@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Physics2D and Physics: no physics engine; queries test points and circles against
-// the active BoxCollider2Ds (axis-aligned, at their transform's position and scale). Other colliders are never hit.
+// Stand-in for Unity's UnityEngine.Physics2D and Physics: no physics engine; 2D queries test points and circles against
+// the active BoxCollider2Ds (axis-aligned, at their transform's position and scale); 3D rays test the triangles of the
+// active MeshColliders' meshes. Other colliders are never hit.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -79,7 +80,41 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // There are no 3D colliders that can be hit here.
-        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Ray ray)
+        {
+            return Object.FindObjectsOfType<MeshCollider>()
+                .Where(collider => collider.gameObject.activeInHierarchy && collider.sharedMesh != null && Hits(ray, collider))
+                .Select(collider => new RaycastHit { transform = collider.transform })
+                .ToArray();
+        }
+
+        private static bool Hits(Ray ray, MeshCollider collider)
+        {
+            var points = collider.sharedMesh.vertices.Select(collider.transform.TransformPoint).ToArray();
+            var triangles = collider.sharedMesh.triangles;
+            for (var i = 0; i + 2 < triangles.Length; i += 3)
+            {
+                if (Hits(ray, points[triangles[i]], points[triangles[i + 1]], points[triangles[i + 2]])) return true;
+            }
+            return false;
+        }
+
+        // Moller-Trumbore: the ray meets the triangle's plane ahead of its origin, inside the triangle (either face).
+        private static bool Hits(Ray ray, Vector3 a, Vector3 b, Vector3 c)
+        {
+            Vector3 edge1 = b - a, edge2 = c - a, fromA = ray.origin - a;
+            var p = Cross(ray.direction, edge2);
+            var det = Vector3.Dot(edge1, p);
+            if (Mathf.Abs(det) < 1e-8f) return false;
+            var u = Vector3.Dot(fromA, p) / det;
+            var q = Cross(fromA, edge1);
+            var v = Vector3.Dot(ray.direction, q) / det;
+            return u >= 0f && v >= 0f && u + v <= 1f && Vector3.Dot(edge2, q) / det >= 0f;
+        }
+
+        private static Vector3 Cross(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+        }
     }
 }
