@@ -15,6 +15,9 @@ namespace Alsanor.Adv5.Tests
 {
     public static class Game
     {
+        // The game state is saved at most every 15 seconds: a wait that long sees the save on disk.
+        public const float SaveSeconds = 20f;
+
         public static string NewDataFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "adv5-tests", Guid.NewGuid().ToString("N"));

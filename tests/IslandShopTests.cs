@@ -17,9 +17,6 @@ namespace Alsanor.Adv5.Tests
 {
     public class IslandShopTests
     {
-        // The game state is saved at most every 15 seconds.
-        private const float SaveSeconds = 20f;
-
         [Fact]
         public void BuyingAnItemInTheShopPlacesItOnTheIslandForItsCoins()
         {

@@ -17,9 +17,6 @@ namespace Alsanor.Adv5.Tests
 {
     public class IsoItemTests
     {
-        // The game state is saved at most every 15 seconds.
-        private const float SaveSeconds = 20f;
-
         // A bench (decoration 458, bought for 100 coins) and a building (460), each at level 1.
         private const string Bench = "458";
         private const string Building = "460";

@@ -18,9 +18,6 @@ namespace Alsanor.Adv5.Tests
 {
     public class MetaTests
     {
-        // The game state is saved at most every 15 seconds.
-        private const float SaveSeconds = 20f;
-
         // The lighthouse (iso item 50) one bar short of its next level: its second dot has one of its two bars.
         [Fact]
         public void RenovatingTheLandmarkWithAnExtraShiftFromAVideoTakesItToTheNextLevel()

@@ -18,9 +18,6 @@ namespace Alsanor.Adv5.Tests
 {
     public class PhotobookTests
     {
-        // The game state is saved at most every 15 seconds.
-        private const float SaveSeconds = 20f;
-
         [Fact]
         public void StarBoxesGiveCharacterCardsForThePhotobook()
         {

@@ -19,9 +19,6 @@ namespace Alsanor.Adv5.Tests
 {
     public class TutorialTests
     {
-        // The game state is saved at most every 15 seconds.
-        private const float SaveSeconds = 20f;
-
         [Fact]
         public void LandingWithTheSecondSceneCluedShowsTheUpgradeBuildingTutorialThatUpgradesTheEstate()
         {
