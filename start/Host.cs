@@ -1,7 +1,8 @@
 // The Unity player's part, no more: builds the "Start" scene as the engine would from its scene file (the object with
 // StartBehaviour and its StartPrefabs, whose prefab fields are blank placeholders) and loads it. The scene files of the
 // loading screen and the blur also hold a DontDestroyOnLoad component: they are loaded once at start and outlive the
-// Single loads of the other scenes (SceneLoader and HardReloadController rely on it).
+// Single loads of the other scenes (SceneLoader and HardReloadController rely on it). The iso-item tool's scene
+// (IsoItemPreview) is built and loaded on its own by BootIsoItemTool.
 using System;
 using System.Linq;
 using Alsanor.Adv5;
@@ -13,6 +14,7 @@ using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Start;
+using Alsanor.Adv5.Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -23,6 +25,7 @@ namespace Adv5.Start
     public static class Host
     {
         public const string StartScene = "Start";
+        public const string IsoItemToolScene = nameof(IsoItemPreview);
 
         private static readonly Type[] PersistentRoots = { typeof(LoadingRoot), typeof(BlurRoot) };
 
@@ -316,6 +319,54 @@ namespace Adv5.Start
                 view.Collider = view.gameObject.AddComponent<MeshCollider>();
             });
             SceneManager.LoadScene(StartScene);
+        }
+
+        // The iso-item tool, the game's second program, started on its own scene: IsoItemPreview with its
+        // IsoItemPreviewRoot, whose scene file holds a screen-wide UI canvas (the touch area over all of it), the item
+        // container in the world, the layout list in a panel of its own (hidden when there are no layouts), the layout
+        // button and default item prefabs, and the export and reimport buttons; its camera looks at grid tile 10,10 with
+        // one world unit to a screen pixel.
+        public static void BootIsoItemTool()
+        {
+            Player.RegisterScene(IsoItemToolScene, scene =>
+            {
+                var preview = scene.GetRootGameObjects().First().GetComponent<IsoItemPreview>();
+                var root = preview.PreviewRoot;
+                root.gameObject.AddComponent<Canvas>();
+                var canvas = root.gameObject.AddComponent<RectTransform>();
+                canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
+                canvas.anchoredPosition = canvas.sizeDelta / 2f;
+                var touch = root.TouchInteractionReceiver.gameObject.AddComponent<RectTransform>();
+                touch.anchorMin = Vector2.zero;
+                touch.anchorMax = Vector2.one;
+                touch.sizeDelta = Vector2.zero;
+                touch.gameObject.AddComponent<Image>().color = Color.clear;
+                root.ContextMenu.gameObject.AddComponent<RectTransform>();
+                root.IsoItemContainer.transform.SetParent(null);
+                var panel = new GameObject("LayoutPanel", typeof(RectTransform));
+                panel.transform.SetParent(root.transform, false);
+                root.LayoutScrollView.transform.SetParent(panel.transform, false);
+                root.LayoutContentHolder.SetParent(root.LayoutScrollView.transform, false);
+                UnityEngine.Object.DestroyImmediate(root.LayoutItemPrefab.gameObject);
+                var layoutItem = root.LayoutItemPrefab = (LayoutFileButton)Placeholders.Asset(typeof(LayoutFileButton), "LayoutItemPrefab");
+                // A layout's button is the Button the prefab requires on its own object.
+                UnityEngine.Object.DestroyImmediate(layoutItem.LayoutButton.gameObject);
+                layoutItem.LayoutButton = layoutItem.GetComponent<Button>();
+                UnityEngine.Object.DestroyImmediate(root.DefaultIsoItem.gameObject);
+                root.DefaultIsoItem = (DefaultIsoItem)Placeholders.Asset(typeof(DefaultIsoItem), "DefaultIsoItem");
+                root.DefaultIsoItem.GroundTile.AddComponent<SpriteRenderer>();
+                foreach (var (name, action) in new (string, UnityEngine.Events.UnityAction)[] { ("ExportButton", preview.ExportLayout), ("ReimportButton", preview.Reimport) })
+                {
+                    var button = new GameObject(name, typeof(RectTransform)).AddComponent<Button>();
+                    button.transform.SetParent(root.transform, false);
+                    button.onClick.AddListener(action);
+                }
+                preview.MainCamera.tag = "MainCamera";
+                preview.MainCamera.orthographicSize = Screen.height / 2f;
+                preview.MainCamera.transform.position = Grid.GridToWorldPosition(new Vector2(10.5f, 10.5f)) + new Vector3(0f, 0f, -100f);
+            });
+            // The scene's MonoBehaviour is found among the loaded assemblies: naming its type loads the game's.
+            SceneManager.LoadScene(typeof(IsoItemPreview).Name);
         }
 
         // A puzzle cut into a grid of square pieces (100 units a side, numbered row by row from 1), each joined to the

@@ -1,5 +1,6 @@
 // The start: boots the game in the Unity stand-in, prints its log, and lets a person act from the terminal.
 // Commands: list | click <name or path> | wait <seconds> | quit. The data folder is the setting ADV5_DATA.
+// Arguments: a scene to boot instead of "Start" (IsoItemPreview: the iso-item tool).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,10 +16,16 @@ namespace Adv5.Start
     {
         private const float SettleSeconds = 1f;
 
-        public static int Main()
+        // A scene name boots that scene instead of "Start": IsoItemPreview starts the iso-item tool.
+        public static int Main(string[] args)
         {
             Console.WriteLine("data folder: " + Folders.Persistent);
-            Host.Boot();
+            if (args.FirstOrDefault() == Host.IsoItemToolScene)
+            {
+                Console.WriteLine("iso-item tool folder: " + System.IO.Path.Combine(Application.dataPath, "jj-iso-tool"));
+                Host.BootIsoItemTool();
+            }
+            else Host.Boot();
             Player.Run(5f);
             Console.WriteLine("commands: list | click <name or path> | wait <seconds> | quit");
             string line;
