@@ -39,6 +39,23 @@ namespace Adv5.Start
                 Player.RegisterScene(root.Name, scene => ((Image)root.GetField("RadialMask").GetValue(scene.GetRootGameObjects().First().GetComponent(root))).sprite =
                     (Sprite)Placeholders.Asset(typeof(Sprite), "RadialMask"));
             }
+            // A scene's touch area (its TouchInteractionReceiver) is a transparent image over the whole screen, the adventure
+            // UI's the inventory bar along the bottom; the blur behind a popup covers the screen too, so that taps reach
+            // the topmost of them.
+            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("TouchInteractionReceiver") != null))
+            {
+                Player.RegisterScene(root.Name, scene =>
+                {
+                    var receiver = (Component)root.GetField("TouchInteractionReceiver").GetValue(scene.GetRootGameObjects().First().GetComponent(root));
+                    var area = FullScreen(receiver.gameObject.AddComponent<RectTransform>());
+                    receiver.gameObject.AddComponent<Image>().color = Color.clear;
+                    if (root != typeof(Alsanor.Adv5.Adventure.AdventureUIRoot)) return;
+                    area.anchorMax = new Vector2(1f, 0f);
+                    area.pivot = new Vector2(0.5f, 0f);
+                    area.sizeDelta = new Vector2(0f, 200f);
+                });
+            }
+            Player.RegisterScene(nameof(BlurRoot), scene => FullScreen((RectTransform)scene.GetRootGameObjects().First().GetComponent<BlurRoot>().BluredImage.transform));
             // The game reloads itself by loading "Start" again (hard reload): the scene is built anew each time.
             Player.RegisterScene(StartScene, scene =>
             {
@@ -110,6 +127,15 @@ namespace Adv5.Start
                 foreach (var corner in corners) bounds.Encapsulate(corner);
                 isometry.InteractionBoundary.offset = bounds.center;
                 isometry.InteractionBoundary.size = bounds.size;
+                // An item whose art is missing shows a fallback picture (one per item size, 1 to 3 tiles a side) that
+                // covers its tiles.
+                isometry.FallbackSprites = Enumerable.Range(1, 3).Select(size =>
+                {
+                    var tiles = new[] { new IntVector(0, 0), new IntVector(size, 0), new IntVector(size, size), new IntVector(0, size) }.Select(Grid.GridToWorldPosition).ToArray();
+                    var area = new Rect(tiles.Min(t => t.x), tiles.Min(t => t.y), tiles.Max(t => t.x) - tiles.Min(t => t.x), tiles.Max(t => t.y) - tiles.Min(t => t.y));
+                    var pivot = new Vector2((tiles[0].x - area.x) / area.width, (tiles[0].y - area.y) / area.height);
+                    return Sprite.Create(new Texture2D((int)area.width, (int)area.height) { name = "fallback_" + size + "x" + size }, new Rect(0f, 0f, area.width, area.height), pivot, 1f);
+                }).ToList();
                 // The selection grid has a view per item size (1 to 4 tiles a side, the sizes that are selected), with a
                 // tile renderer (and its material) per tile.
                 var selection = isometry.SelectionView;
@@ -233,8 +259,17 @@ namespace Adv5.Start
             Player.RegisterScene(nameof(Alsanor.Adv5.Adventure.AdventureUIRoot), scene =>
             {
                 var ui = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Adventure.AdventureUIRoot>();
-                foreach (var slot in ui.SingleSlots) slot.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
+                // Side by side, each slot's frame takes the touch (its item's picture lets it through).
+                for (var i = 0; i < ui.SingleSlots.Count; i++)
+                {
+                    var slot = ui.SingleSlots[i];
+                    slot.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
+                    slot.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(150f * (i - ui.SingleSlots.Count / 2f), 0f);
+                    slot.gameObject.AddComponent<Image>();
+                    slot.ItemImage.raycastTarget = false;
+                }
                 ui.CombinableSlotView.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
+                ui.CombinableSlotView.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(150f * ui.SingleSlots.Count / 2f, 0f);
             });
             // The star box popup's scene file: the box lids and corner labels draw on canvases of their own, and its card
             // pool holds a card prefab per rarity and the particles a card dissolves in.
@@ -336,6 +371,15 @@ namespace Adv5.Start
                     neighbours.Where(n => n >= 0 && n < columns * rows).Select(n => n + 1).ToArray());
             }).ToArray();
             return new Alsanor.Adv5.Puzzle.PuzzleTemplate(columns + "x" + rows, pieces);
+        }
+
+        // Stretched over the whole of its parent.
+        private static RectTransform FullScreen(RectTransform rect)
+        {
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            return rect;
         }
 
         // Where a scene file holds a set number of views: that many blank ones under the parent.

@@ -232,6 +232,13 @@ namespace UnityEngine
                 var p = ParentRect;
                 var width = p.width * (anchorMax.x - anchorMin.x) + sizeDelta.x;
                 var height = p.height * (anchorMax.y - anchorMin.y) + sizeDelta.y;
+                // The engine sizes a root canvas that a camera renders to that camera's view.
+                var canvas = parentTransform == null ? GetComponent<Canvas>() : null;
+                if (canvas != null && canvas.worldCamera != null && canvas.worldCamera.orthographic)
+                {
+                    height = 2f * canvas.worldCamera.orthographicSize;
+                    width = height * canvas.worldCamera.aspect;
+                }
                 return new Rect(-pivot.x * width, -pivot.y * height, width, height);
             }
         }

@@ -92,6 +92,15 @@ namespace UnityEngine
             return true;
         }
 
+        // Between where the rect's corners show on screen (a rect scaled to nothing holds no point).
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            Vector2 min = WorldToScreenPoint(cam, corners[0]), max = WorldToScreenPoint(cam, corners[2]);
+            return new Rect(min.x, min.y, max.x - min.x, max.y - min.y).Contains(screenPoint);
+        }
+
         public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
         {
             var corners = new Vector3[4];

@@ -1,5 +1,6 @@
 // Stand-in for the pointer input that Unity's EventSystem turns into UI events: the host and the tests click or drag an
-// object, and the events reach its handlers through ExecuteEvents as the event system would send them.
+// object (or find the one at a screen point, as the event system's raycast does), and the events reach its handlers
+// through ExecuteEvents as the event system would send them.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.StandIn
@@ -74,6 +75,34 @@ namespace UnityEngine.StandIn
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             }
             return data.pointerPress != null || data.pointerDrag != null;
+        }
+
+        // The topmost object at a screen position, as the event system's raycast finds it: a raycast-target graphic
+        // (or a control, which its own graphic draws) on an enabled canvas whose rect holds the position through the
+        // canvas's camera, where no canvas group lets rays through; the highest sorting order wins, then what is drawn
+        // last. Null where nothing is hit.
+        public static GameObject At(Vector2 position)
+        {
+            GameObject top = null;
+            var topOrder = int.MinValue;
+            foreach (var canvas in Object.FindObjectsOfType<Canvas>())
+            {
+                if (!canvas.isActiveAndEnabled || canvas.transform.parent != null) continue;
+                foreach (var rect in canvas.GetComponentsInChildren<RectTransform>())
+                {
+                    var graphic = rect.GetComponent<UI.Graphic>();
+                    if (!(graphic != null && graphic.isActiveAndEnabled && graphic.raycastTarget) && rect.GetComponent<UI.Selectable>() == null) continue;
+                    var sorting = rect.GetComponentInParent<Canvas>();
+                    if (!sorting.isActiveAndEnabled || !CanvasGroup.Allows(rect.gameObject, true) || !RectTransformUtility.RectangleContainsScreenPoint(rect, position, canvas.worldCamera)) continue;
+                    var order = sorting.overrideSorting ? sorting.sortingOrder : canvas.sortingOrder;
+                    if (order >= topOrder)
+                    {
+                        top = rect.gameObject;
+                        topOrder = order;
+                    }
+                }
+            }
+            return top;
         }
 
         private static bool Reachable(GameObject target)
