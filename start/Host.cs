@@ -390,11 +390,19 @@ namespace Adv5.Start
                 UnityEngine.Object.DestroyImmediate(root.DefaultIsoItem.gameObject);
                 root.DefaultIsoItem = (DefaultIsoItem)Placeholders.Asset(typeof(DefaultIsoItem), "DefaultIsoItem");
                 root.DefaultIsoItem.GroundTile.AddComponent<SpriteRenderer>();
-                foreach (var (name, action) in new (string, UnityEngine.Events.UnityAction)[] { ("ExportButton", preview.ExportLayout), ("ReimportButton", preview.Reimport) })
+                var controls = new[] { ("ExportButton", preview.ExportLayout), ("ReimportButton", (UnityEngine.Events.UnityAction)preview.Reimport) }.Select(pair =>
                 {
-                    var button = new GameObject(name, typeof(RectTransform)).AddComponent<Button>();
+                    var button = new GameObject(pair.Item1, typeof(RectTransform)).AddComponent<Button>();
                     button.transform.SetParent(root.transform, false);
-                    button.onClick.AddListener(action);
+                    button.onClick.AddListener(pair.Item2);
+                    return button.transform;
+                }).Concat(new[] { root.FileName.transform, panel.transform, root.ErrorLogScrollRect.transform, root.ErrorLogText.transform }).ToArray();
+                // The tool's controls stand in a column along the screen's left edge, clear of the grid it shows.
+                for (var i = 0; i < controls.Length; i++)
+                {
+                    var rect = controls[i] as RectTransform ?? controls[i].gameObject.AddComponent<RectTransform>();
+                    rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0f, 1f);
+                    rect.anchoredPosition = new Vector2(20f, -20f - 120f * i);
                 }
                 preview.MainCamera.tag = "MainCamera";
                 preview.MainCamera.orthographicSize = Screen.height / 2f;

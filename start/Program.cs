@@ -145,9 +145,9 @@ namespace Adv5.Start
             var sprite = renderer is SpriteRenderer spriteRenderer ? spriteRenderer.sprite : go.GetComponent<Image>()?.sprite;
             var bounds = renderer != null ? renderer.bounds : new Bounds(go.transform.position, Vector3.zero);
             if (sprite == null && !(renderer is MeshRenderer && go.GetComponent<MeshFilter>()?.sharedMesh != null) || renderer != null && !renderer.enabled) return null;
-            // A renderer shows through a camera of its scene, else (as the puzzle's pieces) through its canvas's.
+            // A renderer shows through a camera of its scene (its main camera first), else (as the puzzle's pieces) through its canvas's.
             var canvas = go.GetComponentInParent<Canvas>();
-            var camera = (renderer != null ? Camera.allCameras.FirstOrDefault(c => c.gameObject.scene == go.scene && c.targetTexture == null) : null) ?? canvas?.worldCamera;
+            var camera = (renderer != null ? Camera.allCameras.Where(c => c.gameObject.scene == go.scene && c.targetTexture == null).OrderBy(c => c.tag != "MainCamera").FirstOrDefault() : null) ?? canvas?.worldCamera;
             var point = canvas == null && camera == null ? "" : " at " + Point(RectTransformUtility.WorldToScreenPoint(camera, bounds.center));
             return (sprite == null ? " <mesh>" : string.IsNullOrEmpty(sprite.name) ? "" : " <" + sprite.name + ">") + point;
         }

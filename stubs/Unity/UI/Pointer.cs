@@ -87,7 +87,7 @@ namespace UnityEngine.StandIn
             var topOrder = int.MinValue;
             foreach (var canvas in Object.FindObjectsOfType<Canvas>())
             {
-                if (!canvas.isActiveAndEnabled || canvas.transform.parent != null) continue;
+                if (!canvas.isActiveAndEnabled || canvas.transform.parent?.GetComponentInParent<Canvas>() != null) continue;
                 foreach (var rect in canvas.GetComponentsInChildren<RectTransform>())
                 {
                     var graphic = rect.GetComponent<UI.Graphic>();
