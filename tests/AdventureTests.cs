@@ -36,6 +36,10 @@ namespace Alsanor.Adv5.Tests
             var scenes = StartBehaviour.Binder.GetInstance<SceneStateService>();
             Assert.False(scenes.GetScene(SceneId).IsMastered());
 
+            // A hint points at the flower pot and the drawer; the hint button goes out until the next step.
+            Click(Game.Find("AdventureUIRoot").GetComponent<AdventureUIRoot>().HintButtonView.HintButton.gameObject);
+            Assert.False(StartBehaviour.Binder.GetInstance<AdventureHintController>().HintButtonIsActive);
+
             Tap("flower_pot");
             Tap("key");
             var slots = StartBehaviour.Binder.GetInstance<SlotsController>();

@@ -29,22 +29,25 @@ namespace Alsanor.Adv5.Tests
         public void TheJournalShowsTheCluesFoundPerSceneAndReplaysAClue()
         {
             var data = Game.ReturningPlayer();
-            // Scene 001-02 played for its clue (the save's fields before the game's scene-state migration).
+            // Scenes 001-01 and 001-02 played for their clues (the save's fields before the game's scene-state migration).
             Game.EditSavedUser(data, user =>
             {
-                var scene = user["scenes"].Single(s => (string)s["id"] == SceneId);
-                scene["str"] = 2;
-                scene["clu"] = 1;
+                foreach (var scene in user["scenes"])
+                {
+                    scene["str"] = 2;
+                    scene["clu"] = 1;
+                }
             });
             LandAndOpenTheSceneBrowser(data);
 
             HiddenObjectTests.Click(Game.Find("JournalCard").transform.Find("Button").gameObject, 10f);
 
             var clues = Game.Find("JournalPopupRoot").GetComponent<JournalPopupRoot>().JournalClues.Clues;
-            // A place per clue of the chapter's five hidden-object scenes, one each: 001-01's not found, 001-02's found.
+            // A place per clue of the chapter's five hidden-object scenes, one each: 001-01's and 001-02's found, 001-03's not.
             Assert.Equal(5, clues.Count(clue => clue.Container.activeInHierarchy));
-            Assert.True(clues[0].Unknown.gameObject.activeSelf);
-            Assert.False(clues[0].Image.gameObject.activeSelf);
+            Assert.True(clues[2].Unknown.gameObject.activeSelf);
+            Assert.False(clues[2].Image.gameObject.activeSelf);
+            Assert.True(clues[0].Image.gameObject.activeSelf);
             Assert.True(clues[1].Image.gameObject.activeSelf);
             Assert.False(clues[1].Unknown.gameObject.activeSelf);
 
@@ -58,6 +61,19 @@ namespace Alsanor.Adv5.Tests
             Assert.Null(Game.Find("DialogueUIRoot"));
             Assert.NotNull(Game.Find("JournalPopupRoot"));
             Assert.Equal(1, StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(SceneId).Clues);
+
+            // So does the clue of 001-01, which every player past the funnel holds.
+            HiddenObjectTests.Click(clues[0].ClueButton.gameObject, 10f);
+            Assert.Equal("Grandma's entrance hall. Let's see what she left behind.", SpeechBubble());
+            Tap(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject);
+            Tap(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject);
+            Tap(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject);
+            Assert.Null(Game.Find("DialogueUIRoot"));
+
+            // The journal closes back to the scene browser.
+            HiddenObjectTests.Click(Game.Find("JournalPopupRoot").GetComponent<JournalPopupRoot>().JournalNavigationView.CloseButton.gameObject, 10f);
+            Assert.Null(Game.Find("JournalPopupRoot"));
+            Assert.NotNull(Game.Find("SceneBrowserRoot"));
         }
 
         [Fact]
