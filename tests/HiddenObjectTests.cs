@@ -58,10 +58,14 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(1, session.ItemsFound);
         }
 
-        [Fact]
-        public void FindingEveryItemFinishesTheSceneWithCoinsAndStars()
+        // Also in the later scenes of chapter 001 and in chapter 002, which the scene config opens.
+        [Theory]
+        [InlineData(SceneId)]
+        [InlineData("001-03")]
+        [InlineData("002-01")]
+        public void FindingEveryItemFinishesTheSceneWithCoinsAndStars(string sceneId)
         {
-            var data = StartScene();
+            var data = StartScene(sceneId);
             var coins = StartBehaviour.Binder.GetInstance<CurrencyStateService>();
             var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
             var coinsBefore = coins.GetUsersAmountOfType(CurrencyType.Coins);
@@ -80,23 +84,27 @@ namespace Alsanor.Adv5.Tests
 
             Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
 
-            var scene = StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(SceneId);
+            var scene = StartBehaviour.Binder.GetInstance<SceneStateService>().GetScene(sceneId);
             Assert.True(scene.Stars >= 1);
             Assert.Equal(1, scene.Clues);
             Assert.True(scene.Highscore > 0);
             Assert.True(coins.GetUsersAmountOfType(CurrencyType.Coins) > coinsBefore);
             var saved = Game.SavedUser(data);
             Assert.Equal(coins.GetUsersAmountOfType(CurrencyType.Coins), (int)saved["currency"]["coins"]);
-            Assert.Equal(scene.Stars, (int)saved["scenes"].Single(s => (string)s["id"] == SceneId)["st"]);
+            Assert.Equal(scene.Stars, (int)saved["scenes"].Single(s => (string)s["id"] == sceneId)["st"]);
         }
 
-        // The returning player's island with the scene browser open.
-        internal static string OpenSceneBrowser()
+        // The returning player's island with the scene browser open, the scene unlocked and not yet played (the scenes
+        // before it played).
+        internal static string OpenSceneBrowser(string sceneId = SceneId)
         {
             var data = Game.ReturningPlayer();
             Game.EditSavedUser(data, user =>
             {
-                var scene = user["scenes"].Single(s => (string)s["id"] == SceneId);
+                var scenes = (Newtonsoft.Json.Linq.JArray)user["scenes"];
+                foreach (var id in new[] { "001-03", "001-04", "001-05", "001-06", "002-01" }.Where(id => string.CompareOrdinal(id, sceneId) <= 0))
+                    scenes.Add(new Newtonsoft.Json.Linq.JObject { ["id"] = id, ["cl"] = id == "001-06" ? 1 : 2 });
+                var scene = scenes.Single(s => (string)s["id"] == sceneId);
                 scene["st"] = 0;
                 scene["cl"] = 0;
             });
@@ -109,11 +117,11 @@ namespace Alsanor.Adv5.Tests
             return data;
         }
 
-        // Scene 001-02 started from its card, past June's story line and "tap to start".
-        internal static string StartScene()
+        // Scene 001-02 (or that scene) started from its card, past June's story line and "tap to start".
+        internal static string StartScene(string sceneId = SceneId)
         {
-            var data = OpenSceneBrowser();
-            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
+            var data = OpenSceneBrowser(sceneId);
+            Click(Game.Find("SceneCard" + int.Parse(sceneId.Substring(4))).transform.Find("Button").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             return data;
