@@ -57,6 +57,29 @@ namespace Alsanor.Adv5.Tests
         }
 
         // The debug tab is the last of the settings popup's tabs.
+        // The localisation test screen's first card shows the upgrade popup of the estate; the "dev texts" toggle
+        // loads the development texts on later boots.
+        [Fact]
+        public void TheLocalisationTestScreenAndTheDevTextsToggleWork()
+        {
+            InCiBuild(() =>
+            {
+                var data = LandOnTheIsland();
+                OpenDebugPanel();
+                Game.Click("LocalisationTestButton", 3f);
+                var first = UnityEngine.Object.FindObjectsOfType<Alsanor.Adv5.Testing.LocalisationTestCard>().First(card => card.gameObject.activeInHierarchy && card.TitleText.text == "Upgrade (building)");
+                Click(first.Button.gameObject, 5f);
+                Assert.NotNull(Game.Find("UpgradeBuildingPopupRoot"));
+
+                Game.Click("LocalisationDevButton");
+                Assert.True(PlayerPrefsUtil.GetBool(PlayerPrefsConstants.LocalisationDev));
+                Game.Boot(data);
+                Game.Click("StartButton", 10f);
+                Assert.NotNull(Game.Find("IslandRoot"));
+                Assert.Equal("Settings (dev texts)", Get<LocalisationService>().GetText("popup.settings.popup.title"));
+            });
+        }
+
         private static void OpenDebugPanel()
         {
             Click(Game.Find("SettingsButton").transform.Find("Button").gameObject);
