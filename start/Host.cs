@@ -253,20 +253,21 @@ namespace Adv5.Start
                 Prefab("starbox_dissolve_particles").AddComponent<ParticlePlayground.PlaygroundParticlesC>();
             });
             // The store list's coin and diamond card prototypes are special-offer cards (an icon per product, a best-value
-            // label).
+            // label), its star-box card prototype a star-box card (a box icon per product).
             Player.RegisterScene(nameof(Alsanor.Adv5.Store.StorePopupRoot), scene =>
             {
                 var list = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Store.StorePopupRoot>().StoreListView;
-                Alsanor.Adv5.Store.StoreCardView Card(Alsanor.Adv5.Store.StoreCardView blank)
+                Alsanor.Adv5.Store.StoreCardView Card<T>(Alsanor.Adv5.Store.StoreCardView blank) where T : Alsanor.Adv5.Store.StoreCardView
                 {
-                    var card = new GameObject(blank.name, typeof(RectTransform), typeof(LayoutElement)).AddComponent<Alsanor.Adv5.Store.SpecialOfferStoreCardView>();
+                    var card = new GameObject(blank.name, typeof(RectTransform), typeof(LayoutElement)).AddComponent<T>();
                     card.transform.SetParent(blank.transform.parent, false);
                     UnityEngine.Object.DestroyImmediate(blank.gameObject);
                     Placeholders.Fill(card);
                     return card;
                 }
-                list.CoinsCard = Card(list.CoinsCard);
-                list.DiamondsCard = Card(list.DiamondsCard);
+                list.CoinsCard = Card<Alsanor.Adv5.Store.SpecialOfferStoreCardView>(list.CoinsCard);
+                list.DiamondsCard = Card<Alsanor.Adv5.Store.SpecialOfferStoreCardView>(list.DiamondsCard);
+                list.StarboxCard = Card<Alsanor.Adv5.Store.StarboxStoreCardView>(list.StarboxCard);
             });
             // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
             // 4, larger items take the last) and one for landmarks, each with its construction view.

@@ -46,6 +46,49 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal("sale.welcome", (string)payment["sale_id"]);
         }
 
+        // The weekend sale (when the sale config names it) shows on landing and gives its three rewards when paid.
+        [Fact]
+        public void BuyingTheWeekendSaleClaimsItsThreeRewards()
+        {
+            var shipped = Game.CopyOf(Folders.Shipped);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(shipped, "config", "zzz_8ball_sales.json"), "{\"sale\": {\"id\": \"sale.weekend\"}}");
+            System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                Game.Boot(Game.ReturningPlayer());
+                Game.Click("StartButton", 10f);
+                var diamonds = Amount(CurrencyType.Diamonds);
+                var coins = Amount(CurrencyType.Coins);
+                Assert.Equal("sale.weekend", Get<SalesStateService>().GetSaleId());
+
+                StandInBilling.DeliverNext("sale.weekend.tier3");
+                Click(Game.Find("StoreView").transform.Find("BuyButton").gameObject, 5f);
+
+                Assert.Equal(diamonds + 50, Amount(CurrencyType.Diamonds));
+                Assert.Equal(coins + 1000, Amount(CurrencyType.Coins));
+                Assert.Contains(Get<InventoryStateService>().Items, item => item.Id == "459");
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
+        }
+
+        [Fact]
+        public void BuyingStarBoxesInTheStoresStarBoxTabAddsThem()
+        {
+            LandOnTheIsland();
+            var boxes = Get<StarBoxStateService>().GetAmount(BoxType.StarBox);
+            Click(Game.Find("IslandHud").transform.Find("DiamondsHud/AddButton").gameObject, 5f);
+            Click(Game.Find("StorePopupRoot").GetComponent<Alsanor.Adv5.Store.StorePopupRoot>().StarboxTab.Button.gameObject, 5f);
+            var card = Object.FindObjectsOfType<Alsanor.Adv5.Store.StarboxStoreCardView>().Single(c => c.gameObject.activeInHierarchy);
+
+            StandInBilling.DeliverNext("starbox.tier1");
+            Click(card.BuyButton.gameObject, 5f);
+
+            Assert.Equal(boxes + 3, Get<StarBoxStateService>().GetAmount(BoxType.StarBox));
+        }
+
         [Fact]
         public void BuyingDiamondsInTheStoreFailsUnpaidAndAddsThemWhenPaid()
         {

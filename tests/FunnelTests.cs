@@ -50,12 +50,16 @@ namespace Alsanor.Adv5.Tests
             Game.Click("StartButton", 5f);
             for (var i = 0; i < 10 && Game.Find("FunnelCaptionText") != null; i++) Game.Click("TouchBlocker");
             Player.Run(10f);
+            // June's story line before the scene, a tap.
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
             for (var i = 0; i < 40 && !session.FinishedScene; i++) Tap(ListedItems().First());
             Player.Run(10f);
-            // "Clue found", the highscore and its star box; then the funnel highlights the way back to the island.
-            Click(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject, 30f);
+            // "Clue found", June's line after it, the highscore and its star box; then the funnel highlights the way back
+            // to the island.
+            Click(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 30f);
             Click(Game.Find("RewardBoxPopupRoot").transform.Find("ClaimButton").gameObject, 30f);
             Touch(20f);
 

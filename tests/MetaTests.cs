@@ -78,6 +78,8 @@ namespace Alsanor.Adv5.Tests
             Assert.True(energy.AreScenesDiscounted());
             Assert.Equal(1, energy.EnergyState.DiscountAmount);
             Assert.InRange(energy.EnergyState.SceneDiscount, watched.AddMinutes(constants.SceneEnergyDiscountDuration), watched.AddMinutes(constants.SceneEnergyDiscountDuration).AddSeconds(6));
+            // The discount lasts an hour, as its popup says.
+            Assert.InRange(energy.GetRemainingDiscountTime(), System.TimeSpan.FromMinutes(59), System.TimeSpan.FromHours(1));
             var before = energy.EnergyState.CurrentEnergy;
             Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, SaveSeconds);
 
