@@ -1,11 +1,14 @@
 // Hidden-object scenes on the returning player's island (jobs.md #36-#38), whose scene 001-02 is unlocked and not yet
 // played (no stars, no clue): the Play button opens the scene browser, the card of scene 001-02 starts it for its energy; a person taps the items the scene lists where they show (the
 // game's own hit-testing finds them), and finding them all finishes the scene with its score, coins and stars.
+using System;
+using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -88,6 +91,31 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data);
             Assert.Equal(coins.GetUsersAmountOfType(CurrencyType.Coins), (int)saved["currency"]["coins"]);
             Assert.Equal(scene.Stars, (int)saved["scenes"].Single(s => (string)s["id"] == SceneId)["st"]);
+        }
+
+        [Fact]
+        public void CancellingASceneWhoseDownloadFailsGoesBackToTheIsland()
+        {
+            // A copy of the shipped data whose CDN manifest lacks the scene: its download fails, "No connection".
+            var shipped = Game.CopyOf(Folders.Shipped);
+            var manifest = Path.Combine(shipped, "cdn", "1.5.0", "Standalone", "manifests", "chapters", "001.json");
+            var chapter = JObject.Parse(File.ReadAllText(manifest));
+            chapter.Remove("chapters/001/scene-" + SceneId);
+            File.WriteAllText(manifest, chapter.ToString());
+            Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                OpenSceneBrowser();
+                Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+                Click(Game.Find("ConnectionPopupRoot").transform.Find("ButtonCancel").gameObject, 20f);
+
+                Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
+                Assert.Null(Game.Find("Error"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
         }
 
         // The returning player's island with the scene browser open.

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.ConnectionPopup;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
@@ -62,7 +63,17 @@ namespace Alsanor.Adv5.HiddenObject
 
             LoadingController.RegisterLoadingProgressReporter(LoadingID.HiddenObjectContent, monitor);
 
-            return loadTasks.StartAllAndAwait(pair => pair.Value(monitor, pair.Key));
+            return loadTasks.StartAllAndAwait(pair => pair.Value(monitor, pair.Key))
+                            .ContinueWith(() => sceneDownloadResult == DownloadResult.Cancelled ? LeaveScene() : Coroutines.Empty());
+        }
+
+        // Download cancelled: back to the island, a frame on (its load stops this scene's loading, which awaits it).
+        private IEnumerator LeaveScene()
+        {
+            return AwaitConstants.WaitForEndOfFrame.Yield()
+                                 .ContinueWith(() => SceneLoader.Load<IslandController>(typeof(IslandRoot), LoadSceneMode.Single))
+                                 .StartAndCatch()
+                                 .Await();
         }
 
         public override void Dispose()
