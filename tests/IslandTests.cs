@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 using Assert = Xunit.Assert;
 using static Alsanor.Adv5.Tests.Game;
 
@@ -127,18 +128,28 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(25, flowers.MaxFlowers);
             Assert.Null(Game.Find("SceneUnlockPopupRoot"));
 
-            // The first tap collects the building's coins, the next finishes its construction.
+            // A flower pot from the shop (3 flowers) first reaches scene 001-03 at 28: its popup is closed.
+            Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+            Click(Game.Find("SeasonalItemsTab").transform.Find("Button").gameObject);
+            Click(Object.FindObjectsOfType<SeasonalShopCard>().Single(c => c.gameObject.activeInHierarchy && c.ItemName.text == "Flower Pot").CoinsButton.gameObject);
+            Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject);
+            Click(Game.Find("PlacementView").transform.Find("CancelButton").gameObject, 5f);
+            Click(Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>().CancelButton.gameObject);
+
+            // The second popup of the run: the first tap collects the building's coins, the next finishes its construction.
             TapOnTheIsland(building.Origin);
             TapOnTheIsland(building.Origin, 10f);
 
             Assert.Equal(2, building.Level);
-            Assert.Equal(45, flowers.MaxFlowers);
+            Assert.Equal(48, flowers.MaxFlowers);
             var scene = Get<SceneConfigService>().GetConfig("002-01");
             var popup = Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>();
             Assert.Equal(scene.GetGlobalSceneNumber().ToString(), popup.SceneNumber.text);
             Click(popup.CancelButton.gameObject, SaveSeconds);
             Assert.Null(Game.Find("SceneUnlockPopupRoot"));
-            Assert.Equal(45, (int)Game.SavedUser(data)["flowers"]["max_flowers"]);
+            var saved = Game.SavedUser(data);
+            Assert.Equal(48, (int)saved["flowers"]["max_flowers"]);
+            Assert.Contains(saved["iso_items"], item => (string)item["id"] == "800");
         }
 
         private static void AddIsoItem(JToken user, string id, int x, int y)

@@ -92,7 +92,7 @@ namespace Alsanor.Adv5.Island
 
 		private void InitCharacterController()
 		{
-			var sortingOrder = SceneRoot.GetComponentInChildren<Canvas>().sortingOrder + 1; 
+			var sortingOrder = SceneRoot.GetComponentInChildren<Canvas>(true).sortingOrder + 1; 
 			uiCharacterController = injectionFactoryCreateCharacterController();
 			uiCharacterController.Init(SceneRoot.CharacterContainer, "june", "happy", 1, 75f, LayerConstants.UI, sortingOrder);
 		}
