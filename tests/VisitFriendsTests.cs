@@ -25,6 +25,9 @@ namespace Alsanor.Adv5.Tests
         {
             var data = ReturningPlayerWithStars(coins: null);
             Game.Boot(data);
+            Game.Click("StartButton", SaveSeconds);
+            // The program ends mid-tutorial and starts again: the tutorial starts over, its shrub is not sent twice.
+            Game.Boot(data);
             Game.Click("StartButton", 10f);
 
             var tutorial = Get<TutorialStateService>();
@@ -48,6 +51,16 @@ namespace Alsanor.Adv5.Tests
             var user = SavedUser(data);
             Assert.Contains(user["iso_items"], item => (string)item["id"] == received.Id && (string)item["senderId"] == Friend);
             Assert.NotNull(user["visitor"]["placed_shrubs"][Friend]);
+
+            // Seen: a later visit, in a new run, has no tutorial.
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
+            Game.Click("VisitButton", 10f);
+            Assert.NotNull(Game.Find("FriendsIslandUIRoot"));
+            Assert.Null(Game.Find("VisitingFriendsTutorialRoot"));
         }
 
         [Fact]

@@ -4,6 +4,7 @@
 // (InitShrubPlacedSuccessfuly): a last word; TryPlaceShrubCommand marks the tutorial as seen.
 using System;
 using System.Collections;
+using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
@@ -72,7 +73,8 @@ namespace Alsanor.Adv5.Island
         private void ReceiveTutorialShrub()
         {
             var config = IsoItemConfigService.GetConfig(VisitingFriendsTutorialConstants.ShrubIsoItemId);
-            if (config.HasNothing)
+            // Once: the tutorial starts again after a restart mid-tutorial, the shrub it sent is still there.
+            if (config.HasNothing || IsoItemStateService.CurrentIsoItems.Any(item => item.SenderId == SocialUserFactory.GetTutorialNpcSbsId()))
             {
                 return;
             }
