@@ -184,13 +184,14 @@ namespace Facebook.Unity
             return GraphError("Unsupported " + method.ToString().ToLowerInvariant() + " request: /" + path, 100);
         }
 
-        private static Dictionary<string, string> User(string name)
+        private static Dictionary<string, object> User(string name)
         {
-            return new Dictionary<string, string>
+            return new Dictionary<string, object>
             {
                 { "id", UserId(name) },
                 { "name", name },
-                { "first_name", name.Split(' ')[0] }
+                { "first_name", name.Split(' ')[0] },
+                { "picture", new { data = new { url = "https://graph.facebook.com/" + UserId(name) + "/picture" } } }
             };
         }
 
