@@ -42,9 +42,12 @@ namespace Alsanor.Adv5.Tests
         }
 
         // The chairs' flowers (5, the estate's 20 so far) reach scene 001-02 (25 flowers): the funnel shows its unlock
-        // popup, points at the Play button once it is closed, opens the scene browser and ends at the tutorial season.
-        [Fact]
-        public void PlayingTheFunnelPlacesAndFinishesTheGardenChairs()
+        // popup, points at the Play button once it is closed (or goes straight on from its Investigate button), opens the
+        // scene browser and ends at the tutorial season.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PlayingTheFunnelPlacesAndFinishesTheGardenChairs(bool investigate)
         {
             var data = Game.Boot();
             Game.Click("StartButton", 5f);
@@ -85,15 +88,15 @@ namespace Alsanor.Adv5.Tests
             Assert.Contains(saved["iso_items"], item => (string)item["id"] == FunnelConstants.GardenChairsId && (int)item["x"] == chairs.Origin.X && (int)item["y"] == chairs.Origin.Y);
 
             // The unlock popup of scene 001-02; a touch beside it (the first of the two places offered, before its
-            // Investigate button) closes it, then a touch on the Play button opens the scene browser.
+            // Investigate button) closes it, then a touch on the Play button opens the scene browser; Investigate opens it.
             var sceneStates = StartBehaviour.Binder.GetInstance<SceneStateService>();
             Assert.Equal(25, StartBehaviour.Binder.GetInstance<FlowerStateService>().MaxFlowers);
             Assert.True(sceneStates.CanBeUnlocked(SecondSceneId));
             var popup = Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>();
             Assert.Equal(StartBehaviour.Binder.GetInstance<SceneConfigService>().GetConfig(SecondSceneId).GetGlobalSceneNumber().ToString(), popup.SceneNumber.text);
-            Touch(10f, 0, 2);
+            Touch(10f, investigate ? 1 : 0, 2);
             Assert.Null(Game.Find("SceneUnlockPopupRoot"));
-            Touch(10f);
+            if (!investigate) Touch(10f);
 
             Assert.Equal(FunnelConstants.UnlockSeasonStep, tutorial.GetCurrentStep());
             Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().HasRootLoaded(typeof(SceneBrowserRoot)));

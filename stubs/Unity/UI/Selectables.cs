@@ -33,7 +33,8 @@ namespace UnityEngine.UI
         }
 
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-        public Animator animator { get { return GetComponent<Animator>(); } }
+        // So is its animator; on a placeholder object a blank one stands in for it.
+        public Animator animator { get { return GetComponent<Animator>() ?? (gameObject.placeholder ? gameObject.AddComponent<Animator>() : null); } }
 
         public virtual bool IsInteractable()
         {
