@@ -216,6 +216,13 @@ namespace Adv5.Start
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
             });
+            // The settings' tabs form one toggle group: one tab is on at a time.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Settings.SettingsRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Settings.SettingsRoot>();
+                var group = root.gameObject.AddComponent<ToggleGroup>();
+                root.Tabs.ForEach(tab => tab.group = group);
+            });
             // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each).
             Player.RegisterScene(nameof(Alsanor.Adv5.Journal.JournalPopupRoot), scene =>
             {

@@ -33,6 +33,7 @@ namespace Alsanor.Adv5.Tests
             Assert.True(Pointer.Click(music.gameObject, LeftEnd(music)));
             Player.Run(1f);
             Game.Click("Tabs1");
+            Assert.Null(Game.Find("BasicPanel"));
             var energyToggle = Game.Find("EnergyRefillNotificationToggle").GetComponent<ToggleView>().Toggle;
             Assert.True(energyToggle.isOn);
             Click(energyToggle.gameObject);

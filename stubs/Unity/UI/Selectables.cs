@@ -77,17 +77,23 @@ namespace UnityEngine.UI
         private bool isOnValue;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group { get; set; }
 
+        // In a group, one toggle is on at a time: turning one on turns the others off; the last one on stays on unless
+        // the group allows none.
         public bool isOn
         {
             get { return isOnValue; }
             set
             {
+                var others = group == null ? new Toggle[0] : Array.FindAll(FindObjectsOfType<Toggle>(), t => t != this && t.group == group);
+                if (!value && group != null && !group.allowSwitchOff && !Array.Exists(others, t => t.isOn)) return;
                 if (isOnValue != value)
                 {
                     isOnValue = value;
                     onValueChanged.Invoke(value);
                 }
+                if (value) foreach (var other in others) other.isOn = false;
             }
         }
 
@@ -98,6 +104,11 @@ namespace UnityEngine.UI
                 isOn = !isOn;
             }
         }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff { get; set; }
     }
 
     [RequireComponent(typeof(RectTransform))]
