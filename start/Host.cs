@@ -168,6 +168,13 @@ namespace Adv5.Start
                 // The view comes on when the highscore shows (its score tally plays then).
                 view.gameObject.SetActive(false);
             });
+            // The sale popup's store and nag views come on when the popup shows them (SaleBaseController.Display).
+            Player.RegisterScene(nameof(SalePopupRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<SalePopupRoot>();
+                root.StoreView.gameObject.SetActive(false);
+                root.NagView.gameObject.SetActive(false);
+            });
             // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
             {

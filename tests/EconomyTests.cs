@@ -26,6 +26,8 @@ namespace Alsanor.Adv5.Tests
             var diamonds = Amount(CurrencyType.Diamonds);
             var coins = Amount(CurrencyType.Coins);
             Assert.True(Get<SalesStateService>().IsSaleActive());
+            // The nag view shows only once the store view is closed.
+            Assert.Null(Game.Find("NagView"));
 
             StandInBilling.DeliverNext("sale.welcome.tier5");
             Click(Game.Find("StoreView").transform.Find("BuyButton").gameObject, SaveSeconds);
