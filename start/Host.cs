@@ -85,6 +85,8 @@ namespace Adv5.Start
                     var store = type == HudGroupType.Island || type == HudGroupType.SceneBrowser || type == HudGroupType.EndRound || type == HudGroupType.ShrubShopPopup;
                     group.CoinsHud.ShowAddButton = store;
                     group.DiamondsHud.ShowAddButton = store;
+                    // Energy shows its refill timer where a player waits for it to play: on the island and in the scene browser.
+                    group.EnergyHud.ShowTimer = type == HudGroupType.Island || type == HudGroupType.SceneBrowser;
                     return group;
                 }).ToArray();
             });

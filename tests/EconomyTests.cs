@@ -80,6 +80,8 @@ namespace Alsanor.Adv5.Tests
             var data = LandOnTheIsland(energy: 5);
             var diamonds = Amount(CurrencyType.Diamonds);
             var state = Get<EnergyStateService>().EnergyState;
+            // Below its maximum, the island's energy shows when the next point comes.
+            Assert.NotEmpty(Game.Find("IslandHud").transform.Find("EnergyHud/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Click(Game.Find("IslandHud").transform.Find("EnergyHud/AddButton").gameObject, 5f);
 
             Click(Card("energy.tier6").BuyButton.gameObject, 10f);
