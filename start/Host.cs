@@ -199,7 +199,8 @@ namespace Adv5.Start
                 root.SpeechBubbles = Blanks<Alsanor.Adv5.Tutorial.SpeechBubbleView>(root.transform, "SpeechBubble", positions);
             });
             // The scene browser's scroll view holds a cell per card: the journal card, then a chapter's six scene cards
-            // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup.
+            // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup. Its chapter selector
+            // shows five chapters, the current one in the middle.
             Player.RegisterScene(nameof(SceneBrowserRoot), scene =>
             {
                 var root = scene.GetRootGameObjects().First().GetComponent<SceneBrowserRoot>();
@@ -224,6 +225,7 @@ namespace Adv5.Start
                 }
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
+                root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
             });
             // The settings' tabs form one toggle group: one tab is on at a time.
             Player.RegisterScene(nameof(Alsanor.Adv5.Settings.SettingsRoot), scene =>
