@@ -98,6 +98,20 @@ namespace Adv5.Start
                 container.transform.SetParent(ui.transform, false);
                 ui.JournalButton.transform.SetParent(container.transform, false);
             });
+            // A photobook photo's image and the detail page's loading bar sit in a container of their own, which
+            // CharacterPanelViewController and PhotobookDetailPageController show or hide.
+            Player.RegisterScene(nameof(PhotobookRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<PhotobookRoot>();
+                void Contain(Component part)
+                {
+                    var container = new GameObject(part.name + "Container", typeof(RectTransform));
+                    container.transform.SetParent(part.transform.parent, false);
+                    part.transform.SetParent(container.transform, false);
+                }
+                foreach (var photo in root.GetComponentsInChildren<CharacterImageView>(true)) Contain(photo.ImageAvailable);
+                Contain(root.DetailPage.LoadingProgress);
+            });
             // The island's scene file: its iso camera is the main camera (tooltips place themselves through Camera.main)
             // and looks at the middle of the land a player starts with (grid 42,52: the open regions of
             // data/config/regions.json) at a zoom within the game's limits; the interaction boundary covers the grid.

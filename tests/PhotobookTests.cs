@@ -48,6 +48,10 @@ namespace Alsanor.Adv5.Tests
             Assert.True(photobook.IsPhotobookAccessable());
             var saved = Game.SavedUser(data)["photobook"];
             Assert.Equal(("virginia_1", won), ((string)saved["current"], (int)saved["cards"]));
+            // The journal's index page shows the photo: a tap opens its page with the cards collected.
+            Click(Game.Find("JournalButtonContainer").GetComponentInChildren<NotificationButtonView>().Button.gameObject, 5f);
+            Click(Game.Find("CharacterPanelView0").transform.Find("CharacterImages0/Button").gameObject, 3f);
+            Assert.Equal(won + "/3", Game.Find("RequirementCounterText").GetComponent<TMPro.TextMeshProUGUI>().text);
         }
 
         [Fact]
