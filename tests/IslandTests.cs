@@ -109,6 +109,32 @@ namespace Alsanor.Adv5.Tests
             var user = Game.SavedUser(data);
             Assert.Equal(1, (int)user["reward_boxes"]["starboxes"]);
             Assert.Equal(coins + Won("Coins"), (int)user["currency"]["coins"]);
+
+            // The 15th mastery box gives the island item of its last card (459), which the shop preselects, while the
+            // season has an item boxes drop (803, joined to the garden season in a copy of the shipped data).
+            Game.EditSavedUser(data, saved => saved["reward_boxes"] = JObject.Parse("{\"starboxes\": 0, \"masteryboxes\": 1, \"count\": 14}"));
+            var shipped = Game.CopyOf(Folders.Shipped);
+            var seasonals = JArray.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(shipped, "config", "seasonals.json")));
+            ((JArray)seasonals.Single(season => (string)season["id"] == "garden")["collection_items"]).Add(new JObject { ["iso_item_id"] = "803" });
+            System.IO.File.WriteAllText(System.IO.Path.Combine(shipped, "config", "seasonals.json"), seasonals.ToString());
+            System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                // Landing again: the welcome sale was shown once.
+                Game.Boot(data);
+                Game.Click("StartButton", 10f);
+                Click(Game.Find("StarBoxButton").transform.Find("Button").gameObject, 5f);
+                Click(Game.Find("OpenMasteryboxButton"), 5f);
+                Click(Game.Find("DoneButton"), 5f);
+                Click(Game.Find("StarboxPopupRoot").GetComponent<StarboxPopupRoot>().CloseButton.gameObject, 5f);
+
+                Assert.Contains(Get<InventoryStateService>().Items, item => item.Id == "459");
+                Assert.Equal(0, Get<StarBoxStateService>().GetMasteryCounter());
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
         }
 
         [Fact]

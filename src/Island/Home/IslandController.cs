@@ -1,5 +1,6 @@
 // The home island: readies the player's grid, places shrubs friends sent while away, downloads the iso items, loads
-// the sub-scenes, then lands: loading screen off, island HUD on, video ads preloaded, the landing triggers run.
+// the sub-scenes (the shop among them, hidden until opened), then lands: loading screen off, island HUD on, video ads
+// preloaded, the landing triggers run.
 // The funnel loads it without Init and calls InitForFunnel: same island, but the funnel runs screen, HUD and triggers.
 using System.Collections;
 using Alsanor.Adv5.Core;
@@ -46,6 +47,8 @@ namespace Alsanor.Adv5.Island
         {
             EnableIsoCamera();
             InjectionFactory.Create<PrepareIslandCommand>().Execute();
+            // The shop stays loaded with the island (a star box preselects its item in it) and shows when opened.
+            SceneLoader.GetLoadedController<ShopPopupController>().SceneRoot.gameObject.SetActive(false);
 
             if (isFunnel)
             {

@@ -1,5 +1,5 @@
 // The home island scene: the player's own island with its sub-scenes (isometry, context menu, construction, HUD,
-// side UI, tooltips over the iso items, doobers for collected resources).
+// side UI, tooltips over the iso items, doobers for collected resources, the shop).
 using System;
 using Alsanor.Adv5.Core;
 
@@ -18,6 +18,7 @@ namespace Alsanor.Adv5.Island
                        typeof(IslandUIRoot),
                        typeof(IslandTooltipsRoot),
                        typeof(DooberUIRoot),
+                       typeof(ShopPopupRoot),
                    };
         }
     }
