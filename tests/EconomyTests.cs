@@ -55,6 +55,8 @@ namespace Alsanor.Adv5.Tests
             var diamonds = Amount(CurrencyType.Diamonds);
             Click(Game.Find("IslandHud").transform.Find("DiamondsHud/AddButton").gameObject, 5f);
             var card = Object.FindObjectsOfType<Alsanor.Adv5.Store.StoreCardView>().Single(c => c.gameObject.activeInHierarchy && c.TitleText.text == Text("popup.diamonds.diamonds.tier1.title"));
+            // At its price in the product data (data/config/store_products.json).
+            Assert.Equal("$1.99", card.BuyButtonText.text);
 
             // The billing answers unpaid: the purchase fails and nothing changes.
             Click(card.BuyButton.gameObject);

@@ -1,5 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, pre-v4 API). A BILLING STAND-IN: the standard store initialises
-// with the products it is given (price 0) and every purchase fails as a declined payment, on a later frame.
+// with the products it is given at their prices in the shipped product data and every purchase fails as a declined
+// payment, on a later frame.
 // Only a test may make it deliver: StandInBilling.DeliverNext(productId) lets the next purchase of that product succeed
 // once, with a receipt naming the product and a transaction id (StandInBilling.Delivered tells the backend stand-in).
 using System;
@@ -289,10 +290,14 @@ namespace UnityEngine.Purchasing
 
         public void Initialize(IStoreCallback storeCallback) { callback = storeCallback; }
 
+        // The store sells the products of the shipped product data (config/store_products.json) at their prices there,
+        // in US dollars; it doesn't know the others.
         public void RetrieveProducts(ReadOnlyCollection<ProductDefinition> products)
         {
-            var descriptions = products
-                .Select(p => new ProductDescription(p.storeSpecificId, new ProductMetadata("0", p.id, "", "USD", 0m)) { type = p.type })
+            var prices = Newtonsoft.Json.Linq.JArray.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Folders.Shipped, "config", "store_products.json")))
+                .ToDictionary(p => (string)p["prod_id"], p => (decimal)p["price"]);
+            var descriptions = products.Where(p => prices.ContainsKey(p.id))
+                .Select(p => new ProductDescription(p.storeSpecificId, new ProductMetadata(prices[p.id].ToString("C", System.Globalization.CultureInfo.GetCultureInfo("en-US")), p.id, "", "USD", prices[p.id])) { type = p.type })
                 .ToList();
             Later.Do(() => callback.OnProductsRetrieved(descriptions));
         }
