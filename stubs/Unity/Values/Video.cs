@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Video: no video decoding; a VideoPlayer "plays" a video of zero length:
-// Prepare raises prepareCompleted and Play raises loopPointReached, each on a later frame.
+// Prepare raises prepareCompleted and Play raises loopPointReached, each on a later frame; a url naming a missing
+// file raises errorReceived instead and never plays.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -43,12 +44,18 @@ namespace UnityEngine.Video
         public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
         public void SetTargetAudioSource(ushort trackIndex, AudioSource audioSource) { audioTargets[trackIndex] = audioSource; }
 
+        // A url naming a file that doesn't exist can't be prepared: the player reports an error instead.
         public void Prepare()
         {
             if (isPrepared) return;
             Later.Do(() =>
             {
                 if (this == null || isPrepared) return;
+                if (source == VideoSource.Url && System.Uri.TryCreate(url, System.UriKind.Absolute, out var uri) && uri.IsFile && !System.IO.File.Exists(uri.LocalPath))
+                {
+                    errorReceived?.Invoke(this, "Cannot read file " + uri.LocalPath);
+                    return;
+                }
                 isPrepared = true;
                 prepareCompleted?.Invoke(this);
             });
@@ -61,7 +68,7 @@ namespace UnityEngine.Video
             var run = ++playing;
             Later.Do(() => Later.Do(() =>
             {
-                if (this == null || run != playing || !isPlaying) return;
+                if (this == null || run != playing || !isPlaying || !isPrepared) return;
                 isPlaying = false;
                 loopPointReached?.Invoke(this);
             }));
