@@ -90,6 +90,22 @@ namespace Alsanor.Adv5.Tests
                 var facebookId = Get<IFacebookService>().FacebookId();
                 Assert.Equal(ReturningUser, Backend(data, "facebook")[facebookId]);
                 Assert.Equal(facebookId, (string)Game.SavedUser(data)["social"]["fb"]["fb_id"]);
+
+                // Connected, a hidden-object scene starts: the player's Facebook picture joins its friends' scores.
+                Game.Click("OkayButton");
+                Click(Game.Find("PlayButton").transform.Find("Button").gameObject);
+                Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject);
+                Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+                Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+                Assert.True(Get<SceneLoader>().GetLoadedController<HiddenObject.HiddenObjectController>().IsInitialized);
+
+                // The device's Facebook user is gone at the next start: the kept login is invalid, the login screen offers
+                // to reconnect.
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", null);
+                Game.Boot(data);
+                Assert.False(Get<IFacebookService>().IsLoggedIn());
+                Assert.NotNull(Game.Find("ConnectButton"));
+                Assert.Null(Game.Find("StartButton"));
             });
         }
 

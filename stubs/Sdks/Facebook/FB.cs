@@ -1,15 +1,18 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB, AccessToken, the results): one local user, named by
 // the setting ADV5_FACEBOOK_USER (e.g. "Ann Example"; no setting: the login is cancelled as if the dialog was closed),
 // with friends from ADV5_FACEBOOK_FRIENDS ("Name1,Name2"; none by default). Graph calls answer from that user;
-// payments are declined; app events are logged. Answers come on the next frame.
+// payments are declined; app events are logged. Answers come on the next frame. The login is kept in the data folder
+// (file facebook_user) and restored on Init; its session is invalid once the setting names another user or none.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
 using SdkStandIn;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Facebook.Unity
 {
@@ -76,6 +79,7 @@ namespace Facebook.Unity
             string javascriptSDKLocale = "en_US", HideUnityDelegate onHideUnity = null, InitDelegate onInitComplete = null)
         {
             IsInitialized = true;
+            if (File.Exists(LoginFile)) LogIn(File.ReadAllText(LoginFile));
             if (onInitComplete != null) NextFrame.Post(() => onInitComplete());
         }
 
@@ -105,9 +109,8 @@ namespace Facebook.Unity
             }
             else
             {
-                userName = name.Trim();
-                var id = UserId(userName);
-                AccessToken.CurrentAccessToken = new AccessToken { UserId = id, TokenString = "local-token-" + id };
+                LogIn(name.Trim());
+                var id = AccessToken.CurrentAccessToken.UserId;
                 result = new Result
                 {
                     RawResult = JsonConvert.SerializeObject(new
@@ -125,6 +128,20 @@ namespace Facebook.Unity
         {
             AccessToken.CurrentAccessToken = null;
             userName = null;
+            File.Delete(LoginFile);
+        }
+
+        private static string LoginFile
+        {
+            get { return Path.Combine(Folders.Persistent, "facebook_user"); }
+        }
+
+        private static void LogIn(string name)
+        {
+            userName = name;
+            var id = UserId(name);
+            AccessToken.CurrentAccessToken = new AccessToken { UserId = id, TokenString = "local-token-" + id };
+            File.WriteAllText(LoginFile, name);
         }
 
         // Graph paths of the local user: "me" (or its id), "me/friends", "me/invitable_friends"; others are errors.
@@ -162,6 +179,10 @@ namespace Facebook.Unity
             if (token == null)
             {
                 return GraphError("An active access token must be used to query information about the current user.", 2500);
+            }
+            if (userName != (Environment.GetEnvironmentVariable("ADV5_FACEBOOK_USER") ?? "").Trim())
+            {
+                return GraphError("Error validating access token: The session has been invalidated.", 190);
             }
             var me = parts[0] == "me" || parts[0] == token.UserId;
             if (method == HttpMethod.GET && me && parts.Length == 1)
