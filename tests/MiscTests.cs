@@ -62,7 +62,7 @@ namespace Alsanor.Adv5.Tests
         }
 
         [Fact]
-        public void SigningInToPlayGamesWithoutPlayGamesLeavesThePlayerDisconnected()
+        public void SigningInToPlayGamesConnectsOnlyWithAPlayGamesPlayer()
         {
             var data = Land(Game.ReturningPlayer());
             OpenSettings();
@@ -76,6 +76,23 @@ namespace Alsanor.Adv5.Tests
             Assert.Null(Game.Find("GPGSAchievementButton"));
             Assert.False(Get<SocialStateService>().GooglePlayGamesStateService.IsConnected());
             Assert.False((bool)Game.SavedUser(data)["social"]["gpgs"]["gpgs"]);
+
+            // With a Play Games player on the device, the sign-in connects and offers the achievements.
+            System.Environment.SetEnvironmentVariable("ADV5_PLAYGAMES_USER", "Ann Example");
+            try
+            {
+                Game.Click("GPGSButton", 20f);
+
+                Assert.Equal(Get<LocalisationService>().GetText("popup.social.logout"), Game.Find("GPGSText").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.NotNull(Game.Find("GPGSAchievementButton"));
+                // Connected, the default, is saved by leaving the flag out.
+                Assert.True((bool?)Game.SavedUser(data)["social"]["gpgs"]["gpgs"] ?? true);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_PLAYGAMES_USER", null);
+                GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+            }
         }
 
         [Fact]

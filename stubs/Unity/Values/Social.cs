@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Social and UnityEngine.SocialPlatforms: there is no platform game service here;
-// the local user is never signed in and reports fail.
+// Stand-in for Unity's UnityEngine.Social and UnityEngine.SocialPlatforms: there is no platform game service here
+// unless one is activated (Social.Active, as the Google Play Games plugin does); without one, the local user is never
+// signed in and reports fail.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -9,6 +10,13 @@ namespace UnityEngine.SocialPlatforms
     {
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ShowAchievementsUI();
     }
 }
 
@@ -22,13 +30,18 @@ namespace UnityEngine
             public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
         }
 
-        public static ILocalUser localUser { get; } = new LocalUser();
+        private static readonly ILocalUser NoUser = new LocalUser();
 
-        public static void ShowAchievementsUI() { }
+        public static ISocialPlatform Active { get; set; }
+
+        public static ILocalUser localUser { get { return Active != null ? Active.localUser : NoUser; } }
+
+        public static void ShowAchievementsUI() { Active?.ShowAchievementsUI(); }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            callback?.Invoke(false);
+            if (Active != null) Active.ReportProgress(achievementID, progress, callback);
+            else callback?.Invoke(false);
         }
     }
 }
