@@ -80,6 +80,9 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal("700", (string)message["Content"]["id"]);
             Assert.Equal(shrub.Origin.X, (int)message["Content"]["x"]);
             Assert.Equal(shrub.Origin.Y, (int)message["Content"]["y"]);
+            // A push tells the friend.
+            var push = JArray.Parse(File.ReadAllText(Path.Combine(data, "pushy", Friend + ".json"))).Single();
+            Assert.Equal(OwnUserId(data), (string)push["SenderUserId"]);
             var user = SavedUser(data);
             Assert.Equal(500 - cost.Amount, (int)user["currency"]["coins"]);
             Assert.Equal(1, (int)user["visitor"]["shrub_shop"]["700"]);
