@@ -105,6 +105,8 @@ namespace Adv5.Start
                     var store = type == HudGroupType.Island || type == HudGroupType.SceneBrowser || type == HudGroupType.EndRound || type == HudGroupType.ShrubShopPopup;
                     group.CoinsHud.ShowAddButton = store;
                     group.DiamondsHud.ShowAddButton = store;
+                    // Energy shows its refill timer where a player waits for it to play: on the island and in the scene browser.
+                    group.EnergyHud.ShowTimer = type == HudGroupType.Island || type == HudGroupType.SceneBrowser;
                     return group;
                 }).ToArray();
             });
@@ -115,6 +117,20 @@ namespace Adv5.Start
                 var container = new GameObject("JournalButtonContainer", typeof(RectTransform));
                 container.transform.SetParent(ui.transform, false);
                 ui.JournalButton.transform.SetParent(container.transform, false);
+            });
+            // A photobook photo's image and the detail page's loading bar sit in a container of their own, which
+            // CharacterPanelViewController and PhotobookDetailPageController show or hide.
+            Player.RegisterScene(nameof(PhotobookRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<PhotobookRoot>();
+                void Contain(Component part)
+                {
+                    var container = new GameObject(part.name + "Container", typeof(RectTransform));
+                    container.transform.SetParent(part.transform.parent, false);
+                    part.transform.SetParent(container.transform, false);
+                }
+                foreach (var photo in root.GetComponentsInChildren<CharacterImageView>(true)) Contain(photo.ImageAvailable);
+                Contain(root.DetailPage.LoadingProgress);
             });
             // The island's scene file: its iso camera is the main camera (tooltips place themselves through Camera.main)
             // and looks at the middle of the land a player starts with (grid 42,52: the open regions of
@@ -197,6 +213,13 @@ namespace Adv5.Start
                 // The view comes on when the highscore shows (its score tally plays then).
                 view.gameObject.SetActive(false);
             });
+            // The sale popup's store and nag views come on when the popup shows them (SaleBaseController.Display).
+            Player.RegisterScene(nameof(SalePopupRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<SalePopupRoot>();
+                root.StoreView.gameObject.SetActive(false);
+                root.NagView.gameObject.SetActive(false);
+            });
             // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
             {
@@ -219,7 +242,8 @@ namespace Adv5.Start
                 root.SpeechBubbles = Blanks<Alsanor.Adv5.Tutorial.SpeechBubbleView>(root.transform, "SpeechBubble", positions);
             });
             // The scene browser's scroll view holds a cell per card: the journal card, then a chapter's six scene cards
-            // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup.
+            // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup. Its chapter selector
+            // shows five chapters, the current one in the middle.
             Player.RegisterScene(nameof(SceneBrowserRoot), scene =>
             {
                 var root = scene.GetRootGameObjects().First().GetComponent<SceneBrowserRoot>();
@@ -244,6 +268,14 @@ namespace Adv5.Start
                 }
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
+                root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
+            });
+            // The settings' tabs form one toggle group: one tab is on at a time.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Settings.SettingsRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Settings.SettingsRoot>();
+                var group = root.gameObject.AddComponent<ToggleGroup>();
+                root.Tabs.ForEach(tab => tab.group = group);
             });
             // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each).
             Player.RegisterScene(nameof(Alsanor.Adv5.Journal.JournalPopupRoot), scene =>

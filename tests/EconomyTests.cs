@@ -26,6 +26,8 @@ namespace Alsanor.Adv5.Tests
             var diamonds = Amount(CurrencyType.Diamonds);
             var coins = Amount(CurrencyType.Coins);
             Assert.True(Get<SalesStateService>().IsSaleActive());
+            // The nag view shows only once the store view is closed.
+            Assert.Null(Game.Find("NagView"));
 
             StandInBilling.DeliverNext("sale.welcome.tier5");
             Click(Game.Find("StoreView").transform.Find("BuyButton").gameObject, SaveSeconds);
@@ -96,6 +98,8 @@ namespace Alsanor.Adv5.Tests
             var diamonds = Amount(CurrencyType.Diamonds);
             Click(Game.Find("IslandHud").transform.Find("DiamondsHud/AddButton").gameObject, 5f);
             var card = Object.FindObjectsOfType<Alsanor.Adv5.Store.StoreCardView>().Single(c => c.gameObject.activeInHierarchy && c.TitleText.text == Text("popup.diamonds.diamonds.tier1.title"));
+            // At its price in the product data (data/config/store_products.json).
+            Assert.Equal("$1.99", card.BuyButtonText.text);
 
             // The billing answers unpaid: the purchase fails and nothing changes.
             Click(card.BuyButton.gameObject);
@@ -121,6 +125,8 @@ namespace Alsanor.Adv5.Tests
             var data = LandOnTheIsland(energy: 5);
             var diamonds = Amount(CurrencyType.Diamonds);
             var state = Get<EnergyStateService>().EnergyState;
+            // Below its maximum, the island's energy shows when the next point comes.
+            Assert.NotEmpty(Game.Find("IslandHud").transform.Find("EnergyHud/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Click(Game.Find("IslandHud").transform.Find("EnergyHud/AddButton").gameObject, 5f);
 
             Click(Card("energy.tier6").BuyButton.gameObject, 10f);
