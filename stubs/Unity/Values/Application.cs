@@ -44,6 +44,9 @@ namespace UnityEngine
         {
             if (QuitRequested) return;
             QuitRequested = true;
+            // The Android player's activity pauses (focus lost, paused) before it is destroyed and the app quits.
+            Player.SendApplicationFocus(false);
+            Player.SendApplicationPause(true);
             Player.SendApplicationQuit();
             quitting?.Invoke();
             PlayerPrefs.Save();
