@@ -404,11 +404,8 @@ namespace Adv5.Start
                 var canvas = root.gameObject.AddComponent<RectTransform>();
                 canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
                 canvas.anchoredPosition = canvas.sizeDelta / 2f;
-                var touch = root.TouchInteractionReceiver.gameObject.AddComponent<RectTransform>();
-                touch.anchorMin = Vector2.zero;
-                touch.anchorMax = Vector2.one;
-                touch.sizeDelta = Vector2.zero;
-                touch.gameObject.AddComponent<Image>().color = Color.clear;
+                FullScreen(root.TouchInteractionReceiver.gameObject.AddComponent<RectTransform>());
+                root.TouchInteractionReceiver.gameObject.AddComponent<Image>().color = Color.clear;
                 root.ContextMenu.gameObject.AddComponent<RectTransform>();
                 root.IsoItemContainer.transform.SetParent(null);
                 var panel = new GameObject("LayoutPanel", typeof(RectTransform));
