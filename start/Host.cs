@@ -2,8 +2,10 @@
 // StartBehaviour and its StartPrefabs, whose prefab fields are blank placeholders) and loads it. The scene files of the
 // loading screen and the blur also hold a DontDestroyOnLoad component: they are loaded once at start and outlive the
 // Single loads of the other scenes (SceneLoader and HardReloadController rely on it). The iso-item tool's scene
-// (IsoItemPreview) is built and loaded on its own by BootIsoItemTool.
+// (IsoItemPreview) is built and loaded on its own by BootIsoItemTool, the developers' test scenes of the asset-bundle
+// viewer and the high-score list by BootAssetBundleViewer and BootHighScoreTest.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Alsanor.Adv5;
 using Alsanor.Adv5.Core;
@@ -14,6 +16,7 @@ using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
 using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Start;
+using Alsanor.Adv5.Testing;
 using Alsanor.Adv5.Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,6 +29,8 @@ namespace Adv5.Start
     {
         public const string StartScene = "Start";
         public const string IsoItemToolScene = nameof(IsoItemPreview);
+        public const string AssetBundleViewerScene = nameof(AssetBundleViewer);
+        public const string HighScoreTestScene = nameof(HighScoreTestScript);
 
         private static readonly Type[] PersistentRoots = { typeof(LoadingRoot), typeof(BlurRoot) };
 
@@ -440,6 +445,45 @@ namespace Adv5.Start
             });
             // The scene's MonoBehaviour is found among the loaded assemblies: naming its type loads the game's.
             SceneManager.LoadScene(typeof(IsoItemPreview).Name);
+        }
+
+        // The asset-bundle viewer, a developer's scene of its own: AssetBundleViewer, whose scene file holds a UI canvas
+        // (the cards and buttons go in it) with the Download button, the card and button prefabs and the urls to download,
+        // here the given ones.
+        public static void BootAssetBundleViewer(IEnumerable<string> urls)
+        {
+            Player.RegisterScene(AssetBundleViewerScene, scene =>
+            {
+                var viewer = scene.GetRootGameObjects().First().GetComponent<AssetBundleViewer>();
+                viewer.Canvas = viewer.Canvas.gameObject.AddComponent<Canvas>().transform;
+                viewer.DownloadButton.transform.SetParent(viewer.Canvas, false);
+                UnityEngine.Object.DestroyImmediate(viewer.ButtonPrefab.gameObject);
+                viewer.ButtonPrefab = (AssetBundleViewerButton)Placeholders.Asset(typeof(AssetBundleViewerButton), "ButtonPrefab");
+                UnityEngine.Object.DestroyImmediate(viewer.CardPrefab.gameObject);
+                viewer.CardPrefab = (AssetBundleViewerCard)Placeholders.Asset(typeof(AssetBundleViewerCard), "CardPrefab");
+                viewer.DownloadUrls.AddRange(urls);
+            });
+            SceneManager.LoadScene(AssetBundleViewerScene);
+        }
+
+        // The high-score list's test scene: HighScoreTestScript, whose scene file holds a UI canvas with a scroll rect, in
+        // its content the entry prefab, holding the element with its rank text and its "me" highlight (an image, hidden).
+        public static void BootHighScoreTest()
+        {
+            Player.RegisterScene(HighScoreTestScene, scene =>
+            {
+                var test = scene.GetRootGameObjects().First().GetComponent<HighScoreTestScript>();
+                test.gameObject.AddComponent<Canvas>();
+                var content = test.ScrollRect.content = (RectTransform)new GameObject("Content", typeof(RectTransform)).transform;
+                content.SetParent(test.ScrollRect.transform, false);
+                test.EntryPrefab.SetParent(content, false);
+                var element = new GameObject("Element", typeof(RectTransform)).AddComponent<HighScoreTestElement>();
+                element.transform.SetParent(test.EntryPrefab, false);
+                Placeholders.Fill(element);
+                element.MeHighlight.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "MeHighlight");
+                element.MeHighlight.SetActive(false);
+            });
+            SceneManager.LoadScene(HighScoreTestScene);
         }
 
         // A puzzle cut into a grid of square pieces (100 units a side, numbered row by row from 1), each joined to the

@@ -1,7 +1,8 @@
 // The start: boots the game in the Unity stand-in, prints its log, and lets a person act from the terminal as on a
 // device: list, click, tap and drag at screen points, set sliders and dropdowns, press keys, send the app to the
 // background, wait, quit. The data folder is the setting ADV5_DATA.
-// Arguments: a scene to boot instead of "Start" (IsoItemPreview: the iso-item tool).
+// Arguments: a scene to boot instead of "Start" (IsoItemPreview: the iso-item tool; AssetBundleViewer, followed by the
+// urls it downloads; HighScoreTestScript).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +20,8 @@ namespace Adv5.Start
         private const float SettleSeconds = 1f;
         private const string Commands = "commands: list | click <name or path>[#n] | tap <x> <y> | drag <x1> <y1> <x2> <y2> | set <name or path>[#n] <value> | key <KeyCode> | background <seconds> | wait <seconds> | quit";
 
-        // A scene name boots that scene instead of "Start": IsoItemPreview starts the iso-item tool.
+        // A scene name boots that scene instead of "Start": IsoItemPreview starts the iso-item tool, AssetBundleViewer
+        // the asset-bundle viewer on the urls that follow, HighScoreTestScript the high-score list's test.
         public static int Main(string[] args)
         {
             Console.WriteLine("data folder: " + Folders.Persistent);
@@ -28,6 +30,8 @@ namespace Adv5.Start
                 Console.WriteLine("iso-item tool folder: " + System.IO.Path.Combine(Application.dataPath, "jj-iso-tool"));
                 Host.BootIsoItemTool();
             }
+            else if (args.FirstOrDefault() == Host.AssetBundleViewerScene) Host.BootAssetBundleViewer(args.Skip(1));
+            else if (args.FirstOrDefault() == Host.HighScoreTestScene) Host.BootHighScoreTest();
             else Host.Boot();
             Player.Run(5f);
             Console.WriteLine(Commands);

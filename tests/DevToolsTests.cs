@@ -1,12 +1,16 @@
 // The settings debug panel of a CI build (jobs.md #61: reset user) and the material-rewards test screen reached from
 // it (#63). The test runs the program on its own copy of the shipped data whose Resources/config/client names the
-// "ci" environment (setting ADV5_SHIPPED).
+// "ci" environment (setting ADV5_SHIPPED). The developers' scenes of their own, the asset-bundle viewer on bundles of
+// the CDN and the high-score list's test, started as `dotnet run --project start -- <scene> [urls]` does.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
+using Alsanor.Adv5.Testing;
+using Adv5.Start;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -78,6 +82,74 @@ namespace Alsanor.Adv5.Tests
                 Assert.NotNull(Game.Find("IslandRoot"));
                 Assert.Equal("Settings (dev texts)", Get<LocalisationService>().GetText("popup.settings.popup.title"));
             });
+        }
+
+        // The CDN's address of this player's bundles (data/config/cdn.json, asset bundle version 1.5.0).
+        private const string Cdn = "https://cdn.adv5.local/1.5.0/Standalone/";
+
+        [Fact]
+        public void TheAssetBundleViewerShowsABundlesSpritesAsCardsAndItsTextAsAButton()
+        {
+            BootAssetBundleViewer(Cdn + "seasonals/season-garden", Cdn + "dialogues/jj-landmarks-50");
+
+            Game.Click("DownloadButton");
+
+            var cards = UnityEngine.Object.FindObjectsOfType<AssetBundleViewerCard>().Where(card => card.gameObject.activeInHierarchy);
+            Assert.Equal(new[] { "deco_edge", "seasonal_icon_empty", "seasonal_icon_filled", "seasonal_icon_shop", "seasonal_ui_background_sliced", "seasonal_ui_centerpiece" },
+                cards.Select(card => card.Image.sprite.name).Distinct().OrderBy(name => name, StringComparer.Ordinal));
+            // The text's button opens the text, written to a temp file.
+            Click(Game.Find("jj-landmarks-50").GetComponent<AssetBundleViewerButton>().Button.gameObject);
+            Assert.Equal(File.ReadAllText(Path.Combine(Folders.Shipped, "Assets", "Content", "dialogue", "jj-landmarks-50.json")),
+                File.ReadAllText(new Uri(Application.OpenedUrls.Last()).LocalPath));
+        }
+
+        [Fact]
+        public void TheAssetBundleViewerShowsItsErrorForAUrlNotOnTheCdn()
+        {
+            var errors = new List<string>();
+            Application.LogCallback log = (condition, stackTrace, type) =>
+            {
+                if (type == LogType.Exception) errors.Add(condition);
+            };
+            Application.logMessageReceived += log;
+            try
+            {
+                BootAssetBundleViewer(Cdn + "seasonals/season-none");
+                Game.Click("DownloadButton");
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Equal(new[] { "Exception: WWW download had an error:404 NotFound" }, errors);
+        }
+
+        // The player's entry, highlighted at rank 17, moves up to rank 4 two seconds after the start.
+        [Fact]
+        public void TheHighScoreTestMovesTheHighlightedEntryUpToRank4()
+        {
+            Environment.SetEnvironmentVariable("ADV5_DATA", Game.NewDataFolder());
+            Player.Reset();
+            Host.BootHighScoreTest();
+            Player.Run(1f);
+            Assert.Equal("17: 17", Highlighted());
+            Player.Run(5f);
+            Assert.Equal("4: 17", Highlighted());
+        }
+
+        // The rank of the entry whose element is highlighted, and that element's rank text.
+        private static string Highlighted()
+        {
+            var element = UnityEngine.Object.FindObjectsOfType<HighScoreTestElement>().Single(e => e.MeHighlight.activeInHierarchy);
+            return element.transform.parent.name + ": " + element.Rank.text;
+        }
+
+        private static void BootAssetBundleViewer(params string[] urls)
+        {
+            Environment.SetEnvironmentVariable("ADV5_DATA", Game.NewDataFolder());
+            Player.Reset();
+            Host.BootAssetBundleViewer(urls);
+            Player.Run(1f);
         }
 
         private static void OpenDebugPanel()

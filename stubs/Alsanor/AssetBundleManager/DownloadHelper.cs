@@ -1,10 +1,13 @@
 // Replacement for the maker's Alsanor.Services.AssetBundleManager download helpers (DownloadHelper, Platform,
 // WwwErrorException, RequestMethod, AssetBundleName). There is no CDN here: a URL's path names a file under
 // <shipped data>/cdn/<path after the host> (a file:// URL names its own file); a missing file fails as a 404 would.
+// On the stand-in network the CDN's hosts (host and host2 of the shipped config/cdn.json) answer from those files.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -72,6 +75,20 @@ namespace Alsanor.Services.AssetBundleManager
             }
 
             yield return File.ReadAllText(path);
+        }
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Register()
+        {
+            Network.Register(Answer);
+        }
+
+        private static NetworkResponse Answer(string url, string method, byte[] body)
+        {
+            var config = JObject.Parse(File.ReadAllText(Path.Combine(Folders.Shipped, "config", "cdn.json")));
+            if (!new[] { "host", "host2" }.Any(key => new Uri((string)config[key]).Host == new Uri(url).Host)) return null;
+            var path = LocalPath(url);
+            return File.Exists(path) ? new NetworkResponse { Status = 200, Body = File.ReadAllBytes(path) } : new NetworkResponse { Status = 404 };
         }
 
         public static string LocalPath(string url)

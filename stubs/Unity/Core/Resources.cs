@@ -138,8 +138,9 @@ namespace UnityEngine
             var key = type.FullName + ":" + name;
             if (!loaded.TryGetValue(key, out var asset) || !asset)
             {
-                // A name without its folder finds the listed asset of that file name, as in Unity.
-                var text = Path.Combine(Folders.Shipped, contents.FirstOrDefault(path => Path.GetFileName(path) == name) ?? name);
+                // A name without its folder finds the listed asset of that file name, as in Unity; a path in any case (as
+                // GetAllAssetNames gives it, lower case) its listed asset.
+                var text = Path.Combine(Folders.Shipped, contents.FirstOrDefault(path => Path.GetFileName(path) == name || path.Equals(name, StringComparison.OrdinalIgnoreCase)) ?? name);
                 loaded[key] = asset = type == typeof(TextAsset) && File.Exists(text)
                     ? new TextAsset(File.ReadAllBytes(text)) { name = Path.GetFileNameWithoutExtension(name) }
                     : Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));
