@@ -23,7 +23,7 @@ namespace Alsanor.Adv5.Tests
         private const string SceneId = "001-02";
         // June's lines of scene 001-02's clue (data/Assets/Content/locales/en/chapter-001/jj-chapter-001-dialogues.json).
         private const string Before = "The library. If Grandma hid anything, it would be between the books.";
-        private const string After = "A pressed flower in the library... someone wanted it to be found.";
+        private const string After = "An old photograph in the library... someone wanted it to be found.";
 
         [Fact]
         public void TheJournalShowsTheCluesFoundPerSceneAndReplaysAClue()

@@ -1,6 +1,7 @@
 // Replacement for the maker's Alsanor.Services.AssetBundleManager download helpers (DownloadHelper, Platform,
 // WwwErrorException, RequestMethod, AssetBundleName). There is no CDN here: a URL's path names a file under
 // <shipped data>/cdn/<path after the host> (a file:// URL names its own file); a missing file fails as a 404 would.
+// The CDN's hosts answer WWW and UnityWebRequest on the stand-in network the same way.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +61,24 @@ namespace Alsanor.Services.AssetBundleManager
     {
         // Whether bundles are checked against their manifest's CRC; kept, but the stand-in's bundle files carry none.
         public static bool UseCRC;
+
+        // The CDN's hosts: those of data/config/cdn.json and the external one the game's code names.
+        private static readonly string[] Hosts = { "cdn.adv5.local", "cdn2.adv5.local", "cdn.example" };
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Register()
+        {
+            Network.Register(Answer);
+        }
+
+        private static NetworkResponse Answer(string url, string method, byte[] body)
+        {
+            if (Array.IndexOf(Hosts, new Uri(url).Host) < 0) return null;
+            var path = LocalPath(url);
+            return File.Exists(path)
+                ? new NetworkResponse { Status = 200, Body = File.ReadAllBytes(path) }
+                : new NetworkResponse { Status = 404, Body = new byte[0] };
+        }
 
         // Answers on the next frame.
         public static IEnumerator<string> DownloadText(string url)
