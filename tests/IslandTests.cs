@@ -30,6 +30,8 @@ namespace Alsanor.Adv5.Tests
             TapOnTheIsland(obstacle.Origin);
             var menu = Game.Find("IslandContextMenuRoot").GetComponentInChildren<ContextMenuClearView>();
             Assert.Equal(cost.Amount.ToString(), menu.CoinsText.text);
+            // Its price is in coins: the question shows no diamond.
+            Assert.DoesNotContain(TextMeshProConstants.Diamonds.ToFormattedString(), menu.BodyText.text);
             // The clear button asks once more before it clears.
             Click(menu.ClearButton.gameObject);
             Assert.Contains(obstacle, Get<IsoItemStateService>().CurrentIsoItems);

@@ -47,6 +47,7 @@ namespace Alsanor.Adv5.Tests
             Click(Game.Find("LandmarkPopupRoot").transform.Find("RenovationButton").gameObject, 10f);
             Assert.True(landmark.IsUpgradeInProgress);
             Assert.Equal(LandmarkVideoAdState.Claimed, landmark.VideoAdState);
+            Assert.Equal("Mr. Talbot", Game.Find("DialogueUIRoot").GetComponent<Dialogues.DialogueUIRoot>().Tabs[0].Text.text);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Tap(landmark, SaveSeconds);
 

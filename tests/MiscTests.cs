@@ -35,7 +35,11 @@ namespace Alsanor.Adv5.Tests
             Land(data);
 
             Click(Game.Find("TooltipsContainer").GetComponentInChildren<AlsanorNetworkTooltipView>().Button.gameObject);
-            Click(Game.Find("AlsanorNetworkPopupRoot").transform.Find("PlayButton").gameObject);
+            // Its banner and logo, downloaded from the CDN, show.
+            var popup = Game.Find("AlsanorNetworkPopupRoot").GetComponent<AlsanorNetwork.AlsanorNetworkPopupRoot>();
+            Assert.NotNull(popup.Banner.sprite);
+            Assert.NotNull(popup.Icon.sprite);
+            Click(popup.PlayButton.gameObject);
 
             Assert.Null(Game.Find("AlsanorNetworkPopupRoot"));
             var config = Get<AlsanorNetworkConfigService>().Config.Value;

@@ -55,6 +55,22 @@ namespace Alsanor.Adv5.Tests
         }
 
         [Fact]
+        public void ASolvedPhotoShowsItsThumbnailInTheJournalsIndex()
+        {
+            // Virginia's first photo is solved: its thumbnail comes from the bundle of the photos' thumbnails.
+            LandOnTheIsland(user =>
+            {
+                user["photobook"] = JObject.Parse("{\"cards\": 0, \"puzzles\": [], \"photos\": [\"virginia_1\"]}");
+                foreach (var scene in user["scenes"]) scene["str"] = 2;
+            });
+
+            Click(Game.Find("JournalButtonContainer").GetComponentInChildren<NotificationButtonView>().Button.gameObject, 5f);
+
+            var photo = Game.Find("CharacterPanelView0").transform.Find("CharacterImages0/ImageAvailableContainer/ImageAvailable");
+            Assert.Equal("virginia_1_thumbnail", photo.GetComponent<UnityEngine.UI.Image>().sprite?.name);
+        }
+
+        [Fact]
         public void AMaxLevelBuildingOffersToBeGoldifiedInsteadOfAnUpgrade()
         {
             // The cottage (460) has levels up to 3 (data/config/iso_items.json); a building's last shown level is the

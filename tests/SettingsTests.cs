@@ -57,6 +57,7 @@ namespace Alsanor.Adv5.Tests
             Click(german.Button.gameObject);
             Click(Game.Find("LanguageSelectionPopupRoot").transform.Find("ConfirmButton").gameObject, 10f);
             // The game starts again, in German.
+            Assert.Equal("Spielen", Game.Find("LoginRoot").GetComponent<FacebookConnect.LoginRoot>().StartButtonText.text);
             Game.Click("StartButton", SaveSeconds);
 
             Assert.True(Get<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
