@@ -1,7 +1,8 @@
 // Replacement for the maker's Alsanor.Services.AssetBundleManager download helpers (DownloadHelper, Platform,
 // WwwErrorException, RequestMethod, AssetBundleName). There is no CDN here: a URL's path names a file under
 // <shipped data>/cdn/<path after the host> (a file:// URL names its own file); a missing file fails as a 404 would.
-// On the stand-in network the CDN's hosts (host and host2 of the shipped config/cdn.json) answer from those files.
+// On the stand-in network the CDN's hosts (host and host2 of the shipped config/cdn.json, and the external host the
+// game's code names) answer WWW and UnityWebRequest from those files the same way.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,7 +87,8 @@ namespace Alsanor.Services.AssetBundleManager
         private static NetworkResponse Answer(string url, string method, byte[] body)
         {
             var config = JObject.Parse(File.ReadAllText(Path.Combine(Folders.Shipped, "config", "cdn.json")));
-            if (!new[] { "host", "host2" }.Any(key => new Uri((string)config[key]).Host == new Uri(url).Host)) return null;
+            var host = new Uri(url).Host;
+            if (host != "cdn.example" && !new[] { "host", "host2" }.Any(key => new Uri((string)config[key]).Host == host)) return null;
             var path = LocalPath(url);
             return File.Exists(path) ? new NetworkResponse { Status = 200, Body = File.ReadAllBytes(path) } : new NetworkResponse { Status = 404 };
         }
