@@ -54,6 +54,13 @@ namespace Alsanor.Adv5.Tests
             Assert.False(listed[0].gameObject.activeSelf);
             Assert.True(scoring.BaseScore > 0);
             Assert.DoesNotContain(listed[0], ListedItems());
+            // The list shows the names of the items to find now: the found one's made way for the next.
+            var localisation = StartBehaviour.Binder.GetInstance<LocalisationService>();
+            var shown = UnityEngine.Object.FindObjectsOfType<ItemNameView>().Select(view => view.NameText.text).ToList();
+            Assert.DoesNotContain(localisation.GetHOItemName(listed[0].name), shown);
+            Assert.All(ListedItems(), item => Assert.Contains(localisation.GetHOItemName(item.name), shown));
+            // The scene's clue shows on the screen.
+            Assert.InRange(ScreenPoint(Game.Find("Scene_Root").transform.Find("clue_" + SceneId + "-a").position).y, 0, Screen.height);
 
             // The middle of the scene, where no item is.
             TapAt(ScreenPoint(Game.Find("Scene_Root").transform.Find("background").position));
@@ -80,9 +87,14 @@ namespace Alsanor.Adv5.Tests
                 Tap(listed[0]);
             }
             Player.Run(10f);
-            // "Clue found": a tap goes on to June's story line after the scene, a tap to the highscore, whose Island button leads home.
+            // "Clue found": a tap goes on to June's story line after the scene, a tap to the highscore: the quick round's
+            // time bonus, the star box earned, then the chests open and the end-round HUD shows, with no tap to skip.
             Click(Game.Find("SceneCompleteRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            Assert.True(int.Parse(Game.Find("TimeBonusSubtitle").GetComponent<TMPro.TextMeshProUGUI>().text) > 0);
+            Click(Game.Find("RewardBoxPopupRoot").transform.Find("ClaimButton").gameObject, 10f);
+            Assert.NotNull(Game.Find("EndRoundHud"));
+            // The Island button leads home.
             Click(Game.Find("SceneHighscoreRoot").transform.Find("IslandButton").gameObject, 20f);
 
             Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
@@ -95,6 +107,20 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data);
             Assert.Equal(coins.GetUsersAmountOfType(CurrencyType.Coins), (int)saved["currency"]["coins"]);
             Assert.Equal(scene.Stars, (int)saved["scenes"].Single(s => (string)s["id"] == sceneId)["st"]);
+        }
+
+        [Fact]
+        public void TheFirstSceneReplaysFromTheCdnOnceChapter2IsOpen()
+        {
+            OpenSceneBrowser("002-01");
+            Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
+            Click(Game.Find("SceneCard1").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+
+            Assert.Equal("001-01", StartBehaviour.Binder.GetInstance<HiddenObjectSession>().Scene.Id);
+            Tap(ListedItems()[0]);
+            Assert.Equal(1, StartBehaviour.Binder.GetInstance<HiddenObjectSession>().ItemsFound);
         }
 
         [Fact]

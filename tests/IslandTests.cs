@@ -1,9 +1,11 @@
 // Island jobs on the returning player's island, acted out by clicks and taps as a person would: clearing an obstacle
 // (jobs.md #17), unlocking a locked region (#18), opening a star box (#20) and the scene-unlock popup when the island's
-// flowers reach a new scene (#23). Each test starts from the saved game with what its job needs (a locked region, an
-// obstacle, star boxes, a finished construction); checks the state the job changes and the game state saved.
+// flowers reach a new scene (#23), and flowers past the last open scene. Each test starts from the saved game with what
+// its job needs (a locked region, an obstacle, star boxes, a finished construction); checks the state the job changes
+// and the game state saved.
 using System.Linq;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
 using Newtonsoft.Json.Linq;
@@ -112,8 +114,13 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(coins + Won("Coins"), (int)user["currency"]["coins"]);
 
             // The 15th mastery box gives the island item of its last card (459), which the shop preselects, while the
-            // season has an item boxes drop (803, joined to the garden season in a copy of the shipped data).
-            Game.EditSavedUser(data, saved => saved["reward_boxes"] = JObject.Parse("{\"starboxes\": 0, \"masteryboxes\": 1, \"count\": 14}"));
+            // season has an item boxes drop (803, joined to the garden season in a copy of the shipped data); the
+            // player has the 4 stars that open it in the shop.
+            Game.EditSavedUser(data, saved =>
+            {
+                saved["reward_boxes"] = JObject.Parse("{\"starboxes\": 0, \"masteryboxes\": 1, \"count\": 14}");
+                foreach (var scene in saved["scenes"]) scene["st"] = 2;
+            });
             var shipped = Game.CopyOf(Folders.Shipped);
             var seasonals = JArray.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(shipped, "config", "seasonals.json")));
             ((JArray)seasonals.Single(season => (string)season["id"] == "garden")["collection_items"]).Add(new JObject { ["iso_item_id"] = "803" });
@@ -131,6 +138,17 @@ namespace Alsanor.Adv5.Tests
 
                 Assert.Contains(Get<InventoryStateService>().Items, item => item.Id == "459");
                 Assert.Equal(0, Get<StarBoxStateService>().GetMasteryCounter());
+
+                // The shop places the box's Fountain for free.
+                diamonds = Amount(CurrencyType.Diamonds);
+                Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+                var card = Object.FindObjectsOfType<DefaultShopCard>().First(c => c.gameObject.activeInHierarchy && c.ItemName.text == "Fountain");
+                Assert.Equal("Place", card.StarBoxText.text);
+                Click(card.StarBoxButton.gameObject);
+                Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject);
+                Assert.Equal(diamonds, Amount(CurrencyType.Diamonds));
+                Assert.DoesNotContain(Get<InventoryStateService>().Items, item => item.Id == "459");
+                Assert.Contains(Get<IsoItemStateService>().CurrentIsoItems, item => item.Id == "459" && !item.IsInPlacementMode);
             }
             finally
             {
@@ -176,6 +194,33 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data);
             Assert.Equal(48, (int)saved["flowers"]["max_flowers"]);
             Assert.Contains(saved["iso_items"], item => (string)item["id"] == "800");
+        }
+
+        [Fact]
+        public void FlowersPastTheLastOpenSceneCountTowardsTheNext()
+        {
+            // 65 flowers: the estate at level 2 has finished its upgrade to level 3 (+20), a cottage at level 2, the
+            // garden chairs; 85 passes scene 003-01's 80.
+            LandOnTheIsland(user =>
+            {
+                var estate = user["iso_items"].Single(item => (string)item["id"] == "1");
+                estate["level"] = 2;
+                estate["upgr_in_prg"] = true;
+                estate["upgr_fin"] = 1000000000;
+                user["flowers"]["max_flowers"] = 65;
+                AddIsoItem(user, "460", 44, 46);
+                user["iso_items"].Last["level"] = 2;
+            });
+            var estate = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "1");
+
+            TapOnTheIsland(estate.Origin, 0.5f);
+            TapOnTheIsland(estate.Origin, 10f);
+
+            Assert.Equal(3, estate.Level);
+            Assert.Equal(85, Get<FlowerStateService>().MaxFlowers);
+            Assert.Null(Game.Find("Error"));
+            var next = Get<SceneConfigService>().GetNextUnlockableConfig(85);
+            Assert.Equal($"{next.Unlock.Flowers - 85} more flowers", Game.Find("IslandHud").GetComponentInChildren<FlowersHudView>().AmountText.text);
         }
 
         private static void AddIsoItem(JToken user, string id, int x, int y)
