@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Alsanor.Adv5.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,7 +18,9 @@ namespace Adv5.Start
     public static class Program
     {
         private const float SettleSeconds = 1f;
-        private const string Commands = "commands: list | click <name or path>[#n] | tap <x> <y> | drag <x1> <y1> <x2> <y2> | set <name or path>[#n] <value> | key <KeyCode> | background <seconds> | wait <seconds> | quit";
+        // A person taps several times a second: after a tap the game runs on only a few frames.
+        private const float TapSeconds = 0.1f;
+        private const string Commands = "commands: list | click <name or path>[#n] | tap <x> <y> | drag <x1> <y1> <x2> <y2> | pinch <x> <y> <factor> | scroll <x> <y> <delta> | set <name or path>[#n] <value> | key <KeyCode> | background <seconds> | wait <seconds> | quit";
 
         // A scene name boots that scene instead of "Start": IsoItemPreview starts the iso-item tool.
         public static int Main(string[] args)
@@ -52,6 +55,13 @@ namespace Adv5.Start
                     case "drag":
                         if (numbers.Length != (parts[0] == "tap" ? 2 : 4) || numbers.Any(float.IsNaN)) Console.WriteLine(Commands);
                         else Touch(new Vector2(numbers[0], numbers[1]), numbers.Length == 4 ? new Vector2(numbers[2], numbers[3]) : (Vector2?)null);
+                        break;
+                    case "pinch":
+                    case "scroll":
+                        if (numbers.Length != 3 || numbers.Any(float.IsNaN)) Console.WriteLine(Commands);
+                        else if (parts[0] == "pinch") Pinch(new Vector2(numbers[0], numbers[1]), numbers[2]);
+                        else if (!Pointer.Scroll(Pointer.At(new Vector2(numbers[0], numbers[1])), new Vector2(numbers[0], numbers[1]), numbers[2])) Console.WriteLine("nothing there takes a scroll");
+                        Player.Run(SettleSeconds);
                         break;
                     case "set":
                         var target = argument.Split(new[] { ' ' }, 2);
@@ -179,14 +189,32 @@ namespace Adv5.Start
         }
 
         // A touch at a screen point (a press, moves to the second point when given, a release), sent to the topmost
-        // object there as the event system would; then the game runs on.
+        // object there as the event system would; then the game runs on (after a tap only a few frames).
         private static void Touch(Vector2 from, Vector2? to)
         {
             var hit = Pointer.At(from);
-            Input.mousePosition = to ?? from;
             if (hit == null) Console.WriteLine("nothing there takes the touch");
             else if (!(to.HasValue ? Pointer.Drag(hit, from, to.Value) : Pointer.Click(hit, from))) Console.WriteLine(PathOf(hit.transform) + " takes no touch");
-            Player.Run(SettleSeconds);
+            Player.Run(to.HasValue ? SettleSeconds : TapSeconds);
+        }
+
+        // Two fingers around a screen point spreading by that factor (below 1: closing), as the game's pinch events
+        // (begin, a pinch at each move, end) to the topmost object there that takes them, as the game's input does.
+        public static void Pinch(Vector2 center, float factor)
+        {
+            var receiver = ExecuteEvents.GetEventHandler<IPinchHandler>(Pointer.At(center));
+            if (receiver == null)
+            {
+                Console.WriteLine("nothing there takes a pinch");
+                return;
+            }
+            Pointer.Pinch(center, factor, (phase, fingers) =>
+            {
+                var data = new PinchEventData(EventSystem.current, fingers);
+                if (phase == TouchPhase.Began) ExecuteEvents.Execute<IBeginPinchHandler>(receiver, data, (handler, e) => handler.OnBeginPinch((PinchEventData)e));
+                else if (phase == TouchPhase.Moved) ExecuteEvents.Execute<IPinchHandler>(receiver, data, (handler, e) => handler.OnPinch((PinchEventData)e));
+                else ExecuteEvents.Execute<IEndPinchHandler>(receiver, data, (handler, e) => handler.OnEndPinch((PinchEventData)e));
+            });
         }
 
         // Moves a slider's handle to that value (a press on it, a drag there), or picks that option (its number or text)

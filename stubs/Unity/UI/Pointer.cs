@@ -1,6 +1,8 @@
-// Stand-in for the pointer input that Unity's EventSystem turns into UI events: the host and the tests click or drag an
-// object (or find the one at a screen point, as the event system's raycast does), and the events reach its handlers
-// through ExecuteEvents as the event system would send them.
+// Stand-in for the pointer input that Unity's EventSystem turns into UI events: the host and the tests click, drag, pinch
+// or scroll over an object (or find the one at a screen point, as the event system's raycast does), and the events reach
+// its handlers through ExecuteEvents as the event system would send them; the player runs a frame for each step of the
+// touch, with Input showing the fingers as on a device.
+using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.StandIn
@@ -8,6 +10,7 @@ namespace UnityEngine.StandIn
     public static class Pointer
     {
         private const int DragSteps = 5;
+        private const float PinchSpread = 200f;
 
         // Sends pointer down, up and click to the handlers of the target; false when nothing could take the click
         // (the object is inactive, a canvas group above it blocks it, or no handler is there).
@@ -16,7 +19,8 @@ namespace UnityEngine.StandIn
             return Reachable(target) && Click(target, ScreenPoint(target));
         }
 
-        // The same, pressed at that screen position over the target (e.g. a point of a full-screen touch area).
+        // The same, pressed at that screen position over the target (e.g. a point of a full-screen touch area): a finger
+        // down for a frame and lifted the next, which Input shows.
         public static bool Click(GameObject target, Vector2 position)
         {
             if (!Reachable(target))
@@ -24,25 +28,14 @@ namespace UnityEngine.StandIn
                 return false;
             }
             var data = Press(target, position);
-            var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            if (data.pointerPress == null)
-            {
-                data.pointerPress = clickHandler;
-            }
-            if (data.pointerPress == null)
-            {
-                return false;
-            }
-            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            if (data.pointerPress == clickHandler)
-            {
-                ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
-            }
-            return true;
+            var taken = data.pointerPress != null;
+            Release(data, target);
+            return taken;
         }
 
-        // Presses at `from`, drags in a few moves to `to` and releases: begin drag, drag and end drag go to the drag
-        // handler of the target; no click follows a drag.
+        // Presses at `from`, moves to `to` a frame a move and releases. As the event system does, the drag begins once the
+        // finger has moved the drag threshold from where it was pressed (the first move goes that far, the rest in a few
+        // moves): begin drag, drag and end drag go to the drag handler of the target; no click follows a drag.
         public static bool Drag(GameObject target, Vector2 from, Vector2 to)
         {
             if (!Reachable(target))
@@ -51,30 +44,70 @@ namespace UnityEngine.StandIn
             }
             var data = Press(target, from);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
-            if (data.pointerDrag != null)
+            var taken = data.pointerPress != null || data.pointerDrag != null;
+            var threshold = EventSystem.current != null ? EventSystem.current.pixelDragThreshold : 10;
+            var first = Vector2.Lerp(from, to, threshold / Mathf.Max((to - from).magnitude, threshold));
+            for (var i = -1; i < DragSteps; i++)
             {
-                var step = (to - from) / DragSteps;
-                data.dragging = true;
-                for (var i = 0; i < DragSteps; i++)
+                var position = i < 0 ? first : Vector2.Lerp(first, to, (i + 1f) / DragSteps);
+                data.delta = position - data.position;
+                data.position = position;
+                if (data.pointerDrag != null && !data.dragging && (position - data.pressPosition).sqrMagnitude >= threshold * threshold)
                 {
-                    data.delta = step;
-                    data.position += step;
-                    if (i == 0)
-                    {
-                        ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
-                    }
+                    ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+                    data.dragging = true;
+                }
+                if (data.dragging)
+                {
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
                 }
+                Frame(TouchPhase.Moved, position);
             }
-            if (data.pointerPress != null)
+            Release(data, target);
+            return taken;
+        }
+
+        // Two fingers pressed on either side of `center`, moved apart in a few moves (one a frame) until they are `factor`
+        // times as far apart, and lifted; Input shows both. The pointer data of both fingers goes to `fingers` at the
+        // press (Began), at each move (Moved) and at the release (Ended), for the game's pinch events.
+        public static void Pinch(Vector2 center, float factor, System.Action<TouchPhase, PointerEventData[]> fingers)
+        {
+            var spread = new Vector2(PinchSpread / 2f, 0f);
+            var data = new[] { center - spread, center + spread }.Select(position => new PointerEventData(EventSystem.current) { position = position, pressPosition = position }).ToArray();
+            fingers(TouchPhase.Began, data);
+            Frame(TouchPhase.Began, data.Select(finger => finger.position).ToArray());
+            for (var i = 1; i <= DragSteps; i++)
             {
-                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                var now = spread * Mathf.Lerp(1f, factor, (float)i / DragSteps);
+                for (var finger = 0; finger < data.Length; finger++)
+                {
+                    var position = finger == 0 ? center - now : center + now;
+                    data[finger].delta = position - data[finger].position;
+                    data[finger].position = position;
+                }
+                fingers(TouchPhase.Moved, data);
+                Frame(TouchPhase.Moved, data.Select(finger => finger.position).ToArray());
             }
-            if (data.pointerDrag != null)
+            fingers(TouchPhase.Ended, data);
+            Frame(TouchPhase.Ended, data.Select(finger => finger.position).ToArray());
+            Input.SetTouches();
+        }
+
+        // The mouse wheel turned by `delta` over that screen position, for a frame: scroll goes to the scroll handler of
+        // the target (or its first parent that has one), and Input shows the wheel's axis.
+        public static bool Scroll(GameObject target, Vector2 position, float delta)
+        {
+            if (!Reachable(target))
             {
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+                return false;
             }
-            return data.pointerPress != null || data.pointerDrag != null;
+            var data = new PointerEventData(EventSystem.current) { position = position, scrollDelta = new Vector2(0f, delta) };
+            var handler = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.scrollHandler);
+            Input.mousePosition = position;
+            Input.SetAxis("Mouse ScrollWheel", delta / 10f);
+            Player.Step();
+            Input.SetAxis("Mouse ScrollWheel", 0f);
+            return handler != null;
         }
 
         // The topmost object at a screen position, as the event system's raycast finds it: a raycast-target graphic
@@ -127,8 +160,39 @@ namespace UnityEngine.StandIn
                 pointerCurrentRaycast = hit,
                 pointerPressRaycast = hit,
             };
-            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            Frame(TouchPhase.Began, position);
             return data;
+        }
+
+        // The finger lifted: pointer up to what took the press, a click when no drag began, end drag when one did.
+        private static void Release(PointerEventData data, GameObject target)
+        {
+            if (data.pointerPress != null)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            }
+            var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            if (!data.dragging && data.pointerPress != null && data.pointerPress == clickHandler)
+            {
+                ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
+            }
+            if (data.dragging)
+            {
+                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            }
+            Frame(TouchPhase.Ended, data.position);
+            Input.SetTouches();
+        }
+
+        // One frame of the player with the fingers on the screen in that phase, as Input reports them on a device: the
+        // touches, and the mouse button 0 and position that the engine makes from the first.
+        private static void Frame(TouchPhase phase, params Vector2[] fingers)
+        {
+            Input.SetTouches(fingers.Select((position, i) => new Touch { fingerId = i, position = position, phase = phase }).ToArray());
+            Input.mousePosition = fingers[0];
+            Input.SetMouseButton(0, phase != TouchPhase.Ended);
+            Player.Step();
         }
     }
 }
