@@ -1,6 +1,7 @@
 // Hidden-object scenes on the returning player's island (jobs.md #36-#38), whose scene 001-02 is unlocked and not yet
 // played (no stars, no clue): the Play button opens the scene browser, the card of scene 001-02 starts it for its energy; a person taps the items the scene lists where they show (the
-// game's own hit-testing finds them), and finding them all finishes the scene with its score, coins and stars.
+// game's own hit-testing finds them), and finding them all finishes the scene with its score, coins and stars; quick
+// misses bring the penalty's waiting screen.
 using System;
 using System.IO;
 using System.Linq;
@@ -59,6 +60,25 @@ namespace Alsanor.Adv5.Tests
             TapAt(ScreenPoint(Game.Find("Scene_Root").transform.Find("background").position));
             Assert.False(session.NoMissedTouch);
             Assert.Equal(1, session.ItemsFound);
+        }
+
+        [Fact]
+        public void SevenQuickMissesWithinFiveSecondsShowThePenaltyScreen()
+        {
+            StartScene();
+            var receiver = Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject;
+            var background = ScreenPoint(Game.Find("Scene_Root").transform.Find("background").position);
+
+            // Taps as quick as a person's, as the start's tap: more than six misses within five seconds.
+            for (var i = 0; i < 7; i++)
+            {
+                Assert.Null(Game.Find("HiddenObjectWaitingRoot"));
+                Assert.True(Pointer.Click(receiver, background));
+                Player.Run(0.1f);
+            }
+            Player.Run(1f);
+
+            Assert.NotNull(Game.Find("HiddenObjectWaitingRoot"));
         }
 
         // Also in the later scenes of chapter 001 and in chapter 002, which the scene config opens.

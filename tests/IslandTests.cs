@@ -1,8 +1,9 @@
 // Island jobs on the returning player's island, acted out by clicks and taps as a person would: clearing an obstacle
 // (jobs.md #17), unlocking a locked region (#18), opening a star box (#20) and the scene-unlock popup when the island's
-// flowers reach a new scene (#23). Each test starts from the saved game with what its job needs (a locked region, an
+// flowers reach a new scene (#23), and zooming the island with two fingers and the wheel. Each test starts from the saved game with what its job needs (a locked region, an
 // obstacle, star boxes, a finished construction); checks the state the job changes and the game state saved.
 using System.Linq;
+using Adv5.Start;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
@@ -176,6 +177,24 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data);
             Assert.Equal(48, (int)saved["flowers"]["max_flowers"]);
             Assert.Contains(saved["iso_items"], item => (string)item["id"] == "800");
+        }
+
+        [Fact]
+        public void PinchingAndScrollingZoomTheIsland()
+        {
+            LandOnTheIsland();
+            var camera = Game.Find("IslandIsometryRoot").GetComponent<IslandIsometryRoot>().IsoCamera;
+            var size = camera.orthographicSize;
+            var point = new Vector2(700, 400);
+
+            // Two fingers spreading to twice their distance zoom in; the wheel turned back zooms out.
+            Program.Pinch(point, 2f);
+            Player.Run(1f);
+            Assert.InRange(camera.orthographicSize, 0f, size / 1.5f);
+            size = camera.orthographicSize;
+            Assert.True(Pointer.Scroll(Pointer.At(point), point, -3f));
+            Player.Run(1f);
+            Assert.True(camera.orthographicSize > size);
         }
 
         private static void AddIsoItem(JToken user, string id, int x, int y)

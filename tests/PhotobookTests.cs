@@ -109,18 +109,12 @@ namespace Alsanor.Adv5.Tests
             var template = puzzle.TemplateLibrary.Templates.Single(t => t.PieceCount == 9);
             Transform Piece(int id) => Game.Find("piece_" + id).transform;
             var camera = puzzle.Canvas.worldCamera;
-            // A drag picks up the piece under its first move: a long way goes in short drags (a dropped piece that lies
-            // near its place beside a neighbour joins it).
+            // A drag, however long, picks up the piece where it is pressed (a dropped piece that lies near its place
+            // beside a neighbour joins it).
             void Drag(Transform piece, Vector3 to)
             {
-                var from = piece.position;
-                var moves = Mathf.CeilToInt((to - from).magnitude / 50f);
-                for (var move = 1; move <= moves; move++)
-                {
-                    var next = from + (to - from) * move / moves;
-                    Assert.True(Pointer.Drag(puzzle.TouchInteractionReceiver.gameObject, camera.WorldToScreenPoint(piece.position), camera.WorldToScreenPoint(next)));
-                    Player.Run(0.5f);
-                }
+                Assert.True(Pointer.Drag(puzzle.TouchInteractionReceiver.gameObject, camera.WorldToScreenPoint(piece.position), camera.WorldToScreenPoint(to)));
+                Player.Run(0.5f);
             }
             // The first piece to the middle of the board, then each next one where it joins the pieces laid.
             Drag(Piece(1), puzzle.PuzzleBoard.position);

@@ -1,7 +1,7 @@
 // Tutorials a returning player meets, acted out by clicks as a person would: the upgrade-building tutorial on landing
 // once scene 001-02's clues are found (jobs.md #55), the landmark tutorial on landing once scene 003-01 is open (#56),
-// the star-box tutorial when the tutorial season's first mastery box waits (#57), and a hint in a hidden-object scene
-// with its cooldown (#60; the hint tutorial itself needs scene 001-05, which ships no scene content).
+// the star-box tutorial when the tutorial season's first mastery box waits (#57), a hint in a hidden-object scene
+// with its cooldown (#60), and the hint tutorial that scene 001-05 shows before it starts (its scene content is blank).
 // Each test sets up its tutorial's trigger conditions in its own copy of the saved game.
 using System.Linq;
 using Alsanor.Adv5.HiddenObject;
@@ -132,6 +132,34 @@ namespace Alsanor.Adv5.Tests
             Assert.False(hint.interactable);
             Player.Run(Get<ConstantsConfigService>().HintConstantsConfig.HiddenObjectCooldown + 1f);
             Assert.True(hint.interactable);
+        }
+
+        [Fact]
+        public void TheHintTutorialOfScene001_05EndsAtTheFirstTouchAndIsSavedAsSeen()
+        {
+            // Scene 001-05 played again (its clue found) by a player who hasn't seen the hint tutorial: a tap gesture
+            // points at the hint button and the scene waits until the player touches the screen.
+            var data = ReturningPlayer();
+            EditSavedUser(data, user =>
+            {
+                foreach (var id in new[] { "001-03", "001-04", "001-05" }) ((JArray)user["scenes"]).Add(new JObject { ["id"] = id, ["clu"] = id == "001-05" ? 1 : 2, ["str"] = 1 });
+                user["tutorial"]["ho_hint"] = false;
+            });
+            Land(data);
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
+            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject, 3f);
+            Click(Game.Find("SceneCard5").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            var gesture = Game.Find("FunnelSceneGesturesRoot").GetComponent<FunnelSceneGesturesRoot>().Tap.gameObject;
+            Assert.True(gesture.activeSelf);
+            Assert.False(Get<SceneScoring>().IsActive);
+
+            Click(Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject, SaveSeconds, new Vector2(960, 300));
+
+            Assert.False(gesture.activeSelf);
+            Assert.True(Get<SceneScoring>().IsActive);
+            Assert.True(Get<TutorialStateService>().HasSeenHOHintTutorial());
+            Assert.NotEqual(false, (bool?)SavedUser(data)["tutorial"]["ho_hint"]);
         }
 
         // A tutorial lays a button over what the player is to touch.

@@ -34,8 +34,8 @@ namespace UnityEngine.StandIn
         }
 
         // Presses at `from`, moves to `to` a frame a move and releases. As the event system does, the drag begins once the
-        // finger has moved the drag threshold from where it was pressed (the first move goes that far, the rest in a few
-        // moves): begin drag, drag and end drag go to the drag handler of the target; no click follows a drag.
+        // finger has moved past the drag threshold from where it was pressed (the first move goes a pixel past it, the rest
+        // in a few moves): begin drag, drag and end drag go to the drag handler of the target; no click follows a drag.
         public static bool Drag(GameObject target, Vector2 from, Vector2 to)
         {
             if (!Reachable(target))
@@ -46,7 +46,7 @@ namespace UnityEngine.StandIn
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
             var taken = data.pointerPress != null || data.pointerDrag != null;
             var threshold = EventSystem.current != null ? EventSystem.current.pixelDragThreshold : 10;
-            var first = Vector2.Lerp(from, to, threshold / Mathf.Max((to - from).magnitude, threshold));
+            var first = Vector2.Lerp(from, to, (threshold + 1f) / Mathf.Max((to - from).magnitude, threshold + 1f));
             for (var i = -1; i < DragSteps; i++)
             {
                 var position = i < 0 ? first : Vector2.Lerp(first, to, (i + 1f) / DragSteps);
