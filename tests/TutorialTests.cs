@@ -1,9 +1,10 @@
 // Tutorials a returning player meets, acted out by clicks as a person would: the upgrade-building tutorial on landing
 // once scene 001-02's clues are found (jobs.md #55), the landmark tutorial on landing once scene 003-01 is open (#56),
 // the star-box tutorial when the tutorial season's first mastery box waits (#57), a hint in a hidden-object scene
-// with its cooldown (#60), and the hint tutorial that scene 001-05 shows before it starts (its scene content is blank).
+// with its cooldown (#60), and the pinch and hint tutorials that scenes 001-04 and 001-05 show before they start.
 // Each test sets up its tutorial's trigger conditions in its own copy of the saved game.
 using System.Linq;
+using Adv5.Start;
 using Alsanor.Adv5.HiddenObject;
 using Alsanor.Adv5.Landmark;
 using Alsanor.Adv5.Services;
@@ -160,6 +161,35 @@ namespace Alsanor.Adv5.Tests
             Assert.True(Get<SceneScoring>().IsActive);
             Assert.True(Get<TutorialStateService>().HasSeenHOHintTutorial());
             Assert.NotEqual(false, (bool?)SavedUser(data)["tutorial"]["ho_hint"]);
+        }
+
+        [Fact]
+        public void ThePinchTutorialOfScene001_04EndsWithAPinchThatZoomsTheScene()
+        {
+            // Scene 001-04 played again (its clue found) by a player who hasn't seen the pinch-to-zoom tutorial: its
+            // gesture shows until the player pinches, which zooms the scene in.
+            var data = ReturningPlayer();
+            EditSavedUser(data, user =>
+            {
+                foreach (var id in new[] { "001-03", "001-04" }) ((JArray)user["scenes"]).Add(new JObject { ["id"] = id, ["clu"] = id == "001-04" ? 1 : 2, ["str"] = 1 });
+                user["tutorial"]["pinch_to_zoom"] = false;
+            });
+            Land(data);
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
+            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject, 3f);
+            Click(Game.Find("SceneCard4").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            var gesture = Game.Find("FunnelSceneGesturesRoot").GetComponent<FunnelSceneGesturesRoot>().Pinch.gameObject;
+            var camera = Get<HiddenObjectSceneController>().SceneRoot.Camera;
+            var size = camera.orthographicSize;
+            Assert.True(gesture.activeSelf);
+
+            Program.Pinch(new Vector2(700, 400), 2f);
+            Player.Run(SaveSeconds);
+
+            Assert.False(gesture.activeSelf);
+            Assert.True(camera.orthographicSize < size);
+            Assert.NotEqual(false, (bool?)SavedUser(data)["tutorial"]["pinch_to_zoom"]);
         }
 
         // A tutorial lays a button over what the player is to touch.
