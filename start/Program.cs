@@ -1,6 +1,6 @@
 // The start: boots the game in the Unity stand-in, prints its log, and lets a person act from the terminal as on a
-// device: list, click, tap and drag at screen points, set sliders and dropdowns, press keys, send the app to the
-// background, wait, quit. The data folder is the setting ADV5_DATA.
+// device: list, click, tap, drag, pinch and scroll at screen points, set sliders and dropdowns, press keys, send the app
+// to the background, wait, quit. The data folder is the setting ADV5_DATA.
 // Arguments: a scene to boot instead of "Start" (IsoItemPreview: the iso-item tool).
 using System;
 using System.Collections.Generic;

@@ -29,13 +29,15 @@ namespace UnityEngine.StandIn
             }
             var data = Press(target, position);
             var taken = data.pointerPress != null;
+            Frame(TouchPhase.Began, position);
             Release(data, target);
             return taken;
         }
 
         // Presses at `from`, moves to `to` a frame a move and releases. As the event system does, the drag begins once the
         // finger has moved past the drag threshold from where it was pressed (the first move goes a pixel past it, the rest
-        // in a few moves): begin drag, drag and end drag go to the drag handler of the target; no click follows a drag.
+        // in a few moves): begin drag, drag and end drag go to the drag handler of the target; a click follows only a move
+        // too short to begin a drag.
         public static bool Drag(GameObject target, Vector2 from, Vector2 to)
         {
             if (!Reachable(target))
@@ -45,6 +47,7 @@ namespace UnityEngine.StandIn
             var data = Press(target, from);
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
             var taken = data.pointerPress != null || data.pointerDrag != null;
+            Frame(TouchPhase.Began, from);
             var threshold = EventSystem.current != null ? EventSystem.current.pixelDragThreshold : 10;
             var first = Vector2.Lerp(from, to, (threshold + 1f) / Mathf.Max((to - from).magnitude, threshold + 1f));
             for (var i = -1; i < DragSteps; i++)
@@ -161,7 +164,6 @@ namespace UnityEngine.StandIn
                 pointerPressRaycast = hit,
             };
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            Frame(TouchPhase.Began, position);
             return data;
         }
 

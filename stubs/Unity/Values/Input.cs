@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Input and Touch: there is no device; the input state is set by the host and tests
-// (SetKey, SetMouseButton, mousePosition, SetTouches, SetAxis). Default: nothing pressed, no touches.
+// Stand-in for Unity's UnityEngine.Input and Touch: there is no device; the input state is set by the host, the tests
+// and Pointer while its fingers touch (SetKey, SetMouseButton, mousePosition, SetTouches, SetAxis). Default: nothing
+// pressed, no touches.
 // "Down"/"Up" answers hold during the next frame the player loop runs after the change, as in Unity.
 using System.Collections.Generic;
 
