@@ -1,7 +1,8 @@
 // The Unity player's part, no more: builds the "Start" scene as the engine would from its scene file (the object with
 // StartBehaviour and its StartPrefabs, whose prefab fields are blank placeholders) and loads it. The scene files of the
-// loading screen and the blur also hold a DontDestroyOnLoad component: they are loaded once at start and outlive the
-// Single loads of the other scenes (SceneLoader and HardReloadController rely on it). The iso-item tool's scene
+// loading screen, the blur and the HUD also hold a DontDestroyOnLoad component: they are loaded once and outlive the
+// Single loads of the other scenes and the unloads of the scenes holding them (SceneLoader and HardReloadController rely
+// on it). The iso-item tool's scene
 // (IsoItemPreview) is built and loaded on its own by BootIsoItemTool.
 using System;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace Adv5.Start
         public const string StartScene = "Start";
         public const string IsoItemToolScene = nameof(IsoItemPreview);
 
-        private static readonly Type[] PersistentRoots = { typeof(LoadingRoot), typeof(BlurRoot) };
+        private static readonly Type[] PersistentRoots = { typeof(LoadingRoot), typeof(BlurRoot), typeof(HudRoot) };
 
         public static void Boot()
         {

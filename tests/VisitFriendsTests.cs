@@ -1,7 +1,8 @@
 // Visiting friends on the returning player's island, acted out by clicks as a person would: the visiting-friends
-// tutorial (jobs.md #59) and a visit to a friend's island gifting a shrub from the shrub shop (#44). The friend is the
-// tutorial friend, an account the backend holds (data/sbs/kv). Each test starts from the saved game with the stars
-// that open visiting friends; the coins decide whether the tutorial starts on landing.
+// tutorial (jobs.md #59), a visit to a friend's island gifting a shrub from the shrub shop (#44) and going home from
+// the next friend's island and from a second visit. The friend is the tutorial friend, an account the backend holds
+// (data/sbs/kv), and a Facebook friend. Each test starts from the saved game with the stars that open visiting friends;
+// the coins decide whether the tutorial starts on landing.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;
@@ -101,14 +102,91 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(1, (int)user["visitor"]["shrub_shop"]["700"]);
         }
 
-        // In the shrub shop, chooses the shrub and confirms its placement on the friend's island; the shrub placed.
-        private static IsoItemState GiftTheShrub()
+        [Fact]
+        public void GoingHomeAfterTheNextFriendAndFromASecondVisitLandsOnTheHomeIsland()
         {
+            // Bob, a player with a data folder of his own, connects Facebook; his account (his buckets and his Facebook
+            // login) then joins the player's backend, so the two share one backend. The player, a Facebook friend of
+            // his, connects too: Bob and the tutorial friend are the player's friends.
+            var bob = Game.ReturningPlayer();
+            var own = OwnUserId(bob);
+            Directory.Move(Path.Combine(bob, "sbs", "kv", own), Path.Combine(bob, "sbs", "kv", "b0b"));
+            File.WriteAllText(Path.Combine(bob, "sbs", "credentials.json"), File.ReadAllText(Path.Combine(bob, "sbs", "credentials.json")).Replace(own, "b0b"));
+            var data = ReturningPlayerWithStars(coins: 500);
+            try
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", "Bob Example");
+                ConnectFacebook(bob);
+                Directory.Move(Path.Combine(bob, "sbs", "kv", "b0b"), Path.Combine(data, "sbs", "kv", "b0b"));
+                File.Copy(Path.Combine(bob, "sbs", "facebook.json"), Path.Combine(data, "sbs", "facebook.json"));
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", "Ann Example");
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_FRIENDS", "Bob Example");
+                ConnectFacebook(data);
+                // The island tells the player is connected.
+                Game.Click("OkayButton");
+
+                // The first friend gets a shrub; then the next friend's island, then home.
+                var name = Visit();
+                var first = Get<VisitFriendsStateService>().RemoteSbsId;
+                GiftTheShrub(first);
+                Game.Click("VisitNextFriendButton", 10f);
+                Assert.NotEqual(first, Get<VisitFriendsStateService>().RemoteSbsId);
+                Click(Game.Find("ShrubShopPopupRoot").transform.Find("CloseButton").gameObject);
+                GoHome();
+                // Landing, the island offers the welcome sale: a person declines it.
+                Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+                Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+                // A second visit of the first friend (the shop stays closed: the shrub is placed), then home.
+                Visit(name);
+                Assert.Equal(first, Get<VisitFriendsStateService>().RemoteSbsId);
+                Assert.Null(Game.Find("ShrubShopPopupRoot"));
+                GoHome();
+            }
+            finally
+            {
+                Facebook.Unity.FB.LogOut();
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", null);
+                System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_FRIENDS", null);
+            }
+        }
+
+        // From the login screen, connects Facebook and confirms the success; the game reloads onto the island.
+        private static void ConnectFacebook(string data)
+        {
+            Game.Boot(data);
+            Game.Click("ConnectButton", 5f);
+            Game.Click("OkayButton", SaveSeconds);
+        }
+
+        // Opens the friends list from the boat and visits the friend of that name (none: of a card in the list); the name.
+        private static string Visit(string name = null)
+        {
+            Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
+            var card = Object.FindObjectsOfType<ProfileCardView>().First(c => c.gameObject.activeInHierarchy && (name == null || c.PlayerName.text == name));
+            name = card.PlayerName.text;
+            Click(card.VisitButton.gameObject, 10f);
+            Assert.NotNull(Game.Find("FriendsIslandUIRoot"));
+            return name;
+        }
+
+        private static void GoHome()
+        {
+            Game.Click("HomeIslandButton", 10f);
+            Assert.Null(Get<VisitFriendsStateService>().RemoteSbsId);
+            Assert.NotNull(Game.Find("IslandUIRoot"));
+            Assert.Null(Game.Find("Error"));
+        }
+
+        // In the shrub shop, chooses the shrub and confirms its placement on the friend's island (the tutorial friend's by
+        // default); the shrub placed.
+        private static IsoItemState GiftTheShrub(string friend = null)
+        {
+            friend = friend ?? Friend;
             var card = Object.FindObjectsOfType<ShrubShopCard>().Single(c => c.gameObject.activeInHierarchy);
             Click(card.BuyButton.gameObject);
-            Assert.False(Get<VisitFriendsStateService>().GetCurrentPlacedShrub(Friend).HasValue);
+            Assert.False(Get<VisitFriendsStateService>().GetCurrentPlacedShrub(friend).HasValue);
             Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject, 3f);
-            var shrub = Get<VisitFriendsStateService>().GetCurrentPlacedShrub(Friend).Value;
+            var shrub = Get<VisitFriendsStateService>().GetCurrentPlacedShrub(friend).Value;
             Assert.Equal("700", shrub.Id);
             Assert.False(shrub.IsInPlacementMode);
             return shrub;

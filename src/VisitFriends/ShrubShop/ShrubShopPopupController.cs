@@ -22,14 +22,14 @@ namespace Alsanor.Adv5.Island
         public IEnumerator Init(RectTransform origin)
         {
             InjectionFactory.Create<HideIslandSideUICommand>().Execute();
-            HudController.Display(HudGroupType.ShrubShopPopup);
 
             SceneRoot.Title.text = LocalisationService.GetText("visit_friends.shrub_shop.title");
             SceneRoot.CardTemplate.gameObject.SetActive(false);
             CreateCards();
             AddListeners(SceneRoot.CloseButton);
 
-            return base.Init().ContinueWith(() => Display(origin));
+            // Its HUD shows once the popup is in, after the friend's island has hidden the HUD.
+            return base.Init().ContinueWith(() => Display(origin)).ContinueWith(() => HudController.Display(HudGroupType.ShrubShopPopup).Await());
         }
 
         protected override void OnCloseAction()
