@@ -1,6 +1,6 @@
-// The island shop (jobs.md #11: buy an iso item and place it) and collecting coins from a building (#10), on the
-// returning player's island, acted out by clicks as a person would; checks the currencies, the iso item state, the
-// grid and the game state saved to the player's bucket.
+// The island shop (jobs.md #11: buy an iso item and place it; its tabs, also once the season is over) and collecting
+// coins from a building (#10), on the returning player's island, acted out by clicks as a person would; checks the
+// currencies, the iso item state, the grid, the shop's cards and the game state saved to the player's bucket.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;
@@ -60,6 +60,53 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(coins + generated, Coins());
             Assert.InRange(building.LastCoinsCollect, clicked, clicked.AddSeconds(1));
             Assert.Equal(coins + generated, (int)SavedUser(data)["currency"]["coins"]);
+        }
+
+        [Fact]
+        public void TheShopsTabsSwitchAfterTappingTheShownOneAndItOpensOnAnotherTabOnceTheSeasonIsOver()
+        {
+            // The garden season ends in a minute and a half (a copy of the shipped data).
+            var shipped = Game.CopyOf(Folders.Shipped);
+            var path = Path.Combine(shipped, "config", "seasonals.json");
+            var seasonals = JArray.Parse(File.ReadAllText(path));
+            seasonals.Single(season => (string)season["id"] == "garden")["end"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 90;
+            File.WriteAllText(path, seasonals.ToString());
+            System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                LandOnTheIsland();
+                Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+                // A tap on the tab shown does not stop the next from switching.
+                Click(Tab("SeasonalItemsTab"));
+                Click(Tab("SeasonalItemsTab"));
+                Click(Tab("BuildingsTab"));
+                Assert.Contains("Cottage", ShownItems());
+                Click(Tab("SeasonalItemsTab"));
+                Assert.Contains("Flower Pot", ShownItems());
+                Click(Game.Find("ShopPopupRoot").transform.Find("CloseButton").gameObject, 90f);
+
+                // The season is over: the shop, last on its tab, opens on another.
+                Assert.False(Get<SeasonalStateService>().IsSeasonalActive);
+                Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+                Assert.Null(Game.Find("SeasonalItemsTab"));
+                Assert.NotEmpty(ShownItems());
+                Assert.DoesNotContain("Flower Pot", ShownItems());
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
+        }
+
+        private static GameObject Tab(string name)
+        {
+            return Game.Find(name).transform.Find("Button").gameObject;
+        }
+
+        // The names of the items on the shop's cards shown.
+        private static string[] ShownItems()
+        {
+            return Object.FindObjectsOfType<ShopCard>().Where(card => card.gameObject.activeInHierarchy).Select(card => card.ItemName.text).ToArray();
         }
 
         private static int Coins()

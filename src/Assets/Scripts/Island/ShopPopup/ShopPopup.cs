@@ -229,7 +229,7 @@ namespace Alsanor.Adv5.Island
             {
                 currentCategory = ShopCategory.Seasonal;
             }
-            else if (currentCategory == ShopCategory.None)
+            else if (currentCategory == ShopCategory.None || currentCategory == ShopCategory.Seasonal && !SeasonalStateService.IsSeasonalActive)
             {
                 int indexOfFirstNotPlacedBuilding = FindFirstNotPlacedBuildingIndex();
                 currentCategory = IsBuildingAvailable(indexOfFirstNotPlacedBuilding)
@@ -375,7 +375,7 @@ namespace Alsanor.Adv5.Island
         {
             nextCategory = category;
 
-            if (switchCategoryFuture == null)
+            if (switchCategoryFuture == null || switchCategoryFuture.IsCompleted)
             {
                 switchCategoryFuture = SwitchCategory().StartAndCatch();
             }
