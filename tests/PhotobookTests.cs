@@ -103,6 +103,8 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(PhotobookStateService.PhotoState.CollectionCompleted, photobook.GetPhotoState("virginia_1"));
 
             Click(Game.Find("JournalButtonContainer").GetComponentInChildren<NotificationButtonView>().Button.gameObject, 5f);
+            // Its page tells the photo is complete.
+            Assert.Equal("Photo complete!", Game.Find("PhotobookRequirementsView").GetComponent<PhotobookRequirementsView>().DescriptionText.text);
             var puzzle = Game.Find("PuzzleRoot").GetComponent<PuzzleRoot>();
             Click(puzzle.StartPuzzleButton.gameObject, 3f);
 

@@ -114,8 +114,8 @@ namespace Alsanor.Adv5.Island {
 			selectedPhotoId = photoID;
 			photoConfig = PhotoConfigService.GetConfig(selectedPhotoId);
 			CurrentPhotoState = PhotobookStateService.GetPhotoState(selectedPhotoId);
-			UpdateDetailPage();
 			InitTexts();
+			UpdateDetailPage();
 			UpdateCollectionProgress();
 			InitPuzzle();
 		}
