@@ -31,10 +31,11 @@ namespace Adv5.Start
 
         public static void Boot()
         {
-            // The root of each of the game's scenes (a SceneRoot) holds the scene's Canvas, which SceneRoot.Canvas finds.
+            // The root of each of the game's scenes (a SceneRoot) holds the scene's Canvas, which SceneRoot.Canvas finds. The
+            // root of a scene that the game shows later is inactive in its scene file, until the game activates it.
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
             {
-                Player.RegisterScene(root.Name, scene => scene.GetRootGameObjects().First().AddComponent<Canvas>());
+                Player.RegisterScene(root.Name, scene => scene.GetRootGameObjects().First().AddComponent<Canvas>(), !ShownLater(root));
             }
             // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures.
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("RadialMask") != null))
@@ -323,16 +324,20 @@ namespace Adv5.Start
                 Prefab("starbox_dissolve_particles").AddComponent<ParticlePlayground.PlaygroundParticlesC>();
             });
             // The store list's coin and diamond card prototypes are special-offer cards (an icon per product, a best-value
-            // label), its star-box card prototype a star-box card (a box icon per product).
+            // label with its text), its star-box card prototype a star-box card (a box icon per product). The spinner's
+            // text sits on the spinner.
             Player.RegisterScene(nameof(Alsanor.Adv5.Store.StorePopupRoot), scene =>
             {
-                var list = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Store.StorePopupRoot>().StoreListView;
+                var store = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Store.StorePopupRoot>();
+                store.SpinnerText.transform.SetParent(store.Spinner.transform, false);
+                var list = store.StoreListView;
                 Alsanor.Adv5.Store.StoreCardView Card<T>(Alsanor.Adv5.Store.StoreCardView blank) where T : Alsanor.Adv5.Store.StoreCardView
                 {
                     var card = new GameObject(blank.name, typeof(RectTransform), typeof(LayoutElement)).AddComponent<T>();
                     card.transform.SetParent(blank.transform.parent, false);
                     UnityEngine.Object.DestroyImmediate(blank.gameObject);
                     Placeholders.Fill(card);
+                    if (card is Alsanor.Adv5.Store.SpecialOfferStoreCardView offer) offer.SpecialOfferText.transform.SetParent(offer.SpecialOffer.transform, false);
                     return card;
                 }
                 list.CoinsCard = Card<Alsanor.Adv5.Store.SpecialOfferStoreCardView>(list.CoinsCard);
@@ -460,6 +465,18 @@ namespace Adv5.Start
                     neighbours.Where(n => n >= 0 && n < columns * rows).Select(n => n + 1).ToArray());
             }).ToArray();
             return new Alsanor.Adv5.Puzzle.PuzzleTemplate(columns + "x" + rows, pieces);
+        }
+
+        // The root of a scene that the game shows later: a popup's (PopupSceneController.Display activates it), a pause
+        // screen's (PauseController.Display), and those of the hidden-object scene's tap-to-start, scene-complete and
+        // highscore screens and of the photobook puzzle, which their controllers activate when they show them.
+        private static bool ShownLater(Type root)
+        {
+            for (var type = root; type != null; type = type.BaseType)
+            {
+                if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(PopupSceneRoot<,>) || type.GetGenericTypeDefinition() == typeof(PauseRoot<,>))) return true;
+            }
+            return new[] { typeof(HiddenObjectTapToStartRoot), typeof(SceneCompleteRoot), typeof(SceneHighscoreRoot), typeof(Alsanor.Adv5.Puzzle.PuzzleRoot) }.Contains(root);
         }
 
         // Stretched over the whole of its parent.

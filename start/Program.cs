@@ -101,9 +101,11 @@ namespace Adv5.Start
             return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
+        // The objects a person sees: active, on enabled canvases, under no canvas group faded out.
         private static IEnumerable<Transform> Active()
         {
-            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).OrderBy(PathOf, StringComparer.Ordinal);
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && t.GetComponentsInParent<Canvas>().All(canvas => canvas.enabled)
+                && t.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).OrderBy(PathOf, StringComparer.Ordinal);
         }
 
         // Each active object's path, with "#n" where several share one path (numbered in the order listed).

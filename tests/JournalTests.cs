@@ -127,7 +127,6 @@ namespace Alsanor.Adv5.Tests
             Tap(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
             Tap(Game.Find("NagView").transform.Find("CloseButton").gameObject);
             Tap(Game.Find("PlayButton").transform.Find("Button").gameObject);
-            Tap(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject);
         }
 
         private static void Tap(GameObject target)

@@ -58,6 +58,33 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(new DateTimeOffset(landmark.LastCooldownFinished).ToUnixTimeSeconds(), (long)saved["cd_fin"]);
         }
 
+        // The scene browser loads the discount popup with it, not shown: its button takes no click and the back key goes
+        // to what is shown, the popup once shown, then the scene browser.
+        [Fact]
+        public void ANotYetShownPopupTakesNoClickNorTheBackKey()
+        {
+            LandOnTheIsland(Game.ReturningPlayer());
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
+            var popup = Get<SceneLoader>().GetLoadedController<EnergyDiscountPopupController>().SceneRoot;
+            Assert.False(Pointer.Click(popup.CloseButton.gameObject));
+
+            Click(Game.Find("SceneBrowserRoot").GetComponent<SceneBrowserRoot>().EnergyDiscountButton.gameObject);
+            Assert.True(popup.gameObject.activeInHierarchy);
+            BackKey();
+            Assert.False(popup.gameObject.activeInHierarchy);
+            Assert.NotNull(Game.Find("SceneBrowserRoot"));
+            BackKey();
+            Assert.Null(Game.Find("SceneBrowserRoot"));
+        }
+
+        private static void BackKey()
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            Player.Step();
+            Input.SetKey(KeyCode.Escape, false);
+            Player.Run(2f);
+        }
+
         // The scene browser offers cheaper scenes for a video: the MoPub stand-in's video plays to its end, and the
         // scenes cost the discounted energy for the discount's time.
         [Fact]

@@ -103,14 +103,14 @@ namespace Alsanor.Adv5.Tests
                 // Offline, the scene's bundle can't be downloaded: the player is told and may retry.
                 var popup = PlaySceneOffline();
                 Assert.Equal(Get<LocalisationService>().GetText("alert.not_connected.desc"), popup.Body.text);
-                Assert.Null(Game.Find("HiddenObjectTapToStartRoot"));
+                Assert.Null(Game.Find("DialogueUIRoot"));
                 Click(popup.ButtonRetry.gameObject, 10f);
                 popup = Game.Find("ConnectionPopupRoot").GetComponent<ConnectionPopupRoot>();
                 // Back online, a retry loads the scene.
                 Network.Offline = false;
                 Click(popup.ButtonRetry.gameObject, 10f);
                 Assert.Null(Game.Find("ConnectionPopupRoot"));
-                Assert.NotNull(Game.Find("HiddenObjectTapToStartRoot"));
+                Assert.NotNull(Game.Find("DialogueUIRoot"));
 
                 // When the retries fail too, the error is not handled: the error popup offers a reload.
                 popup = PlaySceneOffline();
@@ -134,8 +134,7 @@ namespace Alsanor.Adv5.Tests
         private static ConnectionPopupRoot PlaySceneOffline()
         {
             Land(Game.ReturningPlayer());
-            Click(Game.Find("PlayButton").transform.Find("Button").gameObject);
-            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject);
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
             Network.Offline = true;
             Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
             return Game.Find("ConnectionPopupRoot").GetComponent<ConnectionPopupRoot>();

@@ -2,8 +2,10 @@
 // a controller binds, and helpers on controllers and on scene root types (a root type's scene is named after it).
 using System;
 using System.Collections;
+using System.Linq;
 using strange.extensions.injector.api;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Alsanor.Adv5.Core
 {
@@ -57,10 +59,12 @@ namespace Alsanor.Adv5.Core
             return sceneRootType.Name;
         }
 
-        // The loaded scene root of that type.
+        // The loaded scene root of that type: an active one, else the inactive root object of its scene (a popup's comes
+        // on when shown).
         public static SceneRoot SceneRoot(this Type sceneRootType)
         {
-            var root = (Alsanor.Adv5.Core.SceneRoot)UnityEngine.Object.FindObjectOfType(sceneRootType);
+            var root = (Alsanor.Adv5.Core.SceneRoot)(UnityEngine.Object.FindObjectOfType(sceneRootType)
+                ?? SceneManager.GetSceneByName(sceneRootType.SceneName()).GetRootGameObjects().Select(go => go.GetComponent(sceneRootType)).FirstOrDefault(component => component != null));
             if (root == null)
             {
                 throw new Exception("No scene root of type " + sceneRootType.Name + " is loaded");

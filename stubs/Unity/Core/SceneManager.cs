@@ -89,6 +89,7 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly List<SceneData> Loaded = new List<SceneData>();
         internal static readonly Dictionary<string, Action<Scene>> Builders = new Dictionary<string, Action<Scene>>();
+        internal static readonly HashSet<string> InactiveRoots = new HashSet<string>();
         internal static SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
         private static SceneData active;
         private static SceneData building;
@@ -110,6 +111,7 @@ namespace UnityEngine.SceneManagement
         {
             Loaded.Clear();
             Builders.Clear();
+            InactiveRoots.Clear();
             sceneLoaded = null;
             DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
             active = new SceneData { name = "" };
@@ -174,7 +176,7 @@ namespace UnityEngine.SceneManagement
                 var root = BuildPlaceholder(sceneName);
                 AssetBundle.BuildScene(sceneName);
                 if (Builders.TryGetValue(sceneName, out var build)) build(new Scene(scene));
-                root.SetActive(true);
+                if (!InactiveRoots.Contains(sceneName)) root.SetActive(true);
             }
             finally
             {

@@ -105,9 +105,10 @@ namespace UnityEngine.StandIn
             return top;
         }
 
+        // Active, on enabled canvases (a disabled canvas draws nothing and takes no ray), not blocked by a canvas group.
         private static bool Reachable(GameObject target)
         {
-            return target != null && target.activeInHierarchy
+            return target != null && target.activeInHierarchy && System.Array.TrueForAll(target.GetComponentsInParent<Canvas>(), canvas => canvas.enabled)
                 && CanvasGroup.Allows(target, true) && CanvasGroup.Allows(target, false);
         }
 

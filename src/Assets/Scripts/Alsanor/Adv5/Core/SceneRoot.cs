@@ -15,7 +15,7 @@ namespace Alsanor.Adv5.Core
 			{
 				if( this.canvas == null )
 				{
-					this.canvas = GetComponentInChildren<Canvas>();
+					this.canvas = GetComponentInChildren<Canvas>(true);
 				}
 
 				return this.canvas;
