@@ -23,6 +23,8 @@ namespace Adv5.Start
         public static int Main(string[] args)
         {
             Console.WriteLine("data folder: " + Folders.Persistent);
+            // Time passes as on a device: the game's clock is the system's.
+            Player.RealTime = true;
             if (args.FirstOrDefault() == Host.IsoItemToolScene)
             {
                 Console.WriteLine("iso-item tool folder: " + System.IO.Path.Combine(Application.dataPath, "jj-iso-tool"));

@@ -47,7 +47,13 @@ namespace Alsanor.Adv5.Tests
         // The "user" part of the game state saved in a data folder (the SBS bucket game_state), to read or to change.
         public static JToken SavedUser(string dataFolder)
         {
-            return JObject.Parse((string)JObject.Parse(File.ReadAllText(SavedGame(dataFolder)))["Data"])["user"];
+            return SavedState(dataFolder)["user"];
+        }
+
+        // The whole game state saved there (its "user" and "meta" parts).
+        public static JToken SavedState(string dataFolder)
+        {
+            return JObject.Parse((string)JObject.Parse(File.ReadAllText(SavedGame(dataFolder)))["Data"]);
         }
 
         public static void EditSavedUser(string dataFolder, Action<JToken> edit)

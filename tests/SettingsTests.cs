@@ -155,6 +155,46 @@ namespace Alsanor.Adv5.Tests
             }
         }
 
+        // The start's quit (or the end of its input): the app pauses and the save sent then reaches the backend, though
+        // no frame follows.
+        [Fact]
+        public void AChangeJustBeforeQuittingReachesTheBackend()
+        {
+            var data = LandOnTheIsland();
+            Click(Game.Find("TooltipsContainer").GetComponentInChildren<CoinTooltipView>().CollectButton.gameObject, 1f);
+            var coins = Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins);
+            try
+            {
+                Application.Quit();
+                Assert.Equal(coins, (int)Game.SavedUser(data)["currency"]["coins"]);
+            }
+            finally
+            {
+                Application.QuitRequested = false;
+            }
+        }
+
+        // Time passing as on a device (the start's frames): a game saved when quitting is not stamped ahead of the system
+        // clock, so a later start's newer change wins over it.
+        [Fact]
+        public void AGameSavedAfterWaitingIsNotStampedAheadOfTheClock()
+        {
+            var data = Game.ReturningPlayer();
+            Player.RealTime = true;
+            try
+            {
+                Game.Boot(data, 2f);
+                Game.Click("StartButton", 6f);
+                Application.Quit();
+                Assert.InRange((long)Game.SavedState(data)["meta"]["modified"], DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 30, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            }
+            finally
+            {
+                Player.RealTime = false;
+                Application.QuitRequested = false;
+            }
+        }
+
         // The screen point at the left end of a slider, where a tap sets its lowest value.
         private static Vector2 LeftEnd(Slider slider)
         {

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.StandIn;
 using UnityEngine.StandIn;
@@ -51,10 +52,21 @@ namespace Alsanor.Services.KeyValueStore
             return new Routine<SbsReadResult>(Read(bucket, userId));
         }
 
+        // The write goes out when it is asked for, as the client's request would: the backend has it even when no frame
+        // follows (the app pausing to quit); its answer (or failure) comes on a later frame.
         public IEnumerator<SbsWriteResult> WriteJsonToBucket(string bucket, string json, int formatVersion,
             Func<ISbsData, ISbsData, ISbsData> mergeConflictHandler)
         {
-            return new Routine<SbsWriteResult>(Write(bucket, json, formatVersion, mergeConflictHandler));
+            ExceptionDispatchInfo failure = null;
+            try
+            {
+                Write(bucket, json, formatVersion, mergeConflictHandler);
+            }
+            catch (Exception e)
+            {
+                failure = ExceptionDispatchInfo.Capture(e);
+            }
+            return new Routine<SbsWriteResult>(Answer(failure));
         }
 
         private IEnumerator Read(string bucket, string userId)
@@ -65,9 +77,8 @@ namespace Alsanor.Services.KeyValueStore
             yield return new SbsReadResult { Data = data };
         }
 
-        private IEnumerator Write(string bucket, string json, int formatVersion, Func<ISbsData, ISbsData, ISbsData> merge)
+        private void Write(string bucket, string json, int formatVersion, Func<ISbsData, ISbsData, ISbsData> merge)
         {
-            yield return null;
             var userId = OwnUserId();
             if (userId == null) throw new InvalidOperationException("not authenticated with SBS");
             var key = Key(userId, bucket);
@@ -81,6 +92,12 @@ namespace Alsanor.Services.KeyValueStore
             var version = (server == null ? 0 : server.Version) + 1;
             SbsServer.WriteBucket(userId, bucket, new SbsData { Data = mine.Data, Version = version, FormatVersion = formatVersion });
             knownVersions[key] = version;
+        }
+
+        private static IEnumerator Answer(ExceptionDispatchInfo failure)
+        {
+            yield return null;
+            failure?.Throw();
             yield return new SbsWriteResult { Success = true };
         }
 

@@ -20,8 +20,21 @@ namespace UnityEngine.StandIn
         // Raised once each frame after Update and the coroutines (tweens hook in here).
         public static event Action Frame;
 
+        // Frames come no faster than the wall clock, as on a device, so the engine's time never runs ahead of the system
+        // clock (the start sets it; tests leave it off and run frames as fast as they can). Time when no frame runs
+        // (waiting for a command) is not caught up.
+        public static bool RealTime;
+        private static readonly System.Diagnostics.Stopwatch Wall = System.Diagnostics.Stopwatch.StartNew();
+        private static double due;
+
         public static void Step(float deltaTime = 1f / 30)
         {
+            if (RealTime)
+            {
+                due = Math.Max(due, Wall.Elapsed.TotalSeconds) + deltaTime;
+                var early = due - Wall.Elapsed.TotalSeconds;
+                if (early > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(early));
+            }
             Time.Advance(deltaTime);
             FinishOperations();
             RunStarts();
