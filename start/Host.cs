@@ -198,6 +198,16 @@ namespace Adv5.Start
                     return doober;
                 }).ToList();
             });
+            // The island tooltips' prefab fields refer to prefab assets, which its pool spawns, not to objects of the scene.
+            Player.RegisterScene(nameof(IslandTooltipsRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<IslandTooltipsRoot>();
+                foreach (var field in typeof(IslandTooltipsRoot).GetFields().Where(field => field.Name.EndsWith("Prefab")))
+                {
+                    UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(root)).gameObject);
+                    field.SetValue(root, Placeholders.Asset(field.FieldType, field.Name));
+                }
+            });
             // The hidden-object UI's text that pops up where an item was found, in its UI container.
             Player.RegisterScene(nameof(HiddenObjectUIRoot), scene =>
             {
