@@ -28,6 +28,8 @@ namespace Adv5.Start
         public static int Main(string[] args)
         {
             Console.WriteLine("data folder: " + Folders.Persistent);
+            // Time passes as on a device: the game's clock is the system's.
+            Player.RealTime = true;
             if (args.FirstOrDefault() == Host.IsoItemToolScene)
             {
                 Console.WriteLine("iso-item tool folder: " + System.IO.Path.Combine(Application.dataPath, "jj-iso-tool"));
@@ -115,9 +117,11 @@ namespace Adv5.Start
             return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
+        // The objects a person sees: active, on enabled canvases, under no canvas group faded out.
         private static IEnumerable<Transform> Active()
         {
-            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy).OrderBy(PathOf, StringComparer.Ordinal);
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && t.GetComponentsInParent<Canvas>().All(canvas => canvas.enabled)
+                && t.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).OrderBy(PathOf, StringComparer.Ordinal);
         }
 
         // Each active object's path, with "#n" where several share one path (numbered in the order listed).

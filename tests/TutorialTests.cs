@@ -148,7 +148,6 @@ namespace Alsanor.Adv5.Tests
             });
             Land(data);
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
-            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject, 3f);
             Click(Game.Find("SceneCard5").transform.Find("Button").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             var gesture = Game.Find("FunnelSceneGesturesRoot").GetComponent<FunnelSceneGesturesRoot>().Tap.gameObject;
@@ -176,7 +175,6 @@ namespace Alsanor.Adv5.Tests
             });
             Land(data);
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
-            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("CloseButton").gameObject, 3f);
             Click(Game.Find("SceneCard4").transform.Find("Button").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             var gesture = Game.Find("FunnelSceneGesturesRoot").GetComponent<FunnelSceneGesturesRoot>().Pinch.gameObject;

@@ -20,8 +20,21 @@ namespace UnityEngine.StandIn
         // Raised once each frame after Update and the coroutines (tweens hook in here).
         public static event Action Frame;
 
+        // Frames come no faster than the wall clock, as on a device, so the engine's time never runs ahead of the system
+        // clock (the start sets it; tests leave it off and run frames as fast as they can). Time when no frame runs
+        // (waiting for a command) is not caught up.
+        public static bool RealTime;
+        private static readonly System.Diagnostics.Stopwatch Wall = System.Diagnostics.Stopwatch.StartNew();
+        private static double due;
+
         public static void Step(float deltaTime = 1f / 30)
         {
+            if (RealTime)
+            {
+                due = Math.Max(due, Wall.Elapsed.TotalSeconds) + deltaTime;
+                var early = due - Wall.Elapsed.TotalSeconds;
+                if (early > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(early));
+            }
             Time.Advance(deltaTime);
             FinishOperations();
             RunStarts();
@@ -73,11 +86,13 @@ namespace UnityEngine.StandIn
         }
 
         // The host adds what the scene file of that name holds, after its blank placeholder is built (builders of the
-        // same scene run in the order registered).
-        public static void RegisterScene(string name, Action<Scene> build)
+        // same scene run in the order registered); rootActive false: the scene file holds its root inactive, so it
+        // stays so (no Awake) until the game activates it.
+        public static void RegisterScene(string name, Action<Scene> build, bool rootActive = true)
         {
             SceneManager.Builders.TryGetValue(name, out var earlier);
             SceneManager.Builders[name] = earlier + build;
+            if (!rootActive) SceneManager.InactiveRoots.Add(name);
         }
 
         public static void SendApplicationPause(bool paused)
