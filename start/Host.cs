@@ -37,10 +37,14 @@ namespace Adv5.Start
         public static void Boot()
         {
             // The root of each of the game's scenes (a SceneRoot) holds the scene's Canvas, which SceneRoot.Canvas finds. The
-            // root of a scene that the game shows later is inactive in its scene file, until the game activates it.
+            // root of a scene that the game shows later holds HideOnStart: it hides itself until the game activates it.
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
             {
-                Player.RegisterScene(root.Name, scene => scene.GetRootGameObjects().First().AddComponent<Canvas>(), !ShownLater(root));
+                Player.RegisterScene(root.Name, scene =>
+                {
+                    scene.GetRootGameObjects().First().AddComponent<Canvas>();
+                    if (ShownLater(root)) scene.GetRootGameObjects().First().AddComponent<HideOnStart>();
+                });
             }
             // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures.
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("RadialMask") != null))

@@ -86,13 +86,11 @@ namespace UnityEngine.StandIn
         }
 
         // The host adds what the scene file of that name holds, after its blank placeholder is built (builders of the
-        // same scene run in the order registered); rootActive false: the scene file holds its root inactive, so it
-        // stays so (no Awake) until the game activates it.
-        public static void RegisterScene(string name, Action<Scene> build, bool rootActive = true)
+        // same scene run in the order registered).
+        public static void RegisterScene(string name, Action<Scene> build)
         {
             SceneManager.Builders.TryGetValue(name, out var earlier);
             SceneManager.Builders[name] = earlier + build;
-            if (!rootActive) SceneManager.InactiveRoots.Add(name);
         }
 
         public static void SendApplicationPause(bool paused)

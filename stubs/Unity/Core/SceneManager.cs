@@ -89,7 +89,6 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly List<SceneData> Loaded = new List<SceneData>();
         internal static readonly Dictionary<string, Action<Scene>> Builders = new Dictionary<string, Action<Scene>>();
-        internal static readonly HashSet<string> InactiveRoots = new HashSet<string>();
         internal static SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
         private static SceneData active;
         private static SceneData building;
@@ -111,7 +110,6 @@ namespace UnityEngine.SceneManagement
         {
             Loaded.Clear();
             Builders.Clear();
-            InactiveRoots.Clear();
             sceneLoaded = null;
             DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
             active = new SceneData { name = "" };
@@ -176,7 +174,7 @@ namespace UnityEngine.SceneManagement
                 var root = BuildPlaceholder(sceneName);
                 AssetBundle.BuildScene(sceneName);
                 if (Builders.TryGetValue(sceneName, out var build)) build(new Scene(scene));
-                if (!InactiveRoots.Contains(sceneName)) root.SetActive(true);
+                root.SetActive(true);
             }
             finally
             {

@@ -190,12 +190,6 @@ namespace Alsanor.Adv5.Core
 		// Initializes strange context
 		private IEnumerator<ISceneController> Load(Type type, LoadSceneMode mode, bool skipInit)
 		{
-			// A scene unloaded before its root ever came on (a popup never shown) got no OnDestroy: its controller goes.
-			if (this.loadedControllers.ContainsKey(type) && this.loadedControllers[type].GetSceneRoot() == null)
-			{
-				this.loadedControllers.Remove(type);
-			}
-
 			return !this.loadedControllers.ContainsKey(type)
 				       ? this.LoadSceneAndCreateController(type, mode, skipInit)
 				       : this.ReInitController(type, skipInit);

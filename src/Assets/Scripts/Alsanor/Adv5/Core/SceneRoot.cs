@@ -15,7 +15,7 @@ namespace Alsanor.Adv5.Core
 			{
 				if( this.canvas == null )
 				{
-					this.canvas = GetComponentInChildren<Canvas>(true);
+					this.canvas = GetComponentInChildren<Canvas>();
 				}
 
 				return this.canvas;
