@@ -22,7 +22,7 @@ namespace UnityEngine.StandIn
 
         // Frames come no faster than the wall clock, as on a device, so the engine's time never runs ahead of the system
         // clock (the start sets it; tests leave it off and run frames as fast as they can). Time when no frame runs
-        // (waiting for a command) is not caught up.
+        // (waiting for a command) passes on the real-time clocks (unscaledTime, realtimeSinceStartup) at the next frame.
         public static bool RealTime;
         private static readonly System.Diagnostics.Stopwatch Wall = System.Diagnostics.Stopwatch.StartNew();
         private static double due;
@@ -31,7 +31,9 @@ namespace UnityEngine.StandIn
         {
             if (RealTime)
             {
-                due = Math.Max(due, Wall.Elapsed.TotalSeconds) + deltaTime;
+                var now = Wall.Elapsed.TotalSeconds;
+                if (due > 0 && now > due) Time.Pass((float)(now - due));
+                due = Math.Max(due, now) + deltaTime;
                 var early = due - Wall.Elapsed.TotalSeconds;
                 if (early > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(early));
             }
@@ -81,6 +83,7 @@ namespace UnityEngine.StandIn
             Operations.Clear();
             Frame = null;
             Time.Reset();
+            due = 0;
             Input.Reset();
             SceneManager.Reset();
         }

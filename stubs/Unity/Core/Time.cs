@@ -21,6 +21,13 @@ namespace UnityEngine
             time += deltaTime;
         }
 
+        // Real time that passed between frames (the player loop idle).
+        internal static void Pass(float seconds)
+        {
+            unscaledTime += seconds;
+            realtimeSinceStartup += seconds;
+        }
+
         internal static void Reset()
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
