@@ -140,16 +140,7 @@ namespace Alsanor.Adv5.Tests
         {
             // Scene 001-05 played again (its clue found) by a player who hasn't seen the hint tutorial: a tap gesture
             // points at the hint button and the scene waits until the player touches the screen.
-            var data = ReturningPlayer();
-            EditSavedUser(data, user =>
-            {
-                foreach (var id in new[] { "001-03", "001-04", "001-05" }) ((JArray)user["scenes"]).Add(new JObject { ["id"] = id, ["clu"] = id == "001-05" ? 1 : 2, ["str"] = 1 });
-                user["tutorial"]["ho_hint"] = false;
-            });
-            Land(data);
-            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
-            Click(Game.Find("SceneCard5").transform.Find("Button").gameObject, 10f);
-            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            var data = StartSceneWithTutorialUnseen(5, "ho_hint");
             var gesture = Game.Find("FunnelSceneGesturesRoot").GetComponent<FunnelSceneGesturesRoot>().Tap.gameObject;
             Assert.True(gesture.activeSelf);
             Assert.False(Get<SceneScoring>().IsActive);
@@ -167,16 +158,7 @@ namespace Alsanor.Adv5.Tests
         {
             // Scene 001-04 played again (its clue found) by a player who hasn't seen the pinch-to-zoom tutorial: its
             // gesture shows until the player pinches, which zooms the scene in.
-            var data = ReturningPlayer();
-            EditSavedUser(data, user =>
-            {
-                foreach (var id in new[] { "001-03", "001-04" }) ((JArray)user["scenes"]).Add(new JObject { ["id"] = id, ["clu"] = id == "001-04" ? 1 : 2, ["str"] = 1 });
-                user["tutorial"]["pinch_to_zoom"] = false;
-            });
-            Land(data);
-            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
-            Click(Game.Find("SceneCard4").transform.Find("Button").gameObject, 10f);
-            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            var data = StartSceneWithTutorialUnseen(4, "pinch_to_zoom");
             var gesture = Game.Find("FunnelSceneGesturesRoot").GetComponent<FunnelSceneGesturesRoot>().Pinch.gameObject;
             var camera = Get<HiddenObjectSceneController>().SceneRoot.Camera;
             var size = camera.orthographicSize;
@@ -188,6 +170,23 @@ namespace Alsanor.Adv5.Tests
             Assert.False(gesture.activeSelf);
             Assert.True(camera.orthographicSize < size);
             Assert.NotEqual(false, (bool?)SavedUser(data)["tutorial"]["pinch_to_zoom"]);
+        }
+
+        // The returning player, who played scenes 001-03 up to 001-0<scene> (its clue found) but hasn't seen that tutorial,
+        // starts that scene again from the scene browser.
+        private static string StartSceneWithTutorialUnseen(int scene, string tutorial)
+        {
+            var data = ReturningPlayer();
+            EditSavedUser(data, user =>
+            {
+                for (var i = 3; i <= scene; i++) ((JArray)user["scenes"]).Add(new JObject { ["id"] = "001-0" + i, ["clu"] = i == scene ? 1 : 2, ["str"] = 1 });
+                user["tutorial"][tutorial] = false;
+            });
+            Land(data);
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
+            Click(Game.Find("SceneCard" + scene).transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
+            return data;
         }
 
         // A tutorial lays a button over what the player is to touch.
