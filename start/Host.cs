@@ -213,8 +213,7 @@ namespace Adv5.Start
                 var root = scene.GetRootGameObjects().First().GetComponent<IslandTooltipsRoot>();
                 foreach (var field in typeof(IslandTooltipsRoot).GetFields().Where(field => field.Name.EndsWith("Prefab")))
                 {
-                    UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(root)).gameObject);
-                    field.SetValue(root, Placeholders.Asset(field.FieldType, field.Name));
+                    field.SetValue(root, PrefabAsset((Component)field.GetValue(root), field.Name));
                 }
             });
             // The hidden-object UI's text that pops up where an item was found, in its UI container.
@@ -436,13 +435,11 @@ namespace Adv5.Start
                 panel.transform.SetParent(root.transform, false);
                 root.LayoutScrollView.transform.SetParent(panel.transform, false);
                 root.LayoutContentHolder.SetParent(root.LayoutScrollView.transform, false);
-                UnityEngine.Object.DestroyImmediate(root.LayoutItemPrefab.gameObject);
-                var layoutItem = root.LayoutItemPrefab = (LayoutFileButton)Placeholders.Asset(typeof(LayoutFileButton), "LayoutItemPrefab");
+                var layoutItem = root.LayoutItemPrefab = PrefabAsset(root.LayoutItemPrefab, "LayoutItemPrefab");
                 // A layout's button is the Button the prefab requires on its own object.
                 UnityEngine.Object.DestroyImmediate(layoutItem.LayoutButton.gameObject);
                 layoutItem.LayoutButton = layoutItem.GetComponent<Button>();
-                UnityEngine.Object.DestroyImmediate(root.DefaultIsoItem.gameObject);
-                root.DefaultIsoItem = (DefaultIsoItem)Placeholders.Asset(typeof(DefaultIsoItem), "DefaultIsoItem");
+                root.DefaultIsoItem = PrefabAsset(root.DefaultIsoItem, "DefaultIsoItem");
                 root.DefaultIsoItem.GroundTile.AddComponent<SpriteRenderer>();
                 var controls = new[] { ("ExportButton", preview.ExportLayout), ("ReimportButton", (UnityEngine.Events.UnityAction)preview.Reimport) }.Select(pair =>
                 {
@@ -476,10 +473,8 @@ namespace Adv5.Start
                 var viewer = scene.GetRootGameObjects().First().GetComponent<AssetBundleViewer>();
                 viewer.Canvas = viewer.Canvas.gameObject.AddComponent<Canvas>().transform;
                 viewer.DownloadButton.transform.SetParent(viewer.Canvas, false);
-                UnityEngine.Object.DestroyImmediate(viewer.ButtonPrefab.gameObject);
-                viewer.ButtonPrefab = (AssetBundleViewerButton)Placeholders.Asset(typeof(AssetBundleViewerButton), "ButtonPrefab");
-                UnityEngine.Object.DestroyImmediate(viewer.CardPrefab.gameObject);
-                viewer.CardPrefab = (AssetBundleViewerCard)Placeholders.Asset(typeof(AssetBundleViewerCard), "CardPrefab");
+                viewer.ButtonPrefab = PrefabAsset(viewer.ButtonPrefab, "ButtonPrefab");
+                viewer.CardPrefab = PrefabAsset(viewer.CardPrefab, "CardPrefab");
                 viewer.DownloadUrls.AddRange(urls);
             });
             SceneManager.LoadScene(AssetBundleViewerScene);
@@ -544,6 +539,14 @@ namespace Adv5.Start
             rect.anchorMax = Vector2.one;
             rect.sizeDelta = Vector2.zero;
             return rect;
+        }
+
+        // A prefab field that the blank scene filled with an object of the scene: that object goes, a prefab asset of its
+        // type takes its place.
+        private static T PrefabAsset<T>(T blank, string name) where T : Component
+        {
+            UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            return (T)Placeholders.Asset(blank.GetType(), name);
         }
 
         // Where a scene file holds a set number of views: that many blank ones under the parent.

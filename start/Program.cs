@@ -253,7 +253,7 @@ namespace Adv5.Start
         }
 
         // The key held for one frame, as the engine reports it (Escape is Android's back button).
-        private static void Key(KeyCode key)
+        public static void Key(KeyCode key)
         {
             Input.SetKey(key, true);
             Player.Step();

@@ -33,8 +33,8 @@ namespace Alsanor.Adv5.Tests
                 var touch = Game.Find("TouchInteractionReceiver");
                 // The camera looks at the middle of tile 10,10, where the layout puts the cottage.
                 Game.Click(touch, 1f, new Vector2(960f, 540f));
-                Key(KeyCode.UpArrow);
-                Key(KeyCode.D);
+                Program.Key(KeyCode.UpArrow);
+                Program.Key(KeyCode.D);
                 Assert.Equal(new[] { "level2", "level2" }, Items().Select(item => item.sprite.texture.name));
                 // The copy stands on tile 11,10; it is dragged one tile on, to 12,10.
                 var copy = Grid.GridToScreenPosition(new Vector2(11.5f, 10.5f), Camera.main);
@@ -54,15 +54,6 @@ namespace Alsanor.Adv5.Tests
         private static SpriteRenderer[] Items()
         {
             return Game.Find("IsoItemContainer").GetComponentsInChildren<SpriteRenderer>();
-        }
-
-        // A key pressed for one frame, as the start's `key` does.
-        private static void Key(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            Player.Step();
-            Input.SetKey(key, false);
-            Player.Step();
         }
     }
 }

@@ -54,10 +54,7 @@ namespace Alsanor.Adv5.Tests
             Assert.NotNull(user["visitor"]["placed_shrubs"][Friend]);
 
             // Seen: a later visit, in a new run, has no tutorial.
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+            Land(data);
             Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
             Game.Click("VisitButton", 10f);
             Assert.NotNull(Game.Find("FriendsIslandUIRoot"));
@@ -69,11 +66,7 @@ namespace Alsanor.Adv5.Tests
         {
             // Not more than 500 coins: the tutorial does not start.
             var data = ReturningPlayerWithStars(coins: 500);
-            Game.Boot(data);
-            Game.Click("StartButton", 10f);
-            // The welcome offer shows on landing: a person declines it.
-            Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
-            Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+            Land(data);
             Assert.Null(Game.Find("VisitingFriendsTutorialRoot"));
 
             Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);

@@ -34,8 +34,7 @@ namespace UnityEngine.StandIn
                 var now = Wall.Elapsed.TotalSeconds;
                 if (due > 0 && now > due) Time.Pass((float)(now - due));
                 due = Math.Max(due, now) + deltaTime;
-                var early = due - Wall.Elapsed.TotalSeconds;
-                if (early > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(early));
+                if (due > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(due - now));
             }
             Time.Advance(deltaTime);
             FinishOperations();

@@ -93,7 +93,6 @@ namespace UnityEngine.StandIn
             }
             fingers(TouchPhase.Ended, data);
             Frame(TouchPhase.Ended, data.Select(finger => finger.position).ToArray());
-            Input.SetTouches();
         }
 
         // The mouse wheel turned by `delta` over that screen position, for a frame: scroll goes to the scroll handler of
@@ -185,17 +184,18 @@ namespace UnityEngine.StandIn
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
             }
             Frame(TouchPhase.Ended, data.position);
-            Input.SetTouches();
         }
 
         // One frame of the player with the fingers on the screen in that phase, as Input reports them on a device: the
-        // touches, and the mouse button 0 and position that the engine makes from the first.
+        // touches, and the mouse button 0 and position that the engine makes from the first. Lifted fingers are gone after
+        // their frame.
         private static void Frame(TouchPhase phase, params Vector2[] fingers)
         {
             Input.SetTouches(fingers.Select((position, i) => new Touch { fingerId = i, position = position, phase = phase }).ToArray());
             Input.mousePosition = fingers[0];
             Input.SetMouseButton(0, phase != TouchPhase.Ended);
             Player.Step();
+            if (phase == TouchPhase.Ended) Input.SetTouches();
         }
     }
 }
