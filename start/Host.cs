@@ -288,6 +288,10 @@ namespace Adv5.Start
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
                 root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
+                // The energy discount button sits in its container, which the game shows or hides; the travel screen comes on
+                // when the game shows it (TravelRequirementsViewController.Display).
+                root.EnergyDiscountButton.transform.SetParent(root.EnergyDiscountButtonContainer.transform, false);
+                root.TravelView.gameObject.SetActive(false);
             });
             // The settings' tabs form one toggle group: one tab is on at a time.
             Player.RegisterScene(nameof(Alsanor.Adv5.Settings.SettingsRoot), scene =>

@@ -60,7 +60,8 @@ namespace Alsanor.Adv5.Tests
         }
 
         // The scene browser loads the discount popup with it, not shown: its button takes no click and the back key goes
-        // to what is shown, the popup once shown, then the scene browser.
+        // to what is shown, the popup once shown (the tutorial's touch on the discount button shows it), then the scene
+        // browser. The popup declined, the discount button is gone.
         [Fact]
         public void ANotYetShownPopupTakesNoClickNorTheBackKey()
         {
@@ -69,10 +70,11 @@ namespace Alsanor.Adv5.Tests
             var popup = Get<SceneLoader>().GetLoadedController<EnergyDiscountPopupController>().SceneRoot;
             Assert.False(Pointer.Click(popup.CloseButton.gameObject));
 
-            Click(Game.Find("SceneBrowserRoot").GetComponent<SceneBrowserRoot>().EnergyDiscountButton.gameObject);
+            TutorialTests.Touch(2f);
             Assert.True(popup.gameObject.activeInHierarchy);
             BackKey();
             Assert.False(popup.gameObject.activeInHierarchy);
+            Assert.False(Pointer.Click(Game.Find("SceneBrowserRoot").GetComponent<SceneBrowserRoot>().EnergyDiscountButton.gameObject));
             Assert.NotNull(Game.Find("SceneBrowserRoot"));
             BackKey();
             Assert.Null(Game.Find("SceneBrowserRoot"));
@@ -99,7 +101,7 @@ namespace Alsanor.Adv5.Tests
             Assert.False(energy.AreScenesDiscounted());
             var watched = Get<IScheduler>().UtcNow;
 
-            Click(Game.Find("SceneBrowserRoot").GetComponent<SceneBrowserRoot>().EnergyDiscountButton.gameObject);
+            TutorialTests.Touch(2f);
             Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("WatchButton").gameObject, 5f);
 
             Assert.Null(Game.Find("EnergyDiscountPopupRoot"));

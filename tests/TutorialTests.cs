@@ -190,7 +190,7 @@ namespace Alsanor.Adv5.Tests
         }
 
         // A tutorial lays a button over what the player is to touch.
-        private static void Touch(float seconds)
+        internal static void Touch(float seconds)
         {
             Click(Game.Find("TouchOverlay").GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.gameObject.activeInHierarchy).gameObject, seconds);
         }
