@@ -300,11 +300,13 @@ namespace Adv5.Start
                 var group = root.gameObject.AddComponent<ToggleGroup>();
                 root.Tabs.ForEach(tab => tab.group = group);
             });
-            // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each).
+            // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each);
+            // a place's pictures and button sit in its container, which the journal shows or hides.
             Player.RegisterScene(nameof(Alsanor.Adv5.Journal.JournalPopupRoot), scene =>
             {
                 var clues = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>().JournalClues;
                 clues.Clues = Blanks<Alsanor.Adv5.Journal.JournalClueView>(clues.transform, "Clue", 5 * SceneConstants.StarThresholdsForClues.Length).ToList();
+                foreach (var clue in clues.Clues) foreach (var part in new Component[] { clue.Unknown, clue.Image, clue.ClueButton }) part.transform.SetParent(clue.Container.transform, false);
             });
             // The update popup's button texts sit on their buttons.
             Player.RegisterScene(nameof(Alsanor.Adv5.ForceUpdate.UpdatePopupRoot), scene =>

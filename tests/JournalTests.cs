@@ -45,6 +45,7 @@ namespace Alsanor.Adv5.Tests
             var clues = Game.Find("JournalPopupRoot").GetComponent<JournalPopupRoot>().JournalClues.Clues;
             // A place per clue of the chapter's five hidden-object scenes, one each: 001-01's and 001-02's found, 001-03's not.
             Assert.Equal(5, clues.Count(clue => clue.Container.activeInHierarchy));
+            Assert.False(Pointer.Click(clues[5].ClueButton.gameObject));
             Assert.True(clues[2].Unknown.gameObject.activeSelf);
             Assert.False(clues[2].Image.gameObject.activeSelf);
             Assert.True(clues[0].Image.gameObject.activeSelf);
