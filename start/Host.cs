@@ -239,6 +239,21 @@ namespace Adv5.Start
                 root.StoreView.gameObject.SetActive(false);
                 root.NagView.gameObject.SetActive(false);
             });
+            // The out-of-energy popup clones its card prefabs, prefab assets, into its card container.
+            Player.RegisterScene(nameof(Alsanor.Adv5.OutOfEnergy.OutOfEnergyRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.OutOfEnergy.OutOfEnergyRoot>();
+                root.RegularCardPrefab = PrefabAsset(root.RegularCardPrefab, nameof(root.RegularCardPrefab));
+                root.ExtendedCardPrefab = PrefabAsset(root.ExtendedCardPrefab, nameof(root.ExtendedCardPrefab));
+            });
+            // The out-of-currency popup's spinner text sits on its spinner, each card's "minimum required" text on its label,
+            // which the popup shows or hides.
+            Player.RegisterScene(nameof(Alsanor.Adv5.OutOfCurrency.OutOfCurrencyPopupRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.OutOfCurrency.OutOfCurrencyPopupRoot>();
+                root.SpinnerText.transform.SetParent(root.Spinner.transform, false);
+                foreach (var card in root.Cards) card.SpecialOfferText.transform.SetParent(card.SpecialOffer.transform, false);
+            });
             // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
             {

@@ -128,6 +128,8 @@ namespace Alsanor.Adv5.Tests
             // Below its maximum, the island's energy shows when the next point comes.
             Assert.NotEmpty(Game.Find("IslandHud").transform.Find("EnergyHud/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Click(Game.Find("IslandHud").transform.Find("EnergyHud/AddButton").gameObject, 5f);
+            // The popup shows the cards it made from its card prefabs, not the prefabs.
+            Assert.False(Pointer.Click(Game.Find("OutOfEnergyRoot").GetComponent<OutOfEnergyRoot>().RegularCardPrefab.BuyButton.gameObject));
 
             Click(Card("energy.tier6").BuyButton.gameObject, 10f);
             Assert.Equal(diamonds - 9, Amount(CurrencyType.Diamonds));
@@ -156,6 +158,8 @@ namespace Alsanor.Adv5.Tests
             var popup = Game.Find("OutOfCurrencyPopupRoot").GetComponent<OutOfCurrencyPopupRoot>();
             var cards = popup.Cards.Where(c => c.gameObject.activeInHierarchy).ToList();
             Assert.Equal(new[] { Text("popup.diamonds.diamonds.tier1.title"), Text("popup.diamonds.diamonds.tier2.title") }, cards.Select(c => c.TitleText.text));
+            // Only the first, the minimum required, says so.
+            Assert.Equal(new[] { true, false }, cards.Select(c => c.SpecialOfferText.gameObject.activeInHierarchy));
             Assert.Equal(3, Amount(CurrencyType.Diamonds));
             Assert.Equal(5, Get<EnergyStateService>().EnergyState.CurrentEnergy);
 
