@@ -46,11 +46,16 @@ namespace Adv5.Start
                     if (ShownLater(root)) scene.GetRootGameObjects().First().AddComponent<HideOnStart>();
                 });
             }
-            // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures.
+            // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures; the mask is
+            // the popup's background, over the whole screen behind its content, and takes the touches there.
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("RadialMask") != null))
             {
-                Player.RegisterScene(root.Name, scene => ((Image)root.GetField("RadialMask").GetValue(scene.GetRootGameObjects().First().GetComponent(root))).sprite =
-                    (Sprite)Placeholders.Asset(typeof(Sprite), "RadialMask"));
+                Player.RegisterScene(root.Name, scene =>
+                {
+                    var mask = (Image)root.GetField("RadialMask").GetValue(scene.GetRootGameObjects().First().GetComponent(root));
+                    mask.sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "RadialMask");
+                    FullScreen(mask.rectTransform).SetAsFirstSibling();
+                });
             }
             // A scene's touch area (its TouchInteractionReceiver) is a transparent image over the whole screen, the adventure
             // UI's the inventory bar along the bottom; the blur behind a popup covers the screen too, so that taps reach

@@ -242,6 +242,13 @@ namespace Alsanor.Adv5.Tests
             Assert.True(Pointer.Scroll(Pointer.At(point), point, -3f));
             Player.Run(1f);
             Assert.True(camera.orthographicSize > size);
+
+            // The open shop takes the pinch: the island behind it stays as it was.
+            Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+            size = camera.orthographicSize;
+            Program.Pinch(point, 2f);
+            Player.Run(1f);
+            Assert.Equal(size, camera.orthographicSize);
         }
 
         private static void AddIsoItem(JToken user, string id, int x, int y)
