@@ -46,11 +46,16 @@ namespace Adv5.Start
                     if (ShownLater(root)) scene.GetRootGameObjects().First().AddComponent<HideOnStart>();
                 });
             }
-            // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures.
+            // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures; the mask is
+            // the popup's background, over the whole screen behind its content, and takes the touches there.
             foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("RadialMask") != null))
             {
-                Player.RegisterScene(root.Name, scene => ((Image)root.GetField("RadialMask").GetValue(scene.GetRootGameObjects().First().GetComponent(root))).sprite =
-                    (Sprite)Placeholders.Asset(typeof(Sprite), "RadialMask"));
+                Player.RegisterScene(root.Name, scene =>
+                {
+                    var mask = (Image)root.GetField("RadialMask").GetValue(scene.GetRootGameObjects().First().GetComponent(root));
+                    mask.sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "RadialMask");
+                    FullScreen(mask.rectTransform).SetAsFirstSibling();
+                });
             }
             // A scene's touch area (its TouchInteractionReceiver) is a transparent image over the whole screen, the adventure
             // UI's the inventory bar along the bottom; the blur behind a popup covers the screen too, so that taps reach
@@ -239,6 +244,21 @@ namespace Adv5.Start
                 root.StoreView.gameObject.SetActive(false);
                 root.NagView.gameObject.SetActive(false);
             });
+            // The out-of-energy popup clones its card prefabs, prefab assets, into its card container.
+            Player.RegisterScene(nameof(Alsanor.Adv5.OutOfEnergy.OutOfEnergyRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.OutOfEnergy.OutOfEnergyRoot>();
+                root.RegularCardPrefab = PrefabAsset(root.RegularCardPrefab, nameof(root.RegularCardPrefab));
+                root.ExtendedCardPrefab = PrefabAsset(root.ExtendedCardPrefab, nameof(root.ExtendedCardPrefab));
+            });
+            // The out-of-currency popup's spinner text sits on its spinner, each card's "minimum required" text on its label,
+            // which the popup shows or hides.
+            Player.RegisterScene(nameof(Alsanor.Adv5.OutOfCurrency.OutOfCurrencyPopupRoot), scene =>
+            {
+                var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.OutOfCurrency.OutOfCurrencyPopupRoot>();
+                root.SpinnerText.transform.SetParent(root.Spinner.transform, false);
+                foreach (var card in root.Cards) card.SpecialOfferText.transform.SetParent(card.SpecialOffer.transform, false);
+            });
             // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
             {
@@ -288,6 +308,10 @@ namespace Adv5.Start
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
                 root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
+                // The energy discount button sits in its container, which the game shows or hides; the travel screen comes on
+                // when the game shows it (TravelRequirementsViewController.Display).
+                root.EnergyDiscountButton.transform.SetParent(root.EnergyDiscountButtonContainer.transform, false);
+                root.TravelView.gameObject.SetActive(false);
             });
             // The settings' tabs form one toggle group: one tab is on at a time.
             Player.RegisterScene(nameof(Alsanor.Adv5.Settings.SettingsRoot), scene =>
@@ -296,11 +320,13 @@ namespace Adv5.Start
                 var group = root.gameObject.AddComponent<ToggleGroup>();
                 root.Tabs.ForEach(tab => tab.group = group);
             });
-            // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each).
+            // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each);
+            // a place's pictures and button sit in its container, which the journal shows or hides.
             Player.RegisterScene(nameof(Alsanor.Adv5.Journal.JournalPopupRoot), scene =>
             {
                 var clues = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>().JournalClues;
                 clues.Clues = Blanks<Alsanor.Adv5.Journal.JournalClueView>(clues.transform, "Clue", 5 * SceneConstants.StarThresholdsForClues.Length).ToList();
+                foreach (var clue in clues.Clues) foreach (var part in new Component[] { clue.Unknown, clue.Image, clue.ClueButton }) part.transform.SetParent(clue.Container.transform, false);
             });
             // The update popup's button texts sit on their buttons.
             Player.RegisterScene(nameof(Alsanor.Adv5.ForceUpdate.UpdatePopupRoot), scene =>
