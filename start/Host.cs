@@ -110,6 +110,8 @@ namespace Adv5.Start
                     group.transform.SetParent(hud.transform, false);
                     group.Type = type;
                     group.RectTransform = (RectTransform)group.transform;
+                    // It hangs from the middle of the screen's top edge: HudController hides it by sliding it up, off the screen.
+                    group.RectTransform.anchorMin = group.RectTransform.anchorMax = group.RectTransform.pivot = new Vector2(0.5f, 1f);
                     Placeholders.Fill(group);
                     // Coins and diamonds show their "+" (to the store) where the store is opened from.
                     var store = type == HudGroupType.Island || type == HudGroupType.SceneBrowser || type == HudGroupType.EndRound || type == HudGroupType.ShrubShopPopup;

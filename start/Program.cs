@@ -117,11 +117,23 @@ namespace Adv5.Start
             return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
-        // The objects a person sees: active, on enabled canvases, under no canvas group faded out.
+        // The objects a person sees: active, on enabled canvases, under no canvas group faded out, not wholly off the screen.
         private static IEnumerable<Transform> Active()
         {
             return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.gameObject.activeInHierarchy && t.GetComponentsInParent<Canvas>().All(canvas => canvas.enabled)
-                && t.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).OrderBy(PathOf, StringComparer.Ordinal);
+                && t.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f) && OnScreen(t)).OrderBy(PathOf, StringComparer.Ordinal);
+        }
+
+        // A canvas's graphic or control shows unless its rect lies wholly beyond an edge of the screen (as a HUD group slid
+        // up to hide it), seen through the camera of its canvas.
+        private static bool OnScreen(Transform t)
+        {
+            var canvas = t.GetComponentsInParent<Canvas>().LastOrDefault();
+            if (!(t is RectTransform rect) || canvas == null || t.GetComponent<Graphic>() == null && t.GetComponent<Selectable>() == null) return true;
+            var corners = new Vector3[4];
+            rect.GetWorldCorners(corners);
+            Vector2 min = RectTransformUtility.WorldToScreenPoint(canvas.worldCamera, corners[0]), max = RectTransformUtility.WorldToScreenPoint(canvas.worldCamera, corners[2]);
+            return min.x < Screen.width && max.x > 0f && min.y < Screen.height && max.y > 0f;
         }
 
         // Each active object's path, with "#n" where several share one path (numbered in the order listed).

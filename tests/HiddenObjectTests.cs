@@ -48,6 +48,9 @@ namespace Alsanor.Adv5.Tests
             var scoring = StartBehaviour.Binder.GetInstance<SceneScoring>();
             var listed = ListedItems();
             Assert.Equal(SceneConstants.MaxActiveObjects, listed.Length);
+            // No hidden HUD lies over the scene: where any of its items shows, a tap reaches the scene.
+            var receiver = Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject;
+            Assert.All(Game.Find("Scene_Root").GetComponentsInChildren<SceneItem>(true), item => Assert.Same(receiver, Pointer.At(ScreenPoint(item.transform.position))));
 
             Tap(listed[0]);
 
