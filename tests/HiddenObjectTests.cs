@@ -117,6 +117,7 @@ namespace Alsanor.Adv5.Tests
             Assert.True(int.Parse(Game.Find("TimeBonusSubtitle").GetComponent<TMPro.TextMeshProUGUI>().text) > 0);
             Click(Game.Find("RewardBoxPopupRoot").transform.Find("ClaimButton").gameObject, 10f);
             Assert.NotNull(Game.Find("EndRoundHud"));
+            var tally = Game.Find("ScoreTally").GetComponent<ScoreTallyView>().ScoreText.text;
             // The Island button leads home.
             Click(Game.Find("SceneHighscoreRoot").transform.Find("IslandButton").gameObject, 20f);
 
@@ -126,6 +127,8 @@ namespace Alsanor.Adv5.Tests
             Assert.True(scene.Stars >= 1);
             Assert.Equal(1, scene.Clues);
             Assert.True(scene.Highscore > 0);
+            // The tally counted each part in after the last: it ends on the round's score, the highscore saved.
+            Assert.Equal(scene.Highscore.ToString(), tally);
             Assert.True(coins.GetUsersAmountOfType(CurrencyType.Coins) > coinsBefore);
             var saved = Game.SavedUser(data);
             Assert.Equal(coins.GetUsersAmountOfType(CurrencyType.Coins), (int)saved["currency"]["coins"]);

@@ -1,8 +1,8 @@
 // Stand-in for the animator controllers and clips of the game's art (not here): <Shipped>/animators.txt lists, per
 // animator (the end of its path) and trigger, the animation events its clip sends, to an object by relative path:
-// "<animator path> <trigger> <target path> <function> [<int or text>]". A triggered clip has no length: its events come a
-// frame later. The trigger "(entry)" stands for the state an animator plays when it comes on; ". Play <state>" names the
-// state a clip leads to.
+// "<animator path> <trigger>[@<seconds>] <target path> <function> [<int or text>]". An event comes a frame after the
+// trigger, or at its time in the clip ("@<seconds>": that much game time later). The trigger "(entry)" stands for the
+// state an animator plays when it comes on; ". Play <state>" names the state a clip leads to.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,11 +24,18 @@ namespace UnityEngine.StandIn
         {
             rules = rules ?? Read();
             var path = PathOf(animator.transform);
-            foreach (var rule in rules.Where(r => Animator.StringToHash(r[1]) == trigger && (path == r[0] || path.EndsWith("/" + r[0]))))
+            foreach (var rule in rules.Where(r => Animator.StringToHash(r[1].Split('@')[0]) == trigger && (path == r[0] || path.EndsWith("/" + r[0]))))
             {
-                Later.Do(() =>
+                var at = Time.time + (rule[1].Contains('@') ? float.Parse(rule[1].Split('@')[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
+                Action send = null;
+                Later.Do(send = () =>
                 {
                     if (animator == null) return;
+                    if (Time.time < at)
+                    {
+                        Later.Do(send);
+                        return;
+                    }
                     var target = Find(animator.transform, rule[2]);
                     if (target == null) return;
                     animator.ResetTrigger(trigger);
