@@ -129,11 +129,20 @@ namespace Alsanor.Adv5.Tests
                 // Landing, the island offers the welcome sale: a person declines it.
                 Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
                 Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+                // The friends list, opened and closed again, shows this island's tooltips.
+                Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
+                Click(Game.Find("FriendsListPopupRoot").transform.Find("CloseButton").gameObject);
                 // A second visit of the first friend (the shop stays closed: the shrub is placed), then home.
                 Visit(name);
                 Assert.Equal(first, Get<VisitFriendsStateService>().RemoteSbsId);
                 Assert.Null(Game.Find("ShrubShopPopupRoot"));
                 GoHome();
+                // The sale shows again: declined, the island's tooltips and HUD come back.
+                Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
+                Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+                Assert.Null(Game.Find("Error"));
+                Assert.NotNull(Game.Find("IslandHud"));
+                Assert.NotNull(Game.Find("TooltipsContainer"));
             }
             finally
             {

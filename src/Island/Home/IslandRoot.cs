@@ -1,5 +1,6 @@
 // The home island scene: the player's own island with its sub-scenes (isometry, context menu, construction, HUD,
-// side UI, tooltips over the iso items, doobers for collected resources, the shop).
+// side UI, tooltips over the iso items, doobers for collected resources, the shop), and the popups it shows later that
+// hold its tooltips (the sale, the friends list): unloaded with it, so they are injected anew with the next island's.
 using System;
 using Alsanor.Adv5.Core;
 
@@ -20,6 +21,11 @@ namespace Alsanor.Adv5.Island
                        typeof(DooberUIRoot),
                        typeof(ShopPopupRoot),
                    };
+        }
+
+        public override Type[] GetDeferredSubScenes()
+        {
+            return new Type[] { typeof(SalePopupRoot), typeof(FriendsListPopupRoot) };
         }
     }
 }
