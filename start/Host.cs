@@ -266,6 +266,8 @@ namespace Adv5.Start
             Player.RegisterScene(nameof(SceneBrowserRoot), scene =>
             {
                 var root = scene.GetRootGameObjects().First().GetComponent<SceneBrowserRoot>();
+                // The travel view comes on when the browser shows it (TravelRequirementsViewController.Display).
+                root.TravelView.gameObject.SetActive(false);
                 var list = root.Cards;
                 UnityEngine.Object.DestroyImmediate(list.JournalCard.gameObject);
                 foreach (var blank in list.Cards) UnityEngine.Object.DestroyImmediate(blank.gameObject);

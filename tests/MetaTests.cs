@@ -69,7 +69,8 @@ namespace Alsanor.Adv5.Tests
             var popup = Get<SceneLoader>().GetLoadedController<EnergyDiscountPopupController>().SceneRoot;
             Assert.False(Pointer.Click(popup.CloseButton.gameObject));
 
-            Click(Game.Find("SceneBrowserRoot").GetComponent<SceneBrowserRoot>().EnergyDiscountButton.gameObject);
+            // The energy-discount tutorial lays a button over the discount button: a touch there shows the popup.
+            Click(Game.Find("TouchOverlay").GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.gameObject.activeInHierarchy).gameObject);
             Assert.True(popup.gameObject.activeInHierarchy);
             BackKey();
             Assert.False(popup.gameObject.activeInHierarchy);

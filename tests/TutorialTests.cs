@@ -1,7 +1,8 @@
 // Tutorials a returning player meets, acted out by clicks as a person would: the upgrade-building tutorial on landing
 // once scene 001-02's clues are found (jobs.md #55), the landmark tutorial on landing once scene 003-01 is open (#56),
 // the star-box tutorial when the tutorial season's first mastery box waits (#57), a hint in a hidden-object scene
-// with its cooldown (#60), and the pinch and hint tutorials that scenes 001-04 and 001-05 show before they start.
+// with its cooldown (#60), the pinch and hint tutorials that scenes 001-04 and 001-05 show before they start, and the
+// energy-discount tutorial in the scene browser.
 // Each test sets up its tutorial's trigger conditions in its own copy of the saved game.
 using System.Linq;
 using Adv5.Start;
@@ -170,6 +171,24 @@ namespace Alsanor.Adv5.Tests
             Assert.False(gesture.activeSelf);
             Assert.True(camera.orthographicSize < size);
             Assert.NotEqual(false, (bool?)SavedUser(data)["tutorial"]["pinch_to_zoom"]);
+        }
+
+        [Fact]
+        public void TheEnergyDiscountTutorialPointsAtTheDiscountAndIsPastOnceTheVideoIsWatched()
+        {
+            // The returning player, past scene 001-02, hasn't met the energy discount (its saved state's migration starts
+            // it anew): its speech bubble shows in the scene browser until the player touches the discount button.
+            var data = LandOnTheIsland();
+            Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
+            Assert.NotNull(Game.Find("FunnelEnergyDiscountRoot"));
+            Touch(2f);
+            Assert.Null(Game.Find("FunnelEnergyDiscountRoot"));
+            Assert.Equal(FunnelEnergyDiscountState.HasSeenTutorial, Get<TutorialStateService>().GetEnergyDiscountState());
+
+            Click(Game.Find("EnergyDiscountPopupRoot").transform.Find("WatchButton").gameObject, SaveSeconds);
+            Assert.Equal(FunnelEnergyDiscountState.HasWatchedAd, Get<TutorialStateService>().GetEnergyDiscountState());
+            // Watched is the default the save leaves out.
+            Assert.Null(SavedUser(data)["tutorial"]["energy_discount"]);
         }
 
         // The returning player, who played scenes 001-03 up to 001-0<scene> (its clue found) but hasn't seen that tutorial,
