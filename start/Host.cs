@@ -311,9 +311,18 @@ namespace Adv5.Start
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
                 root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
                 // The energy discount button sits in its container, which the game shows or hides; the travel screen comes on
-                // when the game shows it (TravelRequirementsViewController.Display).
+                // when the game shows it (TravelRequirementsViewController.Display), the texts on the buttons and the parts of
+                // its requirements and "coming soon" sections in those, which it shows or hides (InitScreens).
                 root.EnergyDiscountButton.transform.SetParent(root.EnergyDiscountButtonContainer.transform, false);
                 root.TravelView.gameObject.SetActive(false);
+                var travel = root.TravelView;
+                void Into(GameObject container, params Component[] parts) { foreach (var part in parts) part.transform.SetParent(container.transform, false); }
+                Into(travel.TravelNowButton.gameObject, travel.TravelNowButtonText);
+                Into(travel.TravelNowButtonLocked, travel.TravelNowButtonLockedText);
+                Into(travel.ShopButton.gameObject, travel.ShopButtonText);
+                Into(travel.ComingSoonContainer, travel.ComingSoonText);
+                Into(travel.TravelRequirementsContainer, travel.TravelNowButton, travel.TravelNowButtonLocked.transform, travel.ShopButton, travel.ReachLevelText,
+                    travel.ReachLevelCompleteText, travel.FinishChapterText, travel.FinishChapterCompleteText, travel.LevelNumberText);
             });
             // The settings' tabs form one toggle group: one tab is on at a time.
             Player.RegisterScene(nameof(Alsanor.Adv5.Settings.SettingsRoot), scene =>
