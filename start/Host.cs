@@ -254,12 +254,15 @@ namespace Adv5.Start
                 root.ExtendedCardPrefab = PrefabAsset(root.ExtendedCardPrefab, nameof(root.ExtendedCardPrefab));
             });
             // The out-of-currency popup's spinner text sits on its spinner, each card's "minimum required" text on its label,
-            // which the popup shows or hides.
+            // which the popup shows or hides; its blocking background lies over the whole screen behind it and takes the
+            // touches there (the popup has no blur behind it).
             Player.RegisterScene(nameof(Alsanor.Adv5.OutOfCurrency.OutOfCurrencyPopupRoot), scene =>
             {
                 var root = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.OutOfCurrency.OutOfCurrencyPopupRoot>();
                 root.SpinnerText.transform.SetParent(root.Spinner.transform, false);
                 foreach (var card in root.Cards) card.SpecialOfferText.transform.SetParent(card.SpecialOffer.transform, false);
+                root.BlockingBackground.gameObject.AddComponent<Image>().color = Color.clear;
+                FullScreen((RectTransform)root.BlockingBackground.transform).SetAsFirstSibling();
             });
             // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>

@@ -160,6 +160,8 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(new[] { Text("popup.diamonds.diamonds.tier1.title"), Text("popup.diamonds.diamonds.tier2.title") }, cards.Select(c => c.TitleText.text));
             // Only the first, the minimum required, says so.
             Assert.Equal(new[] { true, false }, cards.Select(c => c.SpecialOfferText.gameObject.activeInHierarchy));
+            // Its background, not the out-of-energy popup behind it, takes a touch beside it.
+            Assert.Same(popup.BlockingBackground.gameObject, Pointer.At(new Vector2(100f, 100f)));
             Assert.Equal(3, Amount(CurrencyType.Diamonds));
             Assert.Equal(5, Get<EnergyStateService>().EnergyState.CurrentEnergy);
 
