@@ -80,7 +80,7 @@ namespace Alsanor.Adv5.Tests
             Assert.Null(Game.Find("SceneBrowserRoot"));
         }
 
-        private static void BackKey()
+        internal static void BackKey()
         {
             Input.SetKey(KeyCode.Escape, true);
             Player.Step();

@@ -132,14 +132,19 @@ namespace Alsanor.Adv5.Tests
                 // The friends list, opened and closed again, shows this island's tooltips.
                 Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
                 Click(Game.Find("FriendsListPopupRoot").transform.Find("CloseButton").gameObject);
+                // So does the quit popup (the back key), declined here and again after the next visit.
+                MetaTests.BackKey();
+                Click(Game.Find("QuitPopupRoot").transform.Find("CancelButton").gameObject);
                 // A second visit of the first friend (the shop stays closed: the shrub is placed), then home.
                 Visit(name);
                 Assert.Equal(first, Get<VisitFriendsStateService>().RemoteSbsId);
                 Assert.Null(Game.Find("ShrubShopPopupRoot"));
                 GoHome();
-                // The sale shows again: declined, the island's tooltips and HUD come back.
+                // The sale shows again: declined, as is the quit popup; the island's tooltips and HUD come back.
                 Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
                 Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
+                MetaTests.BackKey();
+                Click(Game.Find("QuitPopupRoot").transform.Find("CancelButton").gameObject);
                 Assert.Null(Game.Find("Error"));
                 Assert.NotNull(Game.Find("IslandHud"));
                 Assert.NotNull(Game.Find("TooltipsContainer"));

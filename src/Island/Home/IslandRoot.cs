@@ -1,6 +1,7 @@
 // The home island scene: the player's own island with its sub-scenes (isometry, context menu, construction, HUD,
 // side UI, tooltips over the iso items, doobers for collected resources, the shop), and the popups it shows later that
-// hold its tooltips (the sale, the friends list): unloaded with it, so they are injected anew with the next island's.
+// hold its tooltips, context menu or selection (the sale, the friends list, the landmark, goldify, sell, region unlock,
+// upgrade, photobook and quit popups): unloaded with it, so they are injected anew with the next island's.
 using System;
 using Alsanor.Adv5.Core;
 
@@ -25,7 +26,18 @@ namespace Alsanor.Adv5.Island
 
         public override Type[] GetDeferredSubScenes()
         {
-            return new Type[] { typeof(SalePopupRoot), typeof(FriendsListPopupRoot) };
+            return new Type[]
+                   {
+                       typeof(SalePopupRoot),
+                       typeof(FriendsListPopupRoot),
+                       typeof(Landmark.LandmarkPopupRoot),
+                       typeof(GoldifyBuildingPopupRoot),
+                       typeof(SellIsoItemPopupRoot),
+                       typeof(RegionUnlockPopupRoot),
+                       typeof(UpgradeBuildingPopupRoot),
+                       typeof(PhotobookRoot),
+                       typeof(QuitPopupRoot),
+                   };
         }
     }
 }
