@@ -115,13 +115,20 @@ namespace Alsanor.Adv5.Tests
                 System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_USER", "Ann Example");
                 System.Environment.SetEnvironmentVariable("ADV5_FACEBOOK_FRIENDS", "Bob Example");
                 ConnectFacebook(data);
-                // The island tells the player is connected.
+                // The island tells the player is connected; the star box popup (no box yet) is opened and closed.
                 Game.Click("OkayButton");
+                Click(Game.Find("StarBoxButton").transform.Find("Button").gameObject, 5f);
+                Click(Game.Find("StarboxPopupRoot").GetComponent<StarboxPopupRoot>().CloseButton.gameObject, 5f);
 
                 // The first friend gets a shrub; then the next friend's island, then home.
                 var name = Visit();
                 var first = Get<VisitFriendsStateService>().RemoteSbsId;
                 GiftTheShrub(first);
+                // The friends list and the quit popup shown here, closed again.
+                Click(Game.Find("FriendsListButton"), 5f);
+                Click(Game.Find("FriendsListPopupRoot").transform.Find("CloseButton").gameObject);
+                MetaTests.BackKey();
+                Click(Game.Find("QuitPopupRoot").transform.Find("CloseButton").gameObject);
                 Game.Click("VisitNextFriendButton", 10f);
                 Assert.NotEqual(first, Get<VisitFriendsStateService>().RemoteSbsId);
                 Click(Game.Find("ShrubShopPopupRoot").transform.Find("CloseButton").gameObject);
@@ -129,11 +136,13 @@ namespace Alsanor.Adv5.Tests
                 // Landing, the island offers the welcome sale: a person declines it.
                 Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
                 Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
-                // The friends list, opened and closed again, shows this island's tooltips.
+                // The friends list, opened and closed again, hides and shows this island's tooltips.
                 Click(Game.Find("TooltipsContainer").GetComponentInChildren<VisitFriendsBoatTooltipView>().FriendsAvailableButton.gameObject, 5f);
+                Assert.Null(Game.Find("FriendsAvailableButton"));
                 Click(Game.Find("FriendsListPopupRoot").transform.Find("CloseButton").gameObject);
                 // So does the quit popup (the back key), declined here and again after the next visit.
                 MetaTests.BackKey();
+                Assert.Null(Game.Find("FriendsAvailableButton"));
                 Click(Game.Find("QuitPopupRoot").transform.Find("CancelButton").gameObject);
                 // A second visit of the first friend (the shop stays closed: the shrub is placed), then home.
                 Visit(name);
@@ -145,6 +154,12 @@ namespace Alsanor.Adv5.Tests
                 Click(Game.Find("NagView").transform.Find("CloseButton").gameObject);
                 MetaTests.BackKey();
                 Click(Game.Find("QuitPopupRoot").transform.Find("CancelButton").gameObject);
+                // Two star boxes given, one opened: the island's star box button counts the one left.
+                Get<StarBoxStateService>().Add(BoxType.StarBox, 2);
+                Click(Game.Find("StarBoxButton").transform.Find("Button").gameObject, 5f);
+                Click(Game.Find("OpenStarboxButton"), 5f);
+                Click(Game.Find("StarboxPopupRoot").GetComponent<StarboxPopupRoot>().CloseButton.gameObject, 5f);
+                Assert.Equal("1", Game.Find("StarBoxButton").GetComponentInChildren<NotificationBadgeView>(true).Text.text);
                 Assert.Null(Game.Find("Error"));
                 Assert.NotNull(Game.Find("IslandHud"));
                 Assert.NotNull(Game.Find("TooltipsContainer"));

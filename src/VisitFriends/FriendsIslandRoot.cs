@@ -16,5 +16,16 @@ namespace Alsanor.Adv5.Island
                        typeof(FriendsIslandUIRoot),
                    };
         }
+
+        // The friends list and quit popups shown here hold the tooltips injected with them: unloaded with the island,
+        // so they are injected anew with the next island's.
+        public override Type[] GetDeferredSubScenes()
+        {
+            return new Type[]
+                   {
+                       typeof(FriendsListPopupRoot),
+                       typeof(QuitPopupRoot),
+                   };
+        }
     }
 }

@@ -1,7 +1,8 @@
 // The home island scene: the player's own island with its sub-scenes (isometry, context menu, construction, HUD,
 // side UI, tooltips over the iso items, doobers for collected resources, the shop), and the popups it shows later that
-// hold its tooltips, context menu or selection (the sale, the friends list, the landmark, goldify, sell, region unlock,
-// upgrade, photobook and quit popups): unloaded with it, so they are injected anew with the next island's.
+// hold its tooltips, context menu, selection or buttons (the sale, the friends list, the landmark, goldify, sell,
+// region unlock, upgrade, photobook, quit and star box popups): unloaded with it, so they are injected anew with the
+// next island's.
 using System;
 using Alsanor.Adv5.Core;
 
@@ -37,6 +38,7 @@ namespace Alsanor.Adv5.Island
                        typeof(UpgradeBuildingPopupRoot),
                        typeof(PhotobookRoot),
                        typeof(QuitPopupRoot),
+                       typeof(StarboxPopupRoot),
                    };
         }
     }
