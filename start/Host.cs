@@ -319,7 +319,6 @@ namespace Adv5.Start
                 root.EnergyDiscountButton.transform.SetParent(root.EnergyDiscountButtonContainer.transform, false);
                 root.TravelView.gameObject.SetActive(false);
                 var travel = root.TravelView;
-                void Into(GameObject container, params Component[] parts) { foreach (var part in parts) part.transform.SetParent(container.transform, false); }
                 Into(travel.TravelNowButton.gameObject, travel.TravelNowButtonText);
                 Into(travel.TravelNowButtonLocked, travel.TravelNowButtonLockedText);
                 Into(travel.ShopButton.gameObject, travel.ShopButtonText);
@@ -340,7 +339,7 @@ namespace Adv5.Start
             {
                 var clues = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>().JournalClues;
                 clues.Clues = Blanks<Alsanor.Adv5.Journal.JournalClueView>(clues.transform, "Clue", 5 * SceneConstants.StarThresholdsForClues.Length).ToList();
-                foreach (var clue in clues.Clues) foreach (var part in new Component[] { clue.Unknown, clue.Image, clue.ClueButton }) part.transform.SetParent(clue.Container.transform, false);
+                foreach (var clue in clues.Clues) Into(clue.Container, clue.Unknown, clue.Image, clue.ClueButton);
             });
             // The update popup's button texts sit on their buttons.
             Player.RegisterScene(nameof(Alsanor.Adv5.ForceUpdate.UpdatePopupRoot), scene =>
@@ -587,6 +586,12 @@ namespace Adv5.Start
         {
             UnityEngine.Object.DestroyImmediate(blank.gameObject);
             return (T)Placeholders.Asset(blank.GetType(), name);
+        }
+
+        // Where a scene file nests parts in what the game shows or hides: the parts into that container.
+        private static void Into(GameObject container, params Component[] parts)
+        {
+            foreach (var part in parts) part.transform.SetParent(container.transform, false);
         }
 
         // Where a scene file holds a set number of views: that many blank ones under the parent.
