@@ -127,13 +127,22 @@ namespace Adv5.Start
                     return group;
                 }).ToArray();
             });
-            // The journal button sits in a container of its own, which PhotobookButtonViewController shows or hides.
+            // The journal button sits in a container of its own, which PhotobookButtonViewController shows or hides. The island's
+            // side buttons (the journal's container) each hold the animator that hides and shows them (HideSideUI, ShowSideUI).
             Player.RegisterScene(nameof(IslandUIRoot), scene =>
             {
                 var ui = scene.GetRootGameObjects().First().GetComponent<IslandUIRoot>();
                 var container = new GameObject("JournalButtonContainer", typeof(RectTransform));
                 container.transform.SetParent(ui.transform, false);
                 ui.JournalButton.transform.SetParent(container.transform, false);
+                ui.ButtonAnimators = SideButtons(ui.ButtonAnimators, ui.SettingsButton, ui.StarBoxButton, ui.ShopButton, ui.SeasonalButton, ui.PlayButton, ui.SaleButton,
+                    container.transform, ui.FullscreenButton);
+            });
+            Player.RegisterScene(nameof(FriendsIslandUIRoot), scene =>
+            {
+                var ui = scene.GetRootGameObjects().First().GetComponent<FriendsIslandUIRoot>();
+                ui.FriendsIslandAnimators = SideButtons(ui.FriendsIslandAnimators, ui.SettingsButton, ui.FullscreenButton, ui.HomeIslandButton, ui.VisitNextFriendButton,
+                    ui.ShrubShopOpenButton, ui.FriendsListButton);
             });
             // A photobook photo's image and the detail page's loading bar sit in a container of their own, which
             // CharacterPanelViewController and PhotobookDetailPageController show or hide.
@@ -592,6 +601,17 @@ namespace Adv5.Start
         private static void Into(GameObject container, params Component[] parts)
         {
             foreach (var part in parts) part.transform.SetParent(container.transform, false);
+        }
+
+        // Side buttons that an animator each hides and shows (data/animators.txt: it fades the button's canvas group out).
+        private static Animator[] SideButtons(Animator[] blanks, params Component[] buttons)
+        {
+            foreach (var blank in blanks) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+            return buttons.Select(button =>
+            {
+                button.gameObject.AddComponent<CanvasGroup>();
+                return button.gameObject.AddComponent<Animator>();
+            }).ToArray();
         }
 
         // Where a scene file holds a set number of views: that many blank ones under the parent.

@@ -142,7 +142,9 @@ namespace Alsanor.Adv5.Tests
             // Past chapter 2 the travel screen shows only that new chapters come soon, not the requirements' section.
             Click(Game.Find("ChapterSelectionView").transform.Find("NextButton").gameObject);
             Assert.Equal(new[] { "ComingSoonText", "TitleText" }, Game.Find("TravelView").GetComponentsInChildren<TMPro.TMP_Text>().Select(text => text.name).OrderBy(name => name));
+            // Back from it, the travel screen goes away.
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
+            Assert.Null(Game.Find("TravelView"));
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
             Click(Game.Find("SceneCard1").transform.Find("Button").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);

@@ -131,9 +131,10 @@ namespace Alsanor.Adv5.Tests
             System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
             try
             {
-                // Landing again: the welcome sale was shown once.
+                // Landing again: the welcome sale was shown once; the Facebook popup, over the island's side buttons, is closed.
                 Game.Boot(data);
                 Game.Click("StartButton", 10f);
+                Click(Game.Find("FacebookConnectPopupRoot").GetComponent<Alsanor.Adv5.FacebookConnect.FacebookConnectPopupRoot>().CloseButton.gameObject);
                 Click(Game.Find("StarBoxButton").transform.Find("Button").gameObject, 5f);
                 Click(Game.Find("OpenMasteryboxButton"), 5f);
                 Click(Game.Find("DoneButton"), 5f);

@@ -276,8 +276,8 @@ namespace UnityEngine
         public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, true); AnimatorControllers.Trigger(this, id); }
         public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, false); }
         public void ResetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, false); }
-        public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value); }
-        public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); }
+        public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value); AnimatorControllers.Trigger(this, StringToHash(name), value); }
+        public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); AnimatorControllers.Trigger(this, id, value); }
         public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         public bool GetBool(int id) { return Get<bool>(id); }
         public void SetInteger(string name, int value) { Set(name, AnimatorControllerParameterType.Int, value); }
