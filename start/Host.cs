@@ -245,6 +245,12 @@ namespace Adv5.Start
             {
                 var view = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>().HighscoreView;
                 view.StarBar = Blanks<StarView>(view.transform, "StarBar", SceneConstants.MaxStarsPerScene);
+                // The clue panel's texts and its hint sit on its canvas, which its animator shows; the button its hint points at
+                // is the highscore's replay button.
+                var clue = view.ClueView;
+                Into(clue.Canvas.gameObject, clue.Label, clue.ButtonNotificationLabel, clue.ButtonPosition, clue.FindNextClueButtonHint.transform);
+                UnityEngine.Object.DestroyImmediate(clue.ReplayButton.gameObject);
+                clue.ReplayButton = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>().ReplayButton;
                 // The view comes on when the highscore shows (its score tally plays then).
                 view.gameObject.SetActive(false);
             });
@@ -294,6 +300,14 @@ namespace Adv5.Start
                 }).ToArray();
                 root.SpeechBubbles = Blanks<Alsanor.Adv5.Tutorial.SpeechBubbleView>(root.transform, "SpeechBubble", positions);
             });
+            // A tutorial's speech bubble fades in and out by its canvas group.
+            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
+            {
+                Player.RegisterScene(root.Name, scene =>
+                {
+                    foreach (var bubble in scene.GetRootGameObjects().First().GetComponentsInChildren<Alsanor.Adv5.Tutorial.SpeechBubbleView>(true)) bubble.gameObject.AddComponent<CanvasGroup>();
+                });
+            }
             // The scene browser's scroll view holds a cell per card: the journal card, then a chapter's six scene cards
             // (five hidden-object scenes and the adventure); each card fades by its CanvasGroup. Its chapter selector
             // shows five chapters, the current one in the middle.
@@ -317,6 +331,20 @@ namespace Adv5.Start
                     Placeholders.Fill(card);
                     card.CellScaler.ViewPort = viewport;
                     if (card is HOSceneCard hoCard) hoCard.StarBar.StarViews = Blanks<SceneBrowserStarView>(hoCard.StarBar.transform, "StarView", SceneConstants.MaxStarsPerScene);
+                    // A scene card's button text sits on its button; its locked parts and its open ones in a look each, which the
+                    // card's animator shows by the state that SceneCardController's trigger plays.
+                    Into(card.Button.gameObject, card.ButtonText);
+                    if (!(card is SceneCard sceneCard)) return card;
+                    var looks = new[] { "Locked", "Open" }.Select(look => new GameObject(look, typeof(RectTransform))).ToArray();
+                    Into(card.gameObject, looks[0].transform, looks[1].transform);
+                    Into(looks[0], sceneCard.LockedText, sceneCard.LockedButtonText);
+                    Into(looks[1], sceneCard.Button);
+                    if (card is HOSceneCard numbered)
+                    {
+                        Into(looks[0], numbered.SceneNumberLocked);
+                        Into(looks[1], numbered.SceneNumber);
+                    }
+                    if (card is AdventureSceneCard adventure) Into(looks[1], adventure.UnlockedText);
                     return card;
                 }
                 list.JournalCard = Card<JournalCard>("JournalCard");

@@ -31,7 +31,7 @@ namespace Alsanor.Adv5.Tests
             Click(Game.Find("StoreView").transform.Find("CloseButton").gameObject);
             Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
-            Click(Game.Find("SceneCard6").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("SceneCard6").transform.Find("Open/Button").gameObject, 10f);
             var scenes = StartBehaviour.Binder.GetInstance<SceneStateService>();
             Assert.False(scenes.GetScene(SceneId).IsMastered());
 

@@ -28,7 +28,7 @@ namespace Alsanor.Adv5.Tests
             var energy = StartBehaviour.Binder.GetInstance<EnergyStateService>();
             var before = energy.EnergyState.CurrentEnergy;
 
-            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+            Click(Game.Find("SceneCard2").transform.Find("Open/Button").gameObject, 20f);
             // June's story line before the scene whose clue is still to find: a tap goes on.
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
 
@@ -146,7 +146,7 @@ namespace Alsanor.Adv5.Tests
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
             Assert.Null(Game.Find("TravelView"));
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
-            Click(Game.Find("SceneCard1").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("SceneCard1").transform.Find("Open/Button").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
 
@@ -168,7 +168,7 @@ namespace Alsanor.Adv5.Tests
             try
             {
                 OpenSceneBrowser();
-                Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+                Click(Game.Find("SceneCard2").transform.Find("Open/Button").gameObject, 20f);
                 Click(Game.Find("ConnectionPopupRoot").transform.Find("ButtonCancel").gameObject, 20f);
 
                 Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
@@ -206,7 +206,7 @@ namespace Alsanor.Adv5.Tests
         internal static string StartScene(string sceneId = SceneId)
         {
             var data = OpenSceneBrowser(sceneId);
-            Click(Game.Find("SceneCard" + int.Parse(sceneId.Substring(4))).transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("SceneCard" + int.Parse(sceneId.Substring(4))).transform.Find("Open/Button").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             return data;

@@ -82,7 +82,7 @@ namespace Alsanor.Adv5.Tests
         {
             HiddenObjectTests.OpenSceneBrowser();
 
-            HiddenObjectTests.Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
+            HiddenObjectTests.Click(Game.Find("SceneCard2").transform.Find("Open/Button").gameObject, 10f);
 
             Assert.Equal(Before, SpeechBubble());
             Assert.Equal("June", Game.Find("DialogueUIRoot").transform.Find("Tabs0/Text").GetComponent<TextMeshProUGUI>().text);

@@ -111,7 +111,7 @@ namespace Alsanor.Adv5.Tests
             // The discount lasts an hour, as its popup says.
             Assert.InRange(energy.GetRemainingDiscountTime(), System.TimeSpan.FromMinutes(59), System.TimeSpan.FromHours(1));
             var before = energy.EnergyState.CurrentEnergy;
-            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, SaveSeconds);
+            Click(Game.Find("SceneCard2").transform.Find("Open/Button").gameObject, SaveSeconds);
 
             Assert.Equal(before - constants.DiscountedEnergyPerScene, energy.EnergyState.CurrentEnergy);
             Assert.True(constants.DiscountedEnergyPerScene < constants.EnergyPerScene);

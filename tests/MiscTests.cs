@@ -140,7 +140,7 @@ namespace Alsanor.Adv5.Tests
             Land(Game.ReturningPlayer());
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
             Network.Offline = true;
-            Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("SceneCard2").transform.Find("Open/Button").gameObject, 10f);
             return Game.Find("ConnectionPopupRoot").GetComponent<ConnectionPopupRoot>();
         }
 

@@ -94,7 +94,7 @@ namespace Alsanor.Adv5.Tests
                 // Connected, a hidden-object scene starts: the player's Facebook picture joins its friends' scores.
                 Game.Click("OkayButton");
                 Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
-                Click(Game.Find("SceneCard2").transform.Find("Button").gameObject, 20f);
+                Click(Game.Find("SceneCard2").transform.Find("Open/Button").gameObject, 20f);
                 Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
                 Assert.True(Get<SceneLoader>().GetLoadedController<HiddenObject.HiddenObjectController>().IsInitialized);
 

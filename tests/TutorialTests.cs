@@ -203,7 +203,7 @@ namespace Alsanor.Adv5.Tests
             });
             Land(data);
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 3f);
-            Click(Game.Find("SceneCard" + scene).transform.Find("Button").gameObject, 10f);
+            Click(Game.Find("SceneCard" + scene).transform.Find("Open/Button").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             return data;
         }
