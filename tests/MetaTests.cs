@@ -121,13 +121,18 @@ namespace Alsanor.Adv5.Tests
         }
 
         // The garden season collects its flower pot (iso item 800): one finished building on the island, its construction
-        // done, and a tap on it finishes it and adds its seasonal currency to the set.
+        // done, and a tap on it finishes it and adds its seasonal currency to the set. The birdhouse (801) completes the
+        // set; its prize, the gazebo (802), left in the inventory by the set's "Place", is placed from the shop once.
         [Fact]
         public void FinishingASeasonalItemAddsItsCurrencyToTheSeasonalSet()
         {
             var data = Game.ReturningPlayer();
             var finished = DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeSeconds();
-            Game.EditSavedUser(data, user => ((JArray)user["iso_items"]).Add(new JObject { ["id"] = "800", ["level"] = 0, ["x"] = 30, ["y"] = 56, ["upgr_in_prg"] = true, ["upgr_fin"] = finished }));
+            Game.EditSavedUser(data, user =>
+            {
+                ((JArray)user["iso_items"]).Add(new JObject { ["id"] = "800", ["level"] = 0, ["x"] = 30, ["y"] = 56, ["upgr_in_prg"] = true, ["upgr_fin"] = finished });
+                ((JArray)user["iso_items"]).Add(new JObject { ["id"] = "801", ["level"] = 0, ["x"] = 32, ["y"] = 56, ["upgr_in_prg"] = true, ["upgr_fin"] = finished });
+            });
             LandOnTheIsland(data);
             var seasonal = Get<SeasonalStateService>();
             Assert.True(seasonal.IsSeasonalActive);
@@ -143,6 +148,24 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data)["seasonal"];
             Assert.Equal("garden", (string)saved["id"]);
             Assert.Equal(1, (int)saved["collected_currency"]);
+
+            Tap(Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "801"));
+            Click(Game.Find("SeasonalButton").transform.Find("Button").gameObject);
+            Click(Game.Find("SeasonalSetPopupRoot").transform.Find("ShowButton").gameObject);
+            Click(Game.Find("PlacementView").transform.Find("CancelButton").gameObject);
+            Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+            Click(Game.Find("DecorationsTab").transform.Find("Button").gameObject);
+            Click(UnityEngine.Object.FindObjectsOfType<DefaultShopCard>().Single(c => c.gameObject.activeInHierarchy && c.ItemName.text == "Gazebo").TouchListener.gameObject);
+            // The shop places the inventory's gazebo; the next one it then offers to place (as for any item bought
+            // again) is cancelled.
+            Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject);
+            Click(Game.Find("PlacementView").transform.Find("CancelButton").gameObject, SaveSeconds);
+
+            Assert.Single(Get<IsoItemStateService>().CurrentIsoItems, item => item.Id == "802");
+            Assert.Empty(Game.SavedUser(data)["inventory"]);
+            Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
+            Click(Game.Find("DecorationsTab").transform.Find("Button").gameObject);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<DefaultShopCard>(), c => c.gameObject.activeInHierarchy && c.ItemName.text == "Gazebo");
         }
 
         // The returning player starts the game and declines the welcome offer that greets them on the island.
