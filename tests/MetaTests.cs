@@ -153,14 +153,15 @@ namespace Alsanor.Adv5.Tests
             Click(Game.Find("SeasonalButton").transform.Find("Button").gameObject);
             Click(Game.Find("SeasonalSetPopupRoot").transform.Find("ShowButton").gameObject);
             Click(Game.Find("PlacementView").transform.Find("CancelButton").gameObject);
+            // The birdhouse's flowers opened a scene: its popup, over the side buttons, is closed.
+            Click(Game.Find("SceneUnlockPopupRoot").transform.Find("CancelButton").gameObject);
             Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
             Click(Game.Find("DecorationsTab").transform.Find("Button").gameObject);
             Click(UnityEngine.Object.FindObjectsOfType<DefaultShopCard>().Single(c => c.gameObject.activeInHierarchy && c.ItemName.text == "Gazebo").TouchListener.gameObject);
-            // The shop places the inventory's gazebo; the next one it then offers to place (as for any item bought
-            // again) is cancelled.
-            Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject);
-            Click(Game.Find("PlacementView").transform.Find("CancelButton").gameObject, SaveSeconds);
+            // The shop places the inventory's gazebo, and offers no other one to place (a prize is not bought again).
+            Click(Game.Find("PlacementView").transform.Find("ConfirmButton").gameObject, SaveSeconds);
 
+            Assert.Null(Game.Find("PlacementView"));
             Assert.Single(Get<IsoItemStateService>().CurrentIsoItems, item => item.Id == "802");
             Assert.Empty(Game.SavedUser(data)["inventory"]);
             Click(Game.Find("ShopButton").transform.Find("Button").gameObject);
