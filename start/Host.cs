@@ -401,6 +401,20 @@ namespace Adv5.Start
                 list.DiamondsCard = Card<Alsanor.Adv5.Store.SpecialOfferStoreCardView>(list.DiamondsCard);
                 list.StarboxCard = Card<Alsanor.Adv5.Store.StarboxStoreCardView>(list.StarboxCard);
             });
+            // The shop list's card prototypes that sell an item hold its price and "from the box" texts on the buttons the
+            // card shows or hides, its build time and size texts in their containers.
+            Player.RegisterScene(nameof(ShopPopupRoot), scene =>
+            {
+                var list = scene.GetRootGameObjects().First().GetComponent<ShopPopupRoot>().ShopListView;
+                foreach (var card in new DefaultShopCard[] { list.DefaultShopCard, list.UnlockShopCard, list.SeasonalShopCard })
+                {
+                    Into(card.CoinsButton.gameObject, card.CoinsText);
+                    Into(card.DiamondsButton.gameObject, card.DiamondsText);
+                    Into(card.StarBoxButton.gameObject, card.StarBoxText);
+                    Into(card.TimerContainer, card.TimerText);
+                    Into(card.SizeContainer, card.SizeText);
+                }
+            });
             // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
             // 4, larger items take the last) and one for landmarks, each with its construction view.
             Player.RegisterScene(nameof(IslandConstructionRoot), scene =>
