@@ -122,8 +122,10 @@ namespace Adv5.Start
                     var store = type == HudGroupType.Island || type == HudGroupType.SceneBrowser || type == HudGroupType.EndRound || type == HudGroupType.ShrubShopPopup;
                     group.CoinsHud.ShowAddButton = store;
                     group.DiamondsHud.ShowAddButton = store;
-                    // Energy shows its refill timer where a player waits for it to play: on the island and in the scene browser.
+                    // Energy shows its refill timer where a player waits for it to play: on the island and in the scene browser;
+                    // the timer's text is in its panel, which the game hides at full energy.
                     group.EnergyHud.ShowTimer = type == HudGroupType.Island || type == HudGroupType.SceneBrowser;
+                    Into(group.EnergyHud.TimerPanel, group.EnergyHud.TimerText);
                     return group;
                 }).ToArray();
             });

@@ -126,7 +126,7 @@ namespace Alsanor.Adv5.Tests
             var diamonds = Amount(CurrencyType.Diamonds);
             var state = Get<EnergyStateService>().EnergyState;
             // Below its maximum, the island's energy shows when the next point comes.
-            Assert.NotEmpty(Game.Find("IslandHud").transform.Find("EnergyHud/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.NotEmpty(Game.Find("IslandHud").transform.Find("EnergyHud/TimerPanel/TimerText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Click(Game.Find("IslandHud").transform.Find("EnergyHud/AddButton").gameObject, 5f);
             // The popup shows the cards it made from its card prefabs, not the prefabs.
             Assert.False(Pointer.Click(Game.Find("OutOfEnergyRoot").GetComponent<OutOfEnergyRoot>().RegularCardPrefab.BuyButton.gameObject));
