@@ -266,12 +266,18 @@ namespace Adv5.Start
                 root.BlockingBackground.gameObject.AddComponent<Image>().color = Color.clear;
                 FullScreen((RectTransform)root.BlockingBackground.transform).SetAsFirstSibling();
             });
-            // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
+            // The funnel's touch overlay spawns a copy of its button template over what the player is to touch, from the
+            // pool that its scene holds around the template ("TouchOverlay", which FunnelTouchOverlayController asks the
+            // pool manager for): the copies lie beside the template and go with the scene.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
             {
                 var template = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot>().ButtonTemplate;
                 template.gameObject.AddComponent<Button>();
                 template.gameObject.SetActive(false);
+                var pool = new GameObject("TouchOverlay", typeof(RectTransform), typeof(PathologicalGames.SpawnPool));
+                pool.transform.SetParent(template.parent, false);
+                FullScreen((RectTransform)pool.transform);
+                Into(pool, template);
             });
             // The funnel's speech bubbles: a bubble and a background per arrow position.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelSpeechBubbleRoot), scene =>
