@@ -122,8 +122,10 @@ namespace Adv5.Start
                     var store = type == HudGroupType.Island || type == HudGroupType.SceneBrowser || type == HudGroupType.EndRound || type == HudGroupType.ShrubShopPopup;
                     group.CoinsHud.ShowAddButton = store;
                     group.DiamondsHud.ShowAddButton = store;
-                    // Energy shows its refill timer where a player waits for it to play: on the island and in the scene browser.
+                    // Energy shows its refill timer where a player waits for it to play: on the island and in the scene browser;
+                    // the timer's text is in its panel, which the game hides at full energy.
                     group.EnergyHud.ShowTimer = type == HudGroupType.Island || type == HudGroupType.SceneBrowser;
+                    Into(group.EnergyHud.TimerPanel, group.EnergyHud.TimerText);
                     return group;
                 }).ToArray();
             });
@@ -279,12 +281,18 @@ namespace Adv5.Start
                 root.BlockingBackground.gameObject.AddComponent<Image>().color = Color.clear;
                 FullScreen((RectTransform)root.BlockingBackground.transform).SetAsFirstSibling();
             });
-            // The funnel's touch overlay spawns a copy of its button template over what the player is to touch.
+            // The funnel's touch overlay spawns a copy of its button template over what the player is to touch, from the
+            // pool that its scene holds around the template ("TouchOverlay", which FunnelTouchOverlayController asks the
+            // pool manager for): the copies lie beside the template and go with the scene.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot), scene =>
             {
                 var template = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Tutorial.FunnelTouchOverlayRoot>().ButtonTemplate;
                 template.gameObject.AddComponent<Button>();
                 template.gameObject.SetActive(false);
+                var pool = new GameObject("TouchOverlay", typeof(RectTransform), typeof(PathologicalGames.SpawnPool));
+                pool.transform.SetParent(template.parent, false);
+                FullScreen((RectTransform)pool.transform);
+                Into(pool, template);
             });
             // The funnel's speech bubbles: a bubble and a background per arrow position.
             Player.RegisterScene(nameof(Alsanor.Adv5.Tutorial.FunnelSpeechBubbleRoot), scene =>
@@ -437,6 +445,20 @@ namespace Adv5.Start
                 list.CoinsCard = Card<Alsanor.Adv5.Store.SpecialOfferStoreCardView>(list.CoinsCard);
                 list.DiamondsCard = Card<Alsanor.Adv5.Store.SpecialOfferStoreCardView>(list.DiamondsCard);
                 list.StarboxCard = Card<Alsanor.Adv5.Store.StarboxStoreCardView>(list.StarboxCard);
+            });
+            // The shop list's card prototypes that sell an item hold its price and "from the box" texts on the buttons the
+            // card shows or hides, its build time and size texts in their containers.
+            Player.RegisterScene(nameof(ShopPopupRoot), scene =>
+            {
+                var list = scene.GetRootGameObjects().First().GetComponent<ShopPopupRoot>().ShopListView;
+                foreach (var card in new DefaultShopCard[] { list.DefaultShopCard, list.UnlockShopCard, list.SeasonalShopCard })
+                {
+                    Into(card.CoinsButton.gameObject, card.CoinsText);
+                    Into(card.DiamondsButton.gameObject, card.DiamondsText);
+                    Into(card.StarBoxButton.gameObject, card.StarBoxText);
+                    Into(card.TimerContainer, card.TimerText);
+                    Into(card.SizeContainer, card.SizeText);
+                }
             });
             // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
             // 4, larger items take the last) and one for landmarks, each with its construction view.
