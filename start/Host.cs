@@ -32,13 +32,15 @@ namespace Adv5.Start
         public const string AssetBundleViewerScene = nameof(AssetBundleViewer);
         public const string HighScoreTestScene = nameof(HighScoreTestScript);
 
+        // The game's scene roots, each the root of a scene of its name.
+        private static readonly Type[] SceneRoots = typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract).ToArray();
         private static readonly Type[] PersistentRoots = { typeof(LoadingRoot), typeof(BlurRoot), typeof(HudRoot) };
 
         public static void Boot()
         {
             // The root of each of the game's scenes (a SceneRoot) holds the scene's Canvas, which SceneRoot.Canvas finds. The
             // root of a scene that the game shows later holds HideOnStart: it hides itself until the game activates it.
-            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
+            foreach (var root in SceneRoots)
             {
                 Player.RegisterScene(root.Name, scene =>
                 {
@@ -48,7 +50,7 @@ namespace Adv5.Start
             }
             // A full-screen popup's scene file gives its radial mask a sprite, whose texture its fade-in measures; the mask is
             // the popup's background, over the whole screen behind its content, and takes the touches there.
-            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("RadialMask") != null))
+            foreach (var root in SceneRoots.Where(type => type.GetField("RadialMask") != null))
             {
                 Player.RegisterScene(root.Name, scene =>
                 {
@@ -60,7 +62,7 @@ namespace Adv5.Start
             // A scene's touch area (its TouchInteractionReceiver) is a transparent image over the whole screen, the adventure
             // UI's the inventory bar along the bottom; the blur behind a popup covers the screen too, so that taps reach
             // the topmost of them.
-            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && type.GetField("TouchInteractionReceiver") != null))
+            foreach (var root in SceneRoots.Where(type => type.GetField("TouchInteractionReceiver") != null))
             {
                 Player.RegisterScene(root.Name, scene =>
                 {
@@ -202,7 +204,7 @@ namespace Adv5.Start
             });
             // A scroll list's cell prefabs are UI objects (a RectTransform) and carry the LayoutElement that the list
             // copies onto each of its cells.
-            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
+            foreach (var root in SceneRoots)
             {
                 Player.RegisterScene(root.Name, scene =>
                 {
@@ -245,14 +247,15 @@ namespace Adv5.Start
             // The highscore's star bar shows a scene's five stars.
             Player.RegisterScene(nameof(SceneHighscoreRoot), scene =>
             {
-                var view = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>().HighscoreView;
+                var highscore = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>();
+                var view = highscore.HighscoreView;
                 view.StarBar = Blanks<StarView>(view.transform, "StarBar", SceneConstants.MaxStarsPerScene);
                 // The clue panel's texts and its hint sit on its canvas, which its animator shows; the button its hint points at
                 // is the highscore's replay button.
                 var clue = view.ClueView;
                 Into(clue.Canvas.gameObject, clue.Label, clue.ButtonNotificationLabel, clue.ButtonPosition, clue.FindNextClueButtonHint.transform);
                 UnityEngine.Object.DestroyImmediate(clue.ReplayButton.gameObject);
-                clue.ReplayButton = scene.GetRootGameObjects().First().GetComponent<SceneHighscoreRoot>().ReplayButton;
+                clue.ReplayButton = highscore.ReplayButton;
                 // The view comes on when the highscore shows (its score tally plays then).
                 view.gameObject.SetActive(false);
             });
@@ -309,7 +312,7 @@ namespace Adv5.Start
                 root.SpeechBubbles = Blanks<Alsanor.Adv5.Tutorial.SpeechBubbleView>(root.transform, "SpeechBubble", positions);
             });
             // A tutorial's speech bubble fades in and out by its canvas group.
-            foreach (var root in typeof(SceneRoot).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(SceneRoot)) && !type.IsAbstract))
+            foreach (var root in SceneRoots)
             {
                 Player.RegisterScene(root.Name, scene =>
                 {

@@ -16,7 +16,18 @@ namespace UnityEngine.StandIn
 {
     public static class AnimatorControllers
     {
-        private static List<string[]> rules;
+        // A line of animators.txt, read once: the animator's path as a pattern, the trigger's (or bool's) hash, the bool's
+        // value (none for a trigger), the event's time in the clip, and the call on the target.
+        private class Rule
+        {
+            public Regex Animator;
+            public int Trigger;
+            public bool? Value;
+            public float Seconds;
+            public string Target, Function, Argument;
+        }
+
+        private static List<Rule> rules;
 
         internal static void Enter(Animator animator)
         {
@@ -28,9 +39,9 @@ namespace UnityEngine.StandIn
         {
             rules = rules ?? Read();
             var path = PathOf(animator.transform);
-            foreach (var rule in rules.Where(r => Matches(r[1], trigger, value) && Regex.IsMatch(path, "(^|/)" + Regex.Escape(r[0]).Replace("\\*", "[^/]*") + "$")))
+            foreach (var rule in rules.Where(r => r.Trigger == trigger && r.Value == value && r.Animator.IsMatch(path)))
             {
-                var at = Time.time + (rule[1].Contains('@') ? float.Parse(rule[1].Split('@')[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
+                var at = Time.time + rule.Seconds;
                 Action send = null;
                 Later.Do(send = () =>
                 {
@@ -40,32 +51,39 @@ namespace UnityEngine.StandIn
                         Later.Do(send);
                         return;
                     }
-                    var target = Find(animator.transform, rule[2]);
+                    var target = Find(animator.transform, rule.Target);
                     if (target == null) return;
                     if (value == null) animator.ResetTrigger(trigger);
                     foreach (var receiver in new object[] { target }.Concat(target.GetComponents<Component>()))
                     {
-                        var method = receiver.GetType().GetMethod(rule[3], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        var method = receiver.GetType().GetMethod(rule.Function, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         method?.Invoke(receiver, method.GetParameters().Length == 0 ? null : method.GetParameters().Select((p, i) =>
-                            i > 0 ? Type.Missing : Convert.ChangeType(rule[4], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+                            i > 0 ? Type.Missing : Convert.ChangeType(rule.Argument, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
                     }
                 });
             }
         }
 
-        // A rule's "<trigger>" or "<bool>=<value>", before its "@<seconds>".
-        private static bool Matches(string key, int trigger, bool? value)
-        {
-            var parts = key.Split('@')[0].Split('=');
-            return Animator.StringToHash(parts[0]) == trigger && (value == null ? parts.Length == 1 : parts.Length == 2 && bool.Parse(parts[1]) == value);
-        }
-
-        private static List<string[]> Read()
+        private static List<Rule> Read()
         {
             var file = Path.Combine(Folders.Shipped, "animators.txt");
-            if (!File.Exists(file)) return new List<string[]>();
-            return File.ReadAllLines(file).Where(line => line.Trim().Length > 0 && !line.StartsWith("#"))
-                .Select(line => line.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries)).ToList();
+            if (!File.Exists(file)) return new List<Rule>();
+            return File.ReadAllLines(file).Where(line => line.Trim().Length > 0 && !line.StartsWith("#")).Select(line =>
+            {
+                var fields = line.Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
+                var timed = fields[1].Split('@');
+                var key = timed[0].Split('=');
+                return new Rule
+                {
+                    Animator = new Regex("(^|/)" + Regex.Escape(fields[0]).Replace("\\*", "[^/]*") + "$"),
+                    Trigger = Animator.StringToHash(key[0]),
+                    Value = key.Length > 1 ? bool.Parse(key[1]) : (bool?)null,
+                    Seconds = timed.Length > 1 ? float.Parse(timed[1], System.Globalization.CultureInfo.InvariantCulture) : 0f,
+                    Target = fields[2],
+                    Function = fields[3],
+                    Argument = fields.Length > 4 ? fields[4] : null,
+                };
+            }).ToList();
         }
 
         private static string PathOf(Transform transform)
