@@ -361,6 +361,7 @@ namespace Adv5.Start
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
                 root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
+                ChapterSlots(root.ChapterSelectionView);
                 // The energy discount button sits in its container, which the game shows or hides; the travel screen comes on
                 // when the game shows it (TravelRequirementsViewController.Display), the texts on the buttons and the parts of
                 // its requirements and "coming soon" sections in those, which it shows or hides (InitScreens).
@@ -382,13 +383,22 @@ namespace Adv5.Start
                 root.Tabs.ForEach(tab => tab.group = group);
             });
             // The journal's clue page holds a place for each clue a chapter's five hidden-object scenes can give (two each);
-            // a place's pictures and button sit in its container, which the journal shows or hides.
+            // a place's pictures and button sit in its container, which the journal shows or hides; its unknown picture is blank art.
             Player.RegisterScene(nameof(Alsanor.Adv5.Journal.JournalPopupRoot), scene =>
             {
-                var clues = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>().JournalClues;
+                var journal = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>();
+                var clues = journal.JournalClues;
                 clues.Clues = Blanks<Alsanor.Adv5.Journal.JournalClueView>(clues.transform, "Clue", 5 * SceneConstants.StarThresholdsForClues.Length).ToList();
-                foreach (var clue in clues.Clues) Into(clue.Container, clue.Unknown, clue.Image, clue.ClueButton);
+                foreach (var clue in clues.Clues)
+                {
+                    Into(clue.Container, clue.Unknown, clue.Image, clue.ClueButton);
+                    clue.Unknown.sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "Unknown");
+                }
+                ChapterSlots(journal.JournalNavigationView.ChapterSelectionView);
             });
+            // The dialogue's clue is a picture, which DialogueUIController gives the clue's sprite and fades.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Dialogues.DialogueUIRoot), scene =>
+                scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Dialogues.DialogueUIRoot>().Clue.AddComponent<Image>());
             // The update popup's button texts sit on their buttons.
             Player.RegisterScene(nameof(Alsanor.Adv5.ForceUpdate.UpdatePopupRoot), scene =>
             {
@@ -654,6 +664,12 @@ namespace Adv5.Start
         private static void Into(GameObject container, params Component[] parts)
         {
             foreach (var part in parts) part.transform.SetParent(container.transform, false);
+        }
+
+        // A chapter strip's slot holds its parts under its canvas group, which hides the slots before the first chapter.
+        private static void ChapterSlots(ChapterSelectionView strip)
+        {
+            foreach (var slot in strip.Chapters) Into(slot.CanvasGroup.gameObject, slot.Text, slot.Button, slot.ProgressBar);
         }
 
         // Side buttons that an animator each hides and shows (data/animators.txt: it fades the button's canvas group out).

@@ -146,6 +146,9 @@ namespace Alsanor.Adv5.Tests
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
             Assert.Null(Game.Find("TravelView"));
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
+            // On chapter 1 the chapter strip shows the slots of chapters 1 to 3; those before hide under their canvas group.
+            Assert.Equal(new[] { "1", "2", "3" }, Game.Find("ChapterSelectionView").GetComponentsInChildren<TMPro.TMP_Text>()
+                .Where(text => text.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).Select(text => text.text));
             Click(Game.Find("SceneCard1").transform.Find("Open/Button").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);

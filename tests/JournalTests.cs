@@ -51,6 +51,9 @@ namespace Alsanor.Adv5.Tests
             Assert.True(clues[0].Image.gameObject.activeSelf);
             Assert.True(clues[1].Image.gameObject.activeSelf);
             Assert.False(clues[1].Unknown.gameObject.activeSelf);
+            // A found clue shows its picture from the chapter's clue bundle, the others the unknown one.
+            Assert.Equal("02_clue_001-02-a", clues[1].Image.sprite.name);
+            Assert.NotNull(clues[2].Unknown.sprite);
 
             // The found clue replays its story: June's line before, the clue found, her line after, back to the journal.
             HiddenObjectTests.Click(clues[1].ClueButton.gameObject, 10f);
