@@ -389,10 +389,11 @@ namespace Adv5.Start
                 var journal = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Journal.JournalPopupRoot>();
                 var clues = journal.JournalClues;
                 clues.Clues = Blanks<Alsanor.Adv5.Journal.JournalClueView>(clues.transform, "Clue", 5 * SceneConstants.StarThresholdsForClues.Length).ToList();
+                var unknown = (Sprite)Placeholders.Asset(typeof(Sprite), "Unknown");
                 foreach (var clue in clues.Clues)
                 {
                     Into(clue.Container, clue.Unknown, clue.Image, clue.ClueButton);
-                    clue.Unknown.sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "Unknown");
+                    clue.Unknown.sprite = unknown;
                 }
                 ChapterSlots(journal.JournalNavigationView.ChapterSelectionView);
             });
