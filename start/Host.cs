@@ -360,7 +360,6 @@ namespace Adv5.Start
                 }
                 list.JournalCard = Card<JournalCard>("JournalCard");
                 list.Cards = Enumerable.Range(1, 6).Select(number => number < 6 ? Card<HOSceneCard>("SceneCard" + number) : (SceneCard)Card<AdventureSceneCard>("SceneCard6")).ToArray();
-                root.ChapterSelectionView.Chapters = Blanks<ChapterView>(root.ChapterSelectionView.transform, "Chapters", 5);
                 ChapterSlots(root.ChapterSelectionView);
                 // The energy discount button sits in its container, which the game shows or hides; the travel screen comes on
                 // when the game shows it (TravelRequirementsViewController.Display), the texts on the buttons and the parts of
@@ -475,7 +474,8 @@ namespace Adv5.Start
                 }
             });
             // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
-            // 4, larger items take the last) and one for landmarks, each with its construction view.
+            // 4, larger items take the last) and one for landmarks, each with its construction view, whose front and back
+            // are blank art.
             Player.RegisterScene(nameof(IslandConstructionRoot), scene =>
             {
                 var root = scene.GetRootGameObjects().First().GetComponent<IslandConstructionRoot>();
@@ -487,6 +487,7 @@ namespace Adv5.Start
                         var view = new GameObject(name + i).AddComponent<IsoItemConstructionView>();
                         view.transform.SetParent(root.transform, false);
                         Placeholders.Fill(view);
+                        view.FrontSprite.sprite = view.BackSprite.sprite = (Sprite)Placeholders.Asset(typeof(Sprite), name);
                         return view.gameObject;
                     }).ToList();
                 }
@@ -667,9 +668,11 @@ namespace Adv5.Start
             foreach (var part in parts) part.transform.SetParent(container.transform, false);
         }
 
-        // A chapter strip's slot holds its parts under its canvas group, which hides the slots before the first chapter.
+        // A chapter strip shows five chapters, the current one in the middle; a slot holds its parts under its canvas
+        // group, which hides the slots before the first chapter.
         private static void ChapterSlots(ChapterSelectionView strip)
         {
+            strip.Chapters = Blanks<ChapterView>(strip.transform, "Chapters", 5);
             foreach (var slot in strip.Chapters) Into(slot.CanvasGroup.gameObject, slot.Text, slot.Button, slot.ProgressBar);
         }
 

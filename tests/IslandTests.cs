@@ -189,6 +189,7 @@ namespace Alsanor.Adv5.Tests
             TapOnTheIsland(building.Origin, 10f);
 
             Assert.Equal(2, building.Level);
+            Assert.Empty(Get<IsoItemViewControllerService>().GetViewController(building).View.GetComponentsInChildren<IsoItemConstructionView>(true));
             Assert.Equal(48, flowers.MaxFlowers);
             var scene = Get<SceneConfigService>().GetConfig("002-01");
             var popup = Game.Find("SceneUnlockPopupRoot").GetComponent<SceneUnlockPopupRoot>();
@@ -198,6 +199,49 @@ namespace Alsanor.Adv5.Tests
             var saved = Game.SavedUser(data);
             Assert.Equal(48, (int)saved["flowers"]["max_flowers"]);
             Assert.Contains(saved["iso_items"], item => (string)item["id"] == "800");
+        }
+
+        [Fact]
+        public void AFinishedConstructionShowsTheNewBuilding()
+        {
+            // A cottage bought in the shop, its construction's time run out.
+            LandOnTheIsland(user =>
+            {
+                AddIsoItem(user, "460", 44, 56);
+                user["iso_items"].Last["upgr_in_prg"] = true;
+                user["iso_items"].Last["upgr_fin"] = 1000000000;
+            });
+            var cottage = Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "460");
+            var view = Get<IsoItemViewControllerService>().GetViewController(cottage).View;
+            Assert.False(view.Item.enabled);
+
+            Click(Game.Find("TooltipsContainer").GetComponentInChildren<TimerTooltipView>().TimerFinishedButton.gameObject, 3f);
+
+            Assert.Equal(1, cottage.Level);
+            Assert.True(view.Item.enabled);
+            Assert.Empty(view.GetComponentsInChildren<IsoItemConstructionView>(true));
+        }
+
+        [Fact]
+        public void ARegionOutOfReachSaysSoOnEachTap()
+        {
+            // The locked region at 60,52 lies beyond the locked ones at 48,52 and 60,40; the island ends past its other sides.
+            LandOnTheIsland(user =>
+            {
+                AddIsoItem(user, "300", 48, 52);
+                AddIsoItem(user, "300", 60, 40);
+                AddIsoItem(user, "300", 60, 52);
+            });
+            var tile = new IntVector(66, 58);
+
+            // Its floating text comes on a tap, and goes at the end of its clip; the next tap brings it again.
+            TapOnTheIsland(tile, 0.5f);
+            var text = Game.Find("FloatingTooltipTextView(Clone)").GetComponent<FloatingTooltipTextView>();
+            Assert.Equal("Explore the regions next to yours first.", text.Text.text);
+            Player.Run(3f);
+            Assert.False(text.gameObject.activeInHierarchy);
+            TapOnTheIsland(tile, 0.5f);
+            Assert.NotNull(Game.Find("FloatingTooltipTextView(Clone)"));
         }
 
         [Fact]

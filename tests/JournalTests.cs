@@ -81,6 +81,33 @@ namespace Alsanor.Adv5.Tests
         }
 
         [Fact]
+        public void TurningTheJournalsPageLoadsThatChaptersClues()
+        {
+            // Chapter 1's clues found and chapter 2 begun (4 stars, too few for the friends' tutorial): the journal opened on chapter 1.
+            var data = Game.ReturningPlayer();
+            Game.EditSavedUser(data, user => user["scenes"] = JArray.FromObject(Enumerable.Range(1, 6)
+                .Select(scene => new { id = "001-0" + scene, str = scene < 3 ? 2 : 0, clu = 1 }).Append(new { id = "002-01", str = 0, clu = 0 })));
+            LandAndOpenTheSceneBrowser(data);
+            HiddenObjectTests.Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
+            HiddenObjectTests.Click(Game.Find("JournalCard").transform.Find("Button").gameObject, 10f);
+            var journal = Game.Find("JournalPopupRoot").GetComponent<JournalPopupRoot>();
+            var clues = journal.JournalClues.Clues;
+            var strip = journal.JournalNavigationView.ChapterSelectionView;
+            // Its chapter strip shows chapters 1 to 3, as the scene browser's does.
+            Assert.Equal(new[] { "1", "2", "3" }, strip.GetComponentsInChildren<TMP_Text>()
+                .Where(text => text.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).Select(text => text.text));
+            Assert.Equal("03_clue_001-03-a", clues[2].Image.sprite.name);
+
+            // Next turns the page to chapter 2, whose clues are all still to find; Previous back to chapter 1's.
+            HiddenObjectTests.Click(strip.NextButton.gameObject, 5f);
+            Assert.Equal("Chapter 2", journal.JournalDescription.TitleText.text);
+            Assert.All(clues.Take(5), clue => Assert.True(clue.Unknown.gameObject.activeSelf));
+            HiddenObjectTests.Click(strip.PreviousButton.gameObject, 5f);
+            Assert.Equal("Chapter 1", journal.JournalDescription.TitleText.text);
+            Assert.True(clues[2].Image.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void JuneTellsTheStoryBeforeTheSceneWhoseClueIsToFind()
         {
             HiddenObjectTests.OpenSceneBrowser();
