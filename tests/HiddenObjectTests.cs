@@ -147,8 +147,7 @@ namespace Alsanor.Adv5.Tests
             Assert.Null(Game.Find("TravelView"));
             Click(Game.Find("ChapterSelectionView").transform.Find("PreviousButton").gameObject);
             // On chapter 1 the chapter strip shows the slots of chapters 1 to 3; those before hide under their canvas group.
-            Assert.Equal(new[] { "1", "2", "3" }, Game.Find("ChapterSelectionView").GetComponentsInChildren<TMPro.TMP_Text>()
-                .Where(text => text.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).Select(text => text.text));
+            Assert.Equal(new[] { "1", "2", "3" }, ShownChapterSlots(Game.Find("ChapterSelectionView")));
             Click(Game.Find("SceneCard1").transform.Find("Open/Button").gameObject, 10f);
             Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
@@ -203,6 +202,12 @@ namespace Alsanor.Adv5.Tests
             Click(Game.Find("NagView").transform.Find("CloseButton").gameObject, 10f);
             Click(Game.Find("PlayButton").transform.Find("Button").gameObject, 4f);
             return data;
+        }
+
+        // The numbers of a chapter strip's slots that show: those whose canvas groups are not faded out.
+        internal static System.Collections.Generic.IEnumerable<string> ShownChapterSlots(GameObject strip)
+        {
+            return strip.GetComponentsInChildren<TMPro.TMP_Text>().Where(text => text.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).Select(text => text.text);
         }
 
         // Scene 001-02 (or that scene) started from its card, past June's story line and "tap to start".

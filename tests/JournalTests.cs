@@ -94,8 +94,7 @@ namespace Alsanor.Adv5.Tests
             var clues = journal.JournalClues.Clues;
             var strip = journal.JournalNavigationView.ChapterSelectionView;
             // Its chapter strip shows chapters 1 to 3, as the scene browser's does.
-            Assert.Equal(new[] { "1", "2", "3" }, strip.GetComponentsInChildren<TMP_Text>()
-                .Where(text => text.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).Select(text => text.text));
+            Assert.Equal(new[] { "1", "2", "3" }, HiddenObjectTests.ShownChapterSlots(strip.gameObject));
             Assert.Equal("03_clue_001-03-a", clues[2].Image.sprite.name);
 
             // Next turns the page to chapter 2, whose clues are all still to find; Previous back to chapter 1's.
