@@ -411,16 +411,31 @@ namespace Adv5.Start
             {
                 var ui = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Adventure.AdventureUIRoot>();
                 // Side by side, each slot's frame takes the touch (its item's picture lets it through).
-                for (var i = 0; i < ui.SingleSlots.Count; i++)
+                void Frame(Alsanor.Adv5.Adventure.SlotView slot, Transform parent, float x)
                 {
-                    var slot = ui.SingleSlots[i];
-                    slot.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
-                    slot.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(150f * (i - ui.SingleSlots.Count / 2f), 0f);
+                    slot.transform.SetParent(parent, false);
+                    slot.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(x, 0f);
                     slot.gameObject.AddComponent<Image>();
                     slot.ItemImage.raycastTarget = false;
                 }
-                ui.CombinableSlotView.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
-                ui.CombinableSlotView.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(150f * ui.SingleSlots.Count / 2f, 0f);
+                for (var i = 0; i < ui.SingleSlots.Count; i++) Frame(ui.SingleSlots[i], ui.TouchInteractionReceiver.transform, 150f * (i - ui.SingleSlots.Count / 2f));
+                // The combine view's three slots go on from the last one; the view shows once a part of a combination does.
+                var combine = ui.CombinableSlotView;
+                combine.transform.SetParent(ui.TouchInteractionReceiver.transform, false);
+                combine.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(150f * ui.SingleSlots.Count / 2f, 0f);
+                Frame(combine.LeftSlot, combine.transform, 0f);
+                Frame(combine.CenterSlot, combine.transform, 150f);
+                Frame(combine.RightSlot, combine.transform, 300f);
+                combine.gameObject.SetActive(false);
+            });
+            // The multiple-choice question's wrong-answer overlay: a blank picture over the screen, which fades out.
+            Player.RegisterScene(nameof(Alsanor.Adv5.Adventure.AdventureUIMultipleChoiceRoot), scene =>
+            {
+                var overlay = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Adventure.AdventureUIMultipleChoiceRoot>().WrongAnswerScreenOverlay;
+                overlay.AddComponent<CanvasGroup>();
+                FullScreen(overlay.AddComponent<RectTransform>());
+                overlay.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "WrongAnswerScreenOverlay");
+                overlay.SetActive(false);
             });
             // The star box popup's scene file: the box lids and corner labels draw on canvases of their own, and its card
             // pool holds a card prefab per rarity and the particles a card dissolves in.

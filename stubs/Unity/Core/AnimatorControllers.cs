@@ -1,10 +1,10 @@
 // Stand-in for the animator controllers and clips of the game's art (not here): <Shipped>/animators.txt lists, per
 // animator (the end of its path, "*" standing for any one name in it) and trigger, the animation events its clip sends,
-// to an object by relative path: "<animator path> <trigger>[@<seconds>] <target path> <function> [<argument>]". An event
-// comes a frame after the trigger, or at its time in the clip ("@<seconds>": that much game time later). The trigger
-// "(entry)" stands for the state an animator plays when it comes on, "<bool>=<true|false>" for the clip that a bool
-// parameter set to that value plays; ". Play <state>" names the state a clip leads to. A clip's curves are calls too:
-// SetActive (the target object's) or a property's setter ("set_alpha 0" on a canvas group).
+// to an object by relative path: "<animator path> <trigger>[@<seconds>] <target path> <function> [<argument>...]". An
+// event comes a frame after the trigger, or at its time in the clip ("@<seconds>": that much game time later). The
+// trigger "(entry)" stands for the state an animator plays when it comes on, "<bool>=<true|false>" for the clip that a
+// bool parameter set to that value plays; ". Play <state> [<layer>]" names the state a clip leads to. A clip's curves
+// are calls too: SetActive (the target object's) or a property's setter ("set_alpha 0" on a canvas group).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,8 @@ namespace UnityEngine.StandIn
             public int Trigger;
             public bool? Value;
             public float Seconds;
-            public string Target, Function, Argument;
+            public string Target, Function;
+            public string[] Arguments;
         }
 
         private static List<Rule> rules;
@@ -58,7 +59,7 @@ namespace UnityEngine.StandIn
                     {
                         var method = receiver.GetType().GetMethod(rule.Function, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                         method?.Invoke(receiver, method.GetParameters().Length == 0 ? null : method.GetParameters().Select((p, i) =>
-                            i > 0 ? Type.Missing : Convert.ChangeType(rule.Argument, p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+                            i >= rule.Arguments.Length ? Type.Missing : Convert.ChangeType(rule.Arguments[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
                     }
                 });
             }
@@ -81,7 +82,7 @@ namespace UnityEngine.StandIn
                     Seconds = timed.Length > 1 ? float.Parse(timed[1], System.Globalization.CultureInfo.InvariantCulture) : 0f,
                     Target = fields[2],
                     Function = fields[3],
-                    Argument = fields.Length > 4 ? fields[4] : null,
+                    Arguments = fields.Skip(4).ToArray(),
                 };
             }).ToList();
         }

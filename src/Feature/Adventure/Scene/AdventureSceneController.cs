@@ -1,14 +1,17 @@
-// The adventure scene: loads the adventure (a prefab holding its behaviour-tree graph) under the scene parent, builds
-// the graph's components (AdventureSceneConfig), routes taps and camera gestures, and blurs the scene for dialogues
-// and the end of the scene. Completing the main scene runs CompleteAdventureSceneCommand.
+// The adventure scene: loads the chapter's adventure texts, its dialogue lines and the pictures of their speakers, and
+// the adventure (a prefab holding its behaviour-tree graph) under the scene parent, builds the graph's components
+// (AdventureSceneConfig), routes taps and camera gestures, and blurs the scene for dialogues and the end of the scene.
+// Completing the main scene runs CompleteAdventureSceneCommand.
 using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using NodeCanvas.BehaviourTrees;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 
 namespace Alsanor.Adv5.Adventure
 {
@@ -17,6 +20,8 @@ namespace Alsanor.Adv5.Adventure
         [Inject] public AssetBundleService AssetBundleService { private get; set; }
         [Inject] public AdventureSceneConfig AdventureSceneConfig { private get; set; }
         [Inject] public AdventureSceneGestureController AdventureSceneGestureController { private get; set; }
+        [Inject] public SceneStateService SceneStateService { private get; set; }
+        [Inject] public AdventureCharacterDownloader AdventureCharacterDownloader { private get; set; }
 
         private GameObject adventure;
         private BlurCameraSnapshotController blurCameraSnapshotController;
@@ -31,7 +36,13 @@ namespace Alsanor.Adv5.Adventure
         public IEnumerator Init(string sceneId, string advAssetName)
         {
             ErrorAnalyticsService.AddBreadcrumb("load adventure " + sceneId);
-            return AssetBundleService.LoadAssetAsync<GameObject>(advAssetName, advAssetName)
+            var config = SceneStateService.GetScene(sceneId).Config;
+            return AssetBundleService.LoadLocalisation(config.ChapterLocalesAssetBundleName(),
+                    config.LocalesAdventureSceneLineAssetName(LocalisationService.CurrentBundleLocale))
+                .ContinueWith(json => LocalisationService.ReplaceSceneLocales(json))
+                .ContinueWith(() => InjectionFactory.Create<PreloadDialogueResourcesAdvCommand>(config, LoadSceneMode.Additive).Execute())
+                .ContinueWith(() => AdventureCharacterDownloader.DownloadCharacters())
+                .ContinueWith(() => AssetBundleService.LoadAssetAsync<GameObject>(advAssetName, advAssetName))
                 .ContinueWith(prefab =>
                 {
                     if (adventure != null)
