@@ -488,6 +488,12 @@ namespace Adv5.Start
                     Into(card.SizeContainer, card.SizeText);
                 }
             });
+            // The shop's and the store's tab highlight is blank art.
+            foreach (var root in SceneRoots.Where(type => type.GetField("TabHighlight") != null))
+            {
+                Player.RegisterScene(root.Name, scene => ((Component)root.GetField("TabHighlight").GetValue(scene.GetRootGameObjects().First().GetComponent(root)))
+                    .gameObject.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "TabHighlight"));
+            }
             // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
             // 4, larger items take the last) and one for landmarks, each with its construction view, whose front and back
             // are blank art.

@@ -82,7 +82,11 @@ namespace Alsanor.Adv5.Tests
             LandOnTheIsland();
             var boxes = Get<StarBoxStateService>().GetAmount(BoxType.StarBox);
             Click(Game.Find("IslandHud").transform.Find("DiamondsHud/AddButton").gameObject, 5f);
-            Click(Game.Find("StorePopupRoot").GetComponent<Alsanor.Adv5.Store.StorePopupRoot>().StarboxTab.Button.gameObject, 5f);
+            var store = Game.Find("StorePopupRoot").GetComponent<Alsanor.Adv5.Store.StorePopupRoot>();
+            var x = store.TabHighlight.anchoredPosition.x;
+            Click(store.StarboxTab.Button.gameObject, 5f);
+            // The tab highlight has moved under the tab.
+            Assert.NotEqual(x, store.TabHighlight.anchoredPosition.x);
             var card = Object.FindObjectsOfType<Alsanor.Adv5.Store.StarboxStoreCardView>().Single(c => c.gameObject.activeInHierarchy);
 
             StandInBilling.DeliverNext("starbox.tier1");

@@ -135,6 +135,26 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(scene.Stars, (int)saved["scenes"].Single(s => (string)s["id"] == sceneId)["st"]);
         }
 
+        // With its clue found, a round ends on "Scene cleared!" or, with no miss, on "Perfect": the panel's clip ends
+        // two seconds in and the highscore shows, with no tap.
+        [Theory]
+        [InlineData(true, "SceneClearedView")]
+        [InlineData(false, "PerfectView")]
+        public void ARoundWithItsClueFoundGoesOnFromItsPanelToTheHighscore(bool miss, string panel)
+        {
+            StartScene(clues: 1);
+            var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
+            if (miss) TapAt(ScreenPoint(Game.Find("Scene_Root").transform.Find("background").position));
+            while (!session.FinishedScene) Tap(ListedItems()[0], 0.5f);
+            Player.Run(1.5f);
+            Assert.NotNull(Game.Find(panel));
+
+            Player.Run(2.5f);
+
+            Assert.Null(Game.Find("SceneCompleteRoot"));
+            Assert.NotNull(Game.Find("HighscoreView"));
+        }
+
         [Fact]
         public void TheFirstSceneReplaysFromTheCdnOnceChapter2IsOpen()
         {
@@ -183,8 +203,8 @@ namespace Alsanor.Adv5.Tests
         }
 
         // The returning player's island with the scene browser open, the scene unlocked and not yet played (the scenes
-        // before it played).
-        internal static string OpenSceneBrowser(string sceneId = SceneId)
+        // before it played), that many of its clues found.
+        internal static string OpenSceneBrowser(string sceneId = SceneId, int clues = 0)
         {
             var data = Game.ReturningPlayer();
             Game.EditSavedUser(data, user =>
@@ -195,6 +215,7 @@ namespace Alsanor.Adv5.Tests
                 var scene = scenes.Single(s => (string)s["id"] == sceneId);
                 scene["st"] = 0;
                 scene["cl"] = 0;
+                scene["clu"] = clues;
             });
             Game.Boot(data);
             Game.Click("StartButton", 10f);
@@ -210,12 +231,13 @@ namespace Alsanor.Adv5.Tests
             return strip.GetComponentsInChildren<TMPro.TMP_Text>().Where(text => text.GetComponentsInParent<CanvasGroup>().All(group => group.alpha > 0f)).Select(text => text.text);
         }
 
-        // Scene 001-02 (or that scene) started from its card, past June's story line and "tap to start".
-        internal static string StartScene(string sceneId = SceneId)
+        // Scene 001-02 (or that scene) started from its card, past June's story line (none once a clue is found) and
+        // "tap to start".
+        internal static string StartScene(string sceneId = SceneId, int clues = 0)
         {
-            var data = OpenSceneBrowser(sceneId);
+            var data = OpenSceneBrowser(sceneId, clues);
             Click(Game.Find("SceneCard" + int.Parse(sceneId.Substring(4))).transform.Find("Open/Button").gameObject, 10f);
-            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            if (clues == 0) Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             return data;
         }
@@ -228,14 +250,14 @@ namespace Alsanor.Adv5.Tests
         }
 
         // A tap on the scene where the item shows.
-        internal static void Tap(SceneItem item)
+        internal static void Tap(SceneItem item, float seconds = 3f)
         {
-            TapAt(ScreenPoint(item.transform.position));
+            TapAt(ScreenPoint(item.transform.position), seconds);
         }
 
-        private static void TapAt(Vector2 point)
+        private static void TapAt(Vector2 point, float seconds = 3f)
         {
-            Click(Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject, 3f, point);
+            Click(Game.Find("HiddenObjectSceneRoot").transform.Find("TouchInteractionReceiver").gameObject, seconds, point);
         }
 
         private static Vector2 ScreenPoint(Vector3 position)

@@ -81,8 +81,13 @@ namespace Alsanor.Adv5.Tests
                 Click(Tab("SeasonalItemsTab"));
                 Click(Tab("BuildingsTab"));
                 Assert.Contains("Cottage", ShownItems());
+                var highlight = Game.Find("ShopPopupRoot").GetComponent<ShopPopupRoot>().TabHighlight;
+                var x = highlight.anchoredPosition.x;
                 Click(Tab("SeasonalItemsTab"));
                 Assert.Contains("Flower Pot", ShownItems());
+                // The tab highlight, blank art, has moved under the tab.
+                Assert.NotNull(highlight.GetComponent<UnityEngine.UI.Image>()?.sprite);
+                Assert.NotEqual(x, highlight.anchoredPosition.x);
                 Click(Game.Find("ShopPopupRoot").transform.Find("CloseButton").gameObject, 90f);
 
                 // The season is over: the shop, last on its tab, opens on another.
