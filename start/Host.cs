@@ -434,7 +434,7 @@ namespace Adv5.Start
                 var overlay = scene.GetRootGameObjects().First().GetComponent<Alsanor.Adv5.Adventure.AdventureUIMultipleChoiceRoot>().WrongAnswerScreenOverlay;
                 overlay.AddComponent<CanvasGroup>();
                 FullScreen(overlay.AddComponent<RectTransform>());
-                overlay.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "WrongAnswerScreenOverlay");
+                BlankPicture(overlay);
                 overlay.SetActive(false);
             });
             // The star box popup's scene file: the box lids and corner labels draw on canvases of their own, and its card
@@ -491,8 +491,7 @@ namespace Adv5.Start
             // The shop's and the store's tab highlight is blank art.
             foreach (var root in SceneRoots.Where(type => type.GetField("TabHighlight") != null))
             {
-                Player.RegisterScene(root.Name, scene => ((Component)root.GetField("TabHighlight").GetValue(scene.GetRootGameObjects().First().GetComponent(root)))
-                    .gameObject.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "TabHighlight"));
+                Player.RegisterScene(root.Name, scene => BlankPicture(((Component)root.GetField("TabHighlight").GetValue(scene.GetRootGameObjects().First().GetComponent(root))).gameObject));
             }
             // The construction scene holds a construction prefab per item size (initial: 1 to 3 tiles a side, upgrade: 1 to
             // 4, larger items take the last) and one for landmarks, each with its construction view, whose front and back
@@ -628,7 +627,7 @@ namespace Adv5.Start
                 var element = new GameObject("Element", typeof(RectTransform)).AddComponent<HighScoreTestElement>();
                 element.transform.SetParent(test.EntryPrefab, false);
                 Placeholders.Fill(element);
-                element.MeHighlight.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), "MeHighlight");
+                BlankPicture(element.MeHighlight);
                 element.MeHighlight.SetActive(false);
             });
             SceneManager.LoadScene(HighScoreTestScene);
@@ -673,6 +672,12 @@ namespace Adv5.Start
             rect.anchorMax = Vector2.one;
             rect.sizeDelta = Vector2.zero;
             return rect;
+        }
+
+        // Missing art: a picture on the object, its blank sprite named after the object.
+        private static void BlankPicture(GameObject target)
+        {
+            target.AddComponent<Image>().sprite = (Sprite)Placeholders.Asset(typeof(Sprite), target.name);
         }
 
         // A prefab field that the blank scene filled with an object of the scene: that object goes, a prefab asset of its
