@@ -28,7 +28,7 @@ namespace Alsanor.Adv5.FacebookConnect
         [Inject]
         public TutorialStateService TutorialStateService { private get; set; }
 
-        WaitForCompletion waitForStartButtonTouched;
+        WaitForCompletion waitForStartButtonTouched = new WaitForCompletion();
 
         public IEnumerator DisplayEmpty()
         {
