@@ -266,7 +266,9 @@ namespace Alsanor.Adv5.Services
 
 		private int GetAvailableShrubCount(IsoItemConfig shrubConfig)
 		{
-			return shrubConfig.Shrub.DailyCap - state.ShrubShopCounter[shrubConfig.Id];
+			int counter;
+			state.ShrubShopCounter.TryGetValue(shrubConfig.Id, out counter);
+			return shrubConfig.Shrub.DailyCap - counter;
 		}
 
 		private IEnumerator GetFriendsGameState()
