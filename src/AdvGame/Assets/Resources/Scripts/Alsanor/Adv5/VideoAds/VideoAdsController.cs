@@ -82,6 +82,7 @@ namespace Alsanor.Adv5.VideoAds
             videoFuture.SafeDispose();
             waitForClose.Complete();
             Hide();
+            EnableBackButtonAndHardReload();
         }
 
         private void Hide()
