@@ -81,6 +81,10 @@ namespace Alsanor.Adv5.Core
                         sortedRewards.AddSortedRange(ResolveCharacterCardRewards(kv.Value));
                         break;
 
+                    case RewardType.Starbox:
+                        sortedRewards.AddSortedRange(kv.Value.Select(c => new KeyValuePair<int, RewardController>(c.Key, ResolveStarboxReward(c.Value))));
+                        break;
+
                     default:
                         sortedRewards.AddSortedRange(ResolveInvalidRewards(kv.Value));
                         break;
