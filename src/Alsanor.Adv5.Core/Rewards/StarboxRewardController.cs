@@ -49,7 +49,7 @@ namespace Alsanor.Adv5.Core
         public void Init(RewardConfig config, string id, int amount, SpriteLibraryController rewardsSpriteLibrary)
         {
             starBoxesRewarded = amount;
-            base.Init(config, config.Id, config.Amount, rewardsSpriteLibrary);
+            base.Init(config, id, amount, rewardsSpriteLibrary);
         }
 
 
