@@ -20,11 +20,15 @@ namespace Alsanor.Adv5.Cliffhanger {
         [Inject]
         public IVideoPlayer VideoPlayer { get; set; }
 
+        private bool hasVideo;
+
         public IEnumerator Init(string assetName, Action onFirstFrame) {
+            hasVideo = false;
             return AssetBundleService.GetUrlForAsset(assetName)
                 .ContinueWith(optional => {
                     if (optional.HasValue) {
                         Log.Debug("stream url: {0}", optional.Value);
+                        hasVideo = true;
                         return VideoPlayer.Init(optional.Value, onFirstFrame);
                     }
                     return Coroutines.Coroutines.Empty();
@@ -33,6 +37,9 @@ namespace Alsanor.Adv5.Cliffhanger {
         }
 
         public IEnumerator Play() {
+            if (!hasVideo) {
+                return Coroutines.Coroutines.Empty();
+            }
             SceneRoot.TouchBlocker.SetActive(true);
             return VideoPlayer.Play().ContinueWith(() => {
                 Hide();
@@ -41,7 +48,9 @@ namespace Alsanor.Adv5.Cliffhanger {
 
         private void Hide() {
             SceneRoot.TouchBlocker.SetActive(false);
-            VideoPlayer.Hide();
+            if (hasVideo) {
+                VideoPlayer.Hide();
+            }
         }
     }
 }
