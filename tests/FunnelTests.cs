@@ -41,6 +41,29 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(1, scenes.GetLoadedController<FunnelCaptionsController>().CurrentCaptionIndex);
         }
 
+        // An intro video that can't be read is passed over: after the captions the funnel goes on to its first scene.
+        [Fact]
+        public void AMissingIntroVideoDoesNotHoldUpTheFunnel()
+        {
+            var shipped = Game.CopyOf(Folders.Shipped);
+            System.IO.File.Delete(System.IO.Path.Combine(shipped, "StreamingAssets", "Standalone", "cliffhangers", "cliffhanger-intro-stream"));
+            System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                Game.Boot();
+                Game.Click("StartButton", 5f);
+                for (var i = 0; i < 10 && Game.Find("FunnelCaptionText") != null; i++) Game.Click("TouchBlocker");
+                Player.Run(10f);
+                Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+
+                Assert.NotNull(Game.Find("HiddenObjectTapToStartRoot"));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
+        }
+
         // The chairs' flowers (5, the estate's 20 so far) reach scene 001-02 (25 flowers): the funnel shows its unlock
         // popup, points at the Play button once it is closed (or goes straight on from its Investigate button), opens the
         // scene browser and ends at the tutorial season.

@@ -14,6 +14,7 @@ namespace Alsanor.Adv5.Cliffhanger {
 
         private WaitForCompletion waitForPrepare;
         private WaitForCompletion waitForComplete;
+        private bool hasError;
 
         [Inject]
         public AudioService AudioService { private get; set; }
@@ -28,6 +29,7 @@ namespace Alsanor.Adv5.Cliffhanger {
         public IEnumerator Init(VideoPlayer player, string url, Action onFirstFrame) {
             waitForPrepare = new WaitForCompletion();
             waitForComplete = new WaitForCompletion();
+            hasError = false;
 
             videoPlayer = player;
 
@@ -52,6 +54,9 @@ namespace Alsanor.Adv5.Cliffhanger {
         }
 
         public IEnumerator Play() {
+            if (hasError) {
+                yield break;
+            }
             waitForComplete.Reset();
 
             if (IsUsingCamera()) {
@@ -91,6 +96,7 @@ namespace Alsanor.Adv5.Cliffhanger {
         private void OnErrorReceived(VideoPlayer source, string errorMessage) {
             Log.Debug("OnErrorReceived: {0}", errorMessage);
             videoPlayer.errorReceived -= OnErrorReceived;
+            hasError = true;
             waitForPrepare.Complete();
             waitForComplete.Complete();
         }
