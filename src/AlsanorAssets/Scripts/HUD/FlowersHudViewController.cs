@@ -74,9 +74,8 @@ namespace Alsanor.Adv5.Hud
             if (barAnimationThresholds.Count > barAnimationIndex + 1)
             {
                 var nextBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex + 1];
-                view.AmountText.text = LocalisationService.GetText("iso.top_ui.flowers_missing", "amount", Mathf.Abs(nextBarAnimationResourceThreshold - cachedFlowers));
 
-                while (cachedFlowers >= barAnimationThresholds[barAnimationIndex + 1])
+                while (barAnimationThresholds.Count > barAnimationIndex + 1 && cachedFlowers >= barAnimationThresholds[barAnimationIndex + 1])
                 {
                     barAnimationIndex++;
                     view.Fill.fillAmount = 0f;
@@ -89,8 +88,18 @@ namespace Alsanor.Adv5.Hud
                     }
                 }
 
-                view.Fill.fillAmount = ((float)Mathf.Min(cachedFlowers, nextBarAnimationResourceThreshold) - (float)currentBarAnimationResourceThreshold)
-                    / (nextBarAnimationResourceThreshold - currentBarAnimationResourceThreshold);
+                currentBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex];
+                if (barAnimationThresholds.Count > barAnimationIndex + 1)
+                {
+                    nextBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex + 1];
+                    view.AmountText.text = LocalisationService.GetText("iso.top_ui.flowers_missing", "amount", Mathf.Abs(nextBarAnimationResourceThreshold - cachedFlowers));
+                    view.Fill.fillAmount = ((float)Mathf.Min(cachedFlowers, nextBarAnimationResourceThreshold) - (float)currentBarAnimationResourceThreshold)
+                        / (nextBarAnimationResourceThreshold - currentBarAnimationResourceThreshold);
+                }
+                else
+                {
+                    view.AmountText.text = (cachedFlowers - currentBarAnimationResourceThreshold).ToString();
+                }
             }
             else
             {
