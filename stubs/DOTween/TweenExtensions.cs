@@ -116,6 +116,12 @@ namespace DG.Tweening
             DOTween.Kill(t, complete);
         }
 
+        // A tween is active until it is killed or, once complete, let go.
+        public static bool IsActive(this Tween t)
+        {
+            return t.active;
+        }
+
         public static bool IsPlaying(this Tween t)
         {
             return t.active && t.playing && !t.completed;

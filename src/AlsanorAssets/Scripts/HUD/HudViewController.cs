@@ -96,7 +96,7 @@ namespace Alsanor.Adv5.Hud
 
             if (flashingActive)
             {
-                if (punchScaleIconTween == null)
+                if (punchScaleIconTween == null || !punchScaleIconTween.IsActive())
                 {
                     punchScaleIconTween = coc.Icon.transform.DOScale(punchIconScale, punchIconLoopDuration)
                         .SetLoops(100, LoopType.Yoyo);
