@@ -79,6 +79,11 @@ namespace Alsanor.Adv5.Core
 
         public virtual void Dispose()
         {
+            if (ScrollRect != null)
+            {
+                ScrollRect.onValueChanged.RemoveListener(OnScrollValueChanged);
+            }
+
             foreach (var cellContainer in cellContainers)
             {
                 cellContainer.Dispose();
