@@ -60,6 +60,19 @@ namespace DG.Tweening
             }
         }
 
+        // Kills the top-level tweens whose target is the given object; answers how many.
+        public static int Kill(object target, bool complete = false)
+        {
+            var killed = 0;
+            foreach (var tween in Tweens.ToArray())
+            {
+                if (!tween.active || tween.parent != null || !Equals(tween.target, target)) continue;
+                Kill(tween, complete);
+                killed++;
+            }
+            return killed;
+        }
+
         // A coroutine on a hidden host waits until the tween completes or is killed, as DOTween does.
         internal static Coroutine Wait(Tween tween)
         {

@@ -110,6 +110,12 @@ namespace Alsanor.Adv5.Dialogues {
 		}
 
 		private void ShowClue() {
+			DOTween.Kill( SceneRoot.Clue );
+			var image = SceneRoot.Clue.GetComponent<Image>();
+			var color = image.color;
+			color.a = 1f;
+			image.color = color;
+			SceneRoot.Clue.transform.localScale = Vector3.one;
 			SceneRoot.Clue.SetActive( true );
 		}
 
@@ -118,6 +124,7 @@ namespace Alsanor.Adv5.Dialogues {
 			sequence.Append( SceneRoot.Clue.GetComponent<Image>().DOFade( 0f, 0.5f ) );
 			sequence.Join( SceneRoot.Clue.transform.DOScale( 0.5f, 0.5f ) );
 			sequence.OnComplete( () => SceneRoot.Clue.SetActive( false ) );
+			sequence.SetTarget( SceneRoot.Clue );
 			sequence.Play();
 		}
 
@@ -193,6 +200,7 @@ namespace Alsanor.Adv5.Dialogues {
 
 		private void Clear() {
 			SceneRoot.Clue.SetActive( false );
+			activeClueName = null;
 			backButtonActive = false;
 			RemoveListeners();
 		}
