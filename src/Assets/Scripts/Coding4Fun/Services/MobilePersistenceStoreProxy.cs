@@ -110,7 +110,7 @@ namespace Alsanor.Adv5.Services
         {
             if (localState.HasValue)
             {
-                if (remoteState.Value.MetaState.LastModified >= localState.Value.MetaState.LastModified)
+                if (remoteState.HasValue && remoteState.Value.MetaState.LastModified >= localState.Value.MetaState.LastModified)
                 {
                     Log.Info("Chose remote game state");
                     return remoteState;
