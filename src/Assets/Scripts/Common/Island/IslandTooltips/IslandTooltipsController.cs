@@ -209,6 +209,8 @@ namespace Alsanor.Adv5.Island
 
 		private void SwitchTooltip(TooltipViewController tooltipToShow)
 		{
+			hideSequence.SafeDispose();
+			hideSequence = null;
 			activeTooltip.Hide();
 			activeTooltip = tooltipToShow;
 			activeTooltip.Display();
