@@ -81,6 +81,7 @@ namespace Alsanor.Adv5.Services {
         public List<IsoItemConfig> GetConfigsBySeasonal (SeasonalConfig seasonalConfig)
         {
             return seasonalConfig.CollectionItems
+                .Where (collectionItem => !string.IsNullOrEmpty (collectionItem.IsoItemId) && configs.ContainsKey (collectionItem.IsoItemId))
                 .Select (collectionItem => GetConfig (collectionItem.IsoItemId).Value)
                 .ToList ();
         }
