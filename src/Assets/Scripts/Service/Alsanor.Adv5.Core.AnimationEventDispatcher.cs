@@ -51,7 +51,7 @@ namespace Alsanor.Adv5.Core
 
         public void Dispose()
         {
-            eventDispatcher.Dispose();
+            eventDispatcher.OnIndexedAction -= OnIndexedAction;
             animationStateHistory.Clear();
         }
 
