@@ -72,7 +72,7 @@ namespace Alsanor.Adv5.Core
 
         private OptionalResult<string> Validate(string content, string md5Hash)
         {
-            var hash = md5.ComputeHash(Encoding.ASCII.GetBytes(content));
+            var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(content));
 
             var sBuilder = new StringBuilder();
             for (var i = 0; i < hash.Length; i++)
