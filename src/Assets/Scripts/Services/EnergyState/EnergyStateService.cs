@@ -129,7 +129,7 @@ namespace Alsanor.Adv5.Services
         {
             if (!AreScenesDiscounted())
             {
-                if (EnergyState.DiscountAmount >= ConstantsConfigService.EnergyConstantsConfig.MaxEnergyDiscountsPerDay)
+                if (EnergyState.DiscountAmount >= ConstantsConfigService.EnergyConstantsConfig.MaxEnergyDiscountsPerDay || (Scheduler.UtcNow - EnergyState.SceneDiscount).TotalDays >= 1)
                 {
                     EnergyState.DiscountAmount = 0;
                 }
