@@ -141,13 +141,7 @@ namespace Alsanor.Adv5.Tests
         {
             var data = Game.ReturningPlayer();
             var friend = SocialUserFactory.GetTutorialNpcSbsId();
-            var gift = new JObject
-            {
-                ["SenderUserId"] = friend, ["TimestampInMicroSeconds"] = 1,
-                ["Content"] = new JObject { ["name"] = "place_shrub", ["id"] = "700", ["x"] = 44, ["y"] = 56 }
-            };
-            Directory.CreateDirectory(Path.Combine(data, "messagequeue", ReturningUser));
-            File.WriteAllText(Path.Combine(data, "messagequeue", ReturningUser, "visit_friends.json"), new JArray { gift }.ToString());
+            SendGifts(data, Gift(1, "700"));
 
             Game.Boot(data);
             Game.Click("StartButton", 10f);
@@ -173,6 +167,36 @@ namespace Alsanor.Adv5.Tests
             var user = Game.SavedUser(data);
             Assert.Equal(coins + reward.Amount, (int)user["currency"]["coins"]);
             Assert.DoesNotContain(user["iso_items"], item => (string)item["id"] == "700");
+        }
+
+        // A gift of an item that the configs don't know is passed over: the gift after it is placed.
+        [Fact]
+        public void AGiftOfAnUnknownItemDoesNotHoldBackTheNextGift()
+        {
+            var data = Game.ReturningPlayer();
+            SendGifts(data, Gift(1, "99999"), Gift(2, "700"));
+
+            Game.Land(data);
+
+            Assert.Single(Get<IsoItemStateService>().CurrentIsoItems, item => item.Id == "700");
+            Player.Run(10f);
+            Assert.Contains(Game.SavedUser(data)["iso_items"], item => (string)item["id"] == "700");
+        }
+
+        // The tutorial friend's gifts of a shrub, in the message queue that the game reads on landing.
+        private static JObject Gift(long timestamp, string shrub)
+        {
+            return new JObject
+            {
+                ["SenderUserId"] = SocialUserFactory.GetTutorialNpcSbsId(), ["TimestampInMicroSeconds"] = timestamp,
+                ["Content"] = new JObject { ["name"] = "place_shrub", ["id"] = shrub, ["x"] = 44, ["y"] = 56 }
+            };
+        }
+
+        private static void SendGifts(string data, params JObject[] gifts)
+        {
+            Directory.CreateDirectory(Path.Combine(data, "messagequeue", ReturningUser));
+            File.WriteAllText(Path.Combine(data, "messagequeue", ReturningUser, "visit_friends.json"), new JArray(gifts).ToString());
         }
 
         // The returning player connects Facebook from the login screen and confirms the success; the game reloads.

@@ -43,7 +43,9 @@ namespace Alsanor.Adv5.Services
 
                 if (shrubConfigResult.HasNothing)
                 {
-                    throw new System.SystemException("Iso item config not found for id: " + localMessage.Content.Id);
+                    Log.Info("Iso item config not found for id: " + localMessage.Content.Id);
+                    GameStateService.Save(() => MessageQueueService.SaveTimeStamp("visit_friends", localMessage.TimestampInMicroSeconds));
+                    continue;
                 }
 
                 var validatedPosResult = GridMap.FindFreeSpace(new IntVector(localMessage.Content.X, localMessage.Content.Y), shrubConfigResult.Value.Size, 20);
