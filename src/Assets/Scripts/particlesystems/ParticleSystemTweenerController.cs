@@ -72,7 +72,8 @@ namespace Alsanor.Adv5.Core
 
 			particles = new ParticleSystem.Particle[numParticles];
 
-			tweener.ParticleSystem.GetParticles(particles);
+			numParticles = tweener.ParticleSystem.GetParticles(particles);
+			System.Array.Resize(ref particles, numParticles);
 
 			SpawnDummyParticles();
 		}
