@@ -16,6 +16,8 @@ namespace Alsanor.Adv5.Core
 
 		bool isErrorHandled;
 
+		int mainThreadId;
+
 		public GlobalErrorHandler()
 		{
 		}
@@ -68,6 +70,7 @@ namespace Alsanor.Adv5.Core
 		public void Init()
 		{
 			isErrorHandled = false;
+			mainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			Application.logMessageReceived += HandleLogException;
 			Application.logMessageReceivedThreaded += HandleLogException;
 		}
@@ -122,7 +125,7 @@ namespace Alsanor.Adv5.Core
 
 		private void HandleLogException (string message, string stackTrace, LogType type) 
 		{
-			if (type == LogType.Exception) 
+			if (type == LogType.Exception && System.Threading.Thread.CurrentThread.ManagedThreadId == mainThreadId) 
 			{
 				System.Exception exception = new LoggableException(message, stackTrace);
 				HandleError(exception);
