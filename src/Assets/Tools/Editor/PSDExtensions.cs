@@ -157,7 +157,7 @@ namespace Alsanor.Adv5.Tools
 
                     var validPixel = realX < width && realY < height;
 
-                    pixels[index++] = !validPixel ? (Color32) Color.black : layer.ColorAt(x, y, bytes);
+                    pixels[index++] = !validPixel ? (Color32) Color.black : layer.ColorAt(realX, realY, bytes);
                 }
             }
 
