@@ -34,7 +34,7 @@ namespace Alsanor.Adv5.Island {
 
         public IEnumerator Display() {
             animator.ResetAllTriggers();
-            waitForAnimation = new WaitForAnimationState<AnimationState>(animationEventDispatcher, AnimationState.Open);
+            waitForAnimation = new WaitForAnimationState<AnimationState>(animationEventDispatcher, AnimationState.Closed);
 
             return Empty()
                 .ContinueWith(() => gameObject.SetActive(true))
