@@ -178,6 +178,9 @@ namespace Alsanor.Adv5.Services
         {
             var jackId = SocialUserFactory.GetTutorialNpcSbsId();
             var jack = GetUserBySbsUserId (jackId);
+            if (jack == null) {
+                return;
+            }
 
             validFriends.Remove (jack);
             validFriends.Insert (0, jack);
