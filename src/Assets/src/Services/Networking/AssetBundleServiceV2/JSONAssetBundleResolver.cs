@@ -161,7 +161,7 @@ namespace Alsanor.Adv5.Services {
         future = new DownloadFuture<JSONAssetBundleLookup>();
         subManifestLookups[directory] = future;
         return DownloadAndAddSubManifest(future, directory)
-          .CatchAndThrow(exception => { future.Exception = exception; })
+          .CatchAndThrow(exception => { future.Exception = exception; subManifestLookups.Remove(directory); })
           .ContinueWith(
             downloadFuture => {
               LogResolved(bundleName);
