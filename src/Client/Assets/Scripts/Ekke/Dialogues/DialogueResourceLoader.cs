@@ -38,6 +38,7 @@ namespace Alsanor.Adv5.Dialogues
             }
             characters.Clear();
             dialogueLines.Clear();
+            missingAssets.Clear();
         }
 
         public IEnumerator DownloadCharacters()
