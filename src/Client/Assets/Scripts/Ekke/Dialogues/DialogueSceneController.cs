@@ -15,6 +15,7 @@ namespace Alsanor.Adv5.Dialogues
 
         private WaitForCompletion waitForCompletion;
         private bool blurBackgrounds;
+        private RenderTexture blurredTexture;
 
         public override IEnumerator Init()
         {
@@ -26,6 +27,11 @@ namespace Alsanor.Adv5.Dialogues
         public override void Dispose()
         {
             DialogueResourceLoader.Reset();
+            if (blurredTexture != null)
+            {
+                RenderTexture.ReleaseTemporary(blurredTexture);
+                blurredTexture = null;
+            }
             base.Dispose();
         }
 
@@ -47,7 +53,12 @@ namespace Alsanor.Adv5.Dialogues
                 {
                     var verticalResolution = (int)(background.rect.width) >> SceneRoot.BlurSettings.Downsample;
                     var horizontalResolution = (int)(background.rect.height) >> SceneRoot.BlurSettings.Downsample;
+                    if (blurredTexture != null)
+                    {
+                        RenderTexture.ReleaseTemporary(blurredTexture);
+                    }
                     var resultTexture = RenderTexture.GetTemporary(verticalResolution, horizontalResolution);
+                    blurredTexture = resultTexture;
                     BlurHelper.ApplyBlur(background.texture, resultTexture, SceneRoot.BlurSettings.BlurIterations, SceneRoot.BlurSettings.BlurSize);
                     SceneRoot.RawImage.texture = resultTexture;
                     SceneRoot.RawImage.color = SceneRoot.BlurSettings.TintColor;
