@@ -87,7 +87,12 @@ namespace Alsanor.Adv5.Island
 			int flowersAdded = this.isoitem.CurrentLevelConfig().Flowers - this.isoitem.LastLevelConfig().GetFlowersIncludingDots();
 			if (flowersAdded == 0)
 			{
-				TriggerPlacementFinished();
+				this.isoitem.IsCelebrationInProgress = false;
+				Coroutines.CancellationExtension.StartAndAwait(
+					Alsanor.Coroutines.Coroutines.ContinueWith(
+						Alsanor.Coroutines.Coroutines.ContinueWith(Alsanor.Coroutines.Coroutines.Empty(), UpdateSeasonalView),
+						TriggerPlacementFinished),
+					GameObjectCancelation.CreateCancelationToken(this.IslandUiController.SceneRoot)).Start();
 			}
 			else
 			{
