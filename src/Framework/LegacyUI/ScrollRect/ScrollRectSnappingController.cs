@@ -123,6 +123,8 @@ namespace Alsanor.Adv5.Core
             }
 
             scrollRectController.Content.Translate(viewPortsPivot - cellToFocus.RectTransform.position.x, 0, 0);
+
+            OnSnapEnding?.Invoke(cellToFocus);
         }
 
         private IEnumerator WaitTillSlowedDown()
