@@ -15,7 +15,9 @@ namespace Alsanor.Adv5.Core
         {
             if (null != UICamera && null != WorldCamera)
             {
-                RectTransform.anchoredPosition = UICamera.ScreenToWorldPoint(WorldCamera.WorldToScreenPoint(WorldPosition));
+                var screenPoint = WorldCamera.WorldToScreenPoint(WorldPosition);
+                screenPoint.z = UICamera.WorldToScreenPoint(RectTransform.position).z;
+                RectTransform.position = UICamera.ScreenToWorldPoint(screenPoint);
             }
         }
     }
