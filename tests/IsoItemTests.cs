@@ -113,6 +113,20 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(2, (int)user["iso_items"].Single(item => (string)item["id"] == Building)["level"]);
         }
 
+        // One menu serves every building: a building at its last level hides the level, the next building shows it.
+        [Fact]
+        public void TheMenuOfABuildingAfterOneAtItsLastLevelShowsItsLevel()
+        {
+            Game.LandOnTheIsland(user => ((JArray)user["iso_items"]).Add(new JObject { ["id"] = Building, ["level"] = 3, ["x"] = 44, ["y"] = 56 }));
+            Select(Item(Building));
+            var level = Game.Find("BuildingsView").transform.Find("LevelText").gameObject;
+            Assert.False(level.activeSelf);
+
+            Select(Item("1"));
+
+            Assert.True(level.activeInHierarchy);
+        }
+
         // The returning player, with that item placed beside the estate and some materials, starts the game and
         // declines the welcome offer that greets them on the island.
         private static string LandOnTheIsland(string item)

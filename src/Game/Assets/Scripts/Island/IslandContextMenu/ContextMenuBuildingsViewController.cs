@@ -98,10 +98,7 @@ namespace Alsanor.Adv5.Island
                 "nextlevel", isoItem.Config.MaxDisplayedLevel().ToString());
 
             // remove level text if reached max level
-            if (isoItem.HasReachedMaxLevel())
-            {
-                view.LevelText.gameObject.SetActive(false);
-            }
+            view.LevelText.gameObject.SetActive(!isoItem.HasReachedMaxLevel());
         }
 
         private void RefreshCoinsUI()
