@@ -203,6 +203,7 @@ namespace Alsanor.Adv5.Services
                 Log.Warn("{0} failed to receive callback {1} within timeout", id, processName);
             }
 
+            IsActive = false;
             return GetResult();
         }
 
