@@ -34,7 +34,7 @@ namespace Alsanor.Adv5.Tools
         {
             Create(targetDirectory);
 
-            string[] filePaths = Directory.GetFiles(sourceDirectory, "*", SearchOption.AllDirectories);
+            string[] filePaths = Directory.GetFiles(sourceDirectory, "*", SearchOption.TopDirectoryOnly);
             foreach (string fileName in filePaths)
             {
                 CopyFile(targetDirectory, fileName);
@@ -43,9 +43,9 @@ namespace Alsanor.Adv5.Tools
             string[] directoryPaths = Directory.GetDirectories(sourceDirectory, "*", SearchOption.AllDirectories);
             foreach (string directoryPath in directoryPaths)
             {
-                string targetPath = Paths.Combine(targetDirectory, Path.GetFileName(directoryPath));
+                string targetPath = Paths.Combine(targetDirectory, directoryPath.Substring(sourceDirectory.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
                 Create(targetPath);
-                string[] files = Directory.GetFiles(directoryPath, "*.*", SearchOption.AllDirectories);
+                string[] files = Directory.GetFiles(directoryPath, "*.*", SearchOption.TopDirectoryOnly);
                 foreach (string f in files)
                 {
                     CopyFile(targetPath, f);
@@ -117,6 +117,7 @@ namespace Alsanor.Adv5.Tools
 
         public static void CopyDirRecursive(string sourceDir, string targetDir)
         {
+            Directory.CreateDirectory(targetDir);
             //Now Create all of the directories
             foreach (string dirPath in Directory.GetDirectories(sourceDir, "*", SearchOption.AllDirectories))
             {
