@@ -33,6 +33,7 @@ namespace Alsanor.Adv5.Tools
             catch (Exception e)
             {
                 Debug.Log("Exception thrown during validation - " + e.Message);
+                CheckIfValid(false, "Exception thrown during validation - {0}", ValidationLevel.Error, e.Message);
             }
             OutputValidationResults();
             return !AnyErrors();
