@@ -211,7 +211,8 @@ namespace Alsanor.Adv5.Island
 
         private void UpdateConstructionTimers()
         {
-            scrollListController.UpdateConstructionTimers();
+            if (scrollListController != null)
+                scrollListController.UpdateConstructionTimers();
         }
 
         private void UpdateTimer()
@@ -231,7 +232,8 @@ namespace Alsanor.Adv5.Island
         private void TimerFinished()
         {
             DisposeScheduledActions();
-            scrollListController.Disable();
+            if (scrollListController != null)
+                scrollListController.Disable();
         }
 
         private void InitScrollList()
