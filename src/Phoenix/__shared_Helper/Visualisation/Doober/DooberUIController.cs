@@ -102,6 +102,12 @@ namespace Alsanor.Adv5.Core
                 future.Cancel();
             }
             tweeningFutures.Clear();
+
+            if (uiBlockerCount > 0)
+            {
+                uiBlockerCount = 0;
+                SceneRoot.UIBlocker.SetActive(false);
+            }
         }
 
         private IEnumerator PlayDooberEffects(DooberViewBase doober, Vector3 to, bool showFlourish, bool keepCollision,
