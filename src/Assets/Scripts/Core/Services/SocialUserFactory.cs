@@ -84,7 +84,9 @@ namespace Alsanor.Adv5.Services
 
 		private IEnumerator<OptionalResult<string>> GetPeerAvatarUrl(string avatar)
 		{
-			return AssetBundleService.GetUrlForAsset(avatar).Catch(e => HandleMissingAvatar(avatar));
+			return AssetBundleService.GetUrlForAsset(avatar)
+				.Catch(e => HandleMissingAvatar(avatar))
+				.ContinueWith(url => url.HasValue ? url : HandleMissingAvatar(avatar));
 		}
 
 		private OptionalResult<string> HandleMissingAvatar(string avatar)

@@ -23,7 +23,7 @@ namespace Alsanor.Adv5.Services
 
         public IEnumerator<bool> Contains(string bundleName)
         {
-            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.Contains(bundleName));
+            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver == null ? Yield(false) : resolver.Contains(bundleName));
         }
 
         public IEnumerator<IBundleInfo> Resolve(string bundleName)
@@ -33,7 +33,7 @@ namespace Alsanor.Adv5.Services
 
         public IEnumerator<OptionalResult<IBundleInfo>> TryResolve(string bundleName)
         {
-            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver.TryResolve(bundleName));
+            return Coroutines.ContinueWith(GetResponsibleResolver(bundleName), resolver => resolver == null ? Yield<OptionalResult<IBundleInfo>>(OptionalResult.None) : resolver.TryResolve(bundleName));
         }
 
         public IEnumerator<IList<string>> GetDependencies(string bundleName)
@@ -88,7 +88,7 @@ namespace Alsanor.Adv5.Services
                     });
             }
 
-            return Coroutines.ContinueWith(it, responsibleResolver => responsibleResolver.Value);
+            return Coroutines.ContinueWith(it, responsibleResolver => responsibleResolver.HasValue ? responsibleResolver.Value : null);
         }
 
         private IEnumerator<OptionalResult<IAssetBundleResolver>> ContainsOptional(IAssetBundleResolver resolver, string bundleName)
