@@ -38,7 +38,7 @@ namespace Alsanor.Adv5.Services
 
         public IEnumerator<OptionalResult<IBundleInfo>> TryResolve(string bundleName)
         {
-            if (!mainManifestLookup.Urls.ContainsKey(bundleName))
+            if (!mainManifestLookup.Urls.ContainsKey(BaseName(bundleName)))
             {
                 return Yield(OptionalResult<IBundleInfo>.None);
             }
