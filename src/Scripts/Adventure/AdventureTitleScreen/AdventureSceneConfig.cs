@@ -262,7 +262,7 @@ namespace Alsanor.Adv5.Adventure
                         commands.Add(createdCommand);
                     }
 
-                    commands.Sort((ICommand a, ICommand b) => a is EnableHintCommand || a is DisableHintCommand ? 1 : -1);
+                    commands.Sort((ICommand a, ICommand b) => (a is EnableHintCommand || a is DisableHintCommand ? 1 : 0).CompareTo(b is EnableHintCommand || b is DisableHintCommand ? 1 : 0));
                 }
 
                 if (connection.targetNode is HideNoteUINode)
