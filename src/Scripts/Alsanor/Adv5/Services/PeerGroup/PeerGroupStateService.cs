@@ -15,7 +15,7 @@ namespace Alsanor.Adv5.Services
         }
 
         public bool HasPeerGroup() {
-            return state != null && state.GroupId.IsNotNull();
+            return state != null && state.GroupId.IsNotNull() && state.GroupId.Length > 0;
         }
 
         public string GetPeerGroupId() {
