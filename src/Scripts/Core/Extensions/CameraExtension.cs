@@ -184,8 +184,10 @@ namespace Alsanor.Adv5.Core
             screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
             camera.targetTexture = null;
             RenderTexture.active = null;
+            Object.Destroy(renderTexture);
 
             byte[] bytes = screenShot.EncodeToPNG();
+            Object.Destroy(screenShot);
 
             File.WriteAllBytes(filename, bytes);
             Debug.Log(string.Format("screenshot : {0}", filename));
