@@ -87,7 +87,11 @@ namespace Alsanor.Adv5.Core
 
         public static void CopyLayoutElementFrom(this RectTransform rectTransform, LayoutElement source)
         {
-            var layout = rectTransform.GetComponent<LayoutElement>() ?? rectTransform.gameObject.AddComponent<LayoutElement>();
+            var layout = rectTransform.GetComponent<LayoutElement>();
+            if (layout == null)
+            {
+                layout = rectTransform.gameObject.AddComponent<LayoutElement>();
+            }
             layout.ignoreLayout = source.ignoreLayout;
             layout.minWidth = source.minWidth;
             layout.minHeight = source.minHeight;
