@@ -23,6 +23,7 @@ namespace Alsanor.Adv5.Dialogues
 		string characterName;
 		string activeMood;
 		Sequence transitionSequence;
+		bool isTransitioningOut;
 
 		public DialogueCharacterController(string name, Transform charactersContainer)
 		{
@@ -58,9 +59,12 @@ namespace Alsanor.Adv5.Dialogues
 		public void Apply(string mood, DialoguePosition position, Camera camera)
 		{
 			bool isVisible = IsActive();
+			string previousMood = activeMood;
 			SetMood(mood);
 			SetPosition(position, camera);
-			if (!isVisible)
+			bool isTransitioning = transitionSequence != null && transitionSequence.IsActive();
+			bool isFadingInSameMood = isTransitioning && !isTransitioningOut && activeMood == previousMood;
+			if (!isVisible || (isTransitioning && isTransitioningOut) || (!isFadingInSameMood && moods[activeMood].skeleton.a < 1))
 			{
 				TransitionIn();
 			}
@@ -87,6 +91,7 @@ namespace Alsanor.Adv5.Dialogues
 
 		void TransitionIn()
 		{
+			isTransitioningOut = false;
 			DisposeTransitionSequence();
 
 			int offset = MoveOffset * Position.GetFacing() * -1;
@@ -99,6 +104,7 @@ namespace Alsanor.Adv5.Dialogues
 
 		public void TransitionOut()
 		{
+			isTransitioningOut = true;
 			DisposeTransitionSequence();
 
 			int offset = MoveOffset * Position.GetFacing() * -1;
