@@ -37,6 +37,21 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal((string)user["energy"]["current"], Amount("EnergyHud"));
         }
 
+        // A saved item whose id the configs don't know stays in the saved game, off the island, and the island loads.
+        [Fact]
+        public void ASavedItemOfAnUnknownIdLeavesTheIslandLoading()
+        {
+            var data = Game.ReturningPlayer();
+            Game.EditSavedUser(data, user => ((JArray)user["iso_items"]).Add(new JObject { ["id"] = "99999", ["level"] = 1, ["x"] = 44, ["y"] = 56 }));
+
+            Game.Boot(data);
+            Game.Click("StartButton", 10f);
+
+            Assert.True(StartBehaviour.Binder.GetInstance<SceneLoader>().GetLoadedController<IslandController>().IsInitialized);
+            Assert.DoesNotContain(Game.Get<IsoItemStateService>().CurrentIsoItems, item => item.Id == "99999");
+            Assert.Contains(Game.SavedUser(data)["iso_items"], item => (string)item["id"] == "99999");
+        }
+
         private static string Amount(string hud)
         {
             return Game.Find(hud).transform.Find("AmountText").GetComponent<TextMeshProUGUI>().text;

@@ -29,11 +29,17 @@ namespace Alsanor.Adv5.Services
         {
             this.isoItems = new GameStateList<IsoItemState>(isoItems);
             this.mergedIsoItems = new List<IsoItemState>(staticItems);
-            this.mergedIsoItems.AddRange(isoItems);
 
             foreach (var item in isoItems)
             {
                 IsoItemStateHelper.AssignConfigs(item, IsoItemConfigService);
+                if (item.Config == null)
+                {
+                    // no config for its id: it stays in the saved game but not on the island
+                    continue;
+                }
+
+                mergedIsoItems.Add(item);
                 PreInitializeCoinCollection(item);
             }
 
