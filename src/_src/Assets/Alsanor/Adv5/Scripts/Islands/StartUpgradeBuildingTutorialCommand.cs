@@ -66,7 +66,7 @@ namespace Alsanor.Adv5.Island
 
             CoroutinesExtension.StartAndCatch(InjectionFactory.Create<BlockTouchInFunnelCommand>().Execute()
                 .ContinueWith(() => InjectionFactory.Create<HideHudCommand>().Execute())
-                .ContinueWith(() => InjectionFactory.Create<HideLoadingScreenCommand>())
+                .ContinueWith(() => InjectionFactory.Create<HideLoadingScreenCommand>().Execute())
                 .ContinueWith(() => AwaitConstants.WaitThreeQuarterSecond)
                 .ContinueWith(() =>
                 {
