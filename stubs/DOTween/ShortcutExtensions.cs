@@ -41,6 +41,11 @@ namespace DG.Tweening
 
         // Transform. Snapping (rounding to whole units) is never asked for by the callers and is not applied.
 
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return DOTween.Kill(target, complete);
+        }
+
         public static Tweener<Vector3> DOMove(this Transform target, Vector3 endValue, float duration)
         {
             return Make(target, () => target.position, v => target.position = v, endValue, duration, LerpVector3);

@@ -108,6 +108,7 @@ namespace Alsanor.Adv5.Core
 
         private void HideBadgeAnimation()
         {
+            view.transform.DOKill();
             view.transform.DOScale(0, view.ScaleOutAnimationDuration).
                 SetEase(view.ScaleOutAniamtionEase);
         }
