@@ -18,7 +18,7 @@ namespace Alsanor.Adv5.Hud
         private Tweener tweener;
         private DiamondsHudView view
         {
-            get { return coc as DiamondsHudView; }
+            get { return hudView as DiamondsHudView; }
         }
 
         public override void Init()

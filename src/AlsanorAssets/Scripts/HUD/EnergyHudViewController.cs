@@ -16,7 +16,7 @@ namespace Alsanor.Adv5.Hud
 
         private EnergyHudView view
         {
-            get { return coc as EnergyHudView; }
+            get { return hudView as EnergyHudView; }
         }
 
         private IDisposable scheduledAction;

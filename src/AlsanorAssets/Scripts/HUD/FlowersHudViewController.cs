@@ -15,7 +15,7 @@ namespace Alsanor.Adv5.Hud
 
         private FlowersHudView view
         {
-            get { return coc as FlowersHudView; }
+            get { return hudView as FlowersHudView; }
         }
 
         private int cachedFlowers;

@@ -13,7 +13,7 @@ namespace Alsanor.Adv5.Hud
     {
         [Inject] public UICameraService UICameraService { private get; set; }
 
-        protected ResourceHudView coc;
+        protected ResourceHudView hudView;
         protected bool isUpdatePrevented = false;
 
         protected HudGroupType hudGroupType;
@@ -31,7 +31,7 @@ namespace Alsanor.Adv5.Hud
 
         public virtual void OnRegistered(ResourceHudView hudView, HudGroupType groupType)
         {
-            coc = hudView;
+            this.hudView = hudView;
             hudGroupType = groupType;
         }
 
@@ -88,17 +88,17 @@ namespace Alsanor.Adv5.Hud
 
         public void FlashIcon(bool flashingActive)
         {
-            if (coc.IconAnimator != null && coc.IconAnimator.isActiveAndEnabled)
+            if (hudView.IconAnimator != null && hudView.IconAnimator.isActiveAndEnabled)
             {
-                coc.IconAnimator.ResetAllTriggers();
-                coc.IconAnimator.SetTrigger(!flashingActive ? ResourceFlashOffAnimTrigger : ResourceFlashOnAnimTrigger);
+                hudView.IconAnimator.ResetAllTriggers();
+                hudView.IconAnimator.SetTrigger(!flashingActive ? ResourceFlashOffAnimTrigger : ResourceFlashOnAnimTrigger);
             }
 
             if (flashingActive)
             {
                 if (punchScaleIconTween == null || !punchScaleIconTween.IsActive())
                 {
-                    punchScaleIconTween = coc.Icon.transform.DOScale(punchIconScale, punchIconLoopDuration)
+                    punchScaleIconTween = hudView.Icon.transform.DOScale(punchIconScale, punchIconLoopDuration)
                         .SetLoops(100, LoopType.Yoyo);
                 }
                 else if (punchScaleIconTween.IsPlaying())
@@ -118,12 +118,12 @@ namespace Alsanor.Adv5.Hud
 
         public Vector2 IconScreenPosition()
         {
-            Canvas[] canvases = coc.Icon.GetComponentsInParent<Canvas>(true);
+            Canvas[] canvases = hudView.Icon.GetComponentsInParent<Canvas>(true);
             return !canvases.Any()
                 ? new Vector2(UICameraService.UICamera.pixelWidth / 2,
                     UICameraService.UICamera.pixelHeight)
                 : RectTransformUtility.WorldToScreenPoint(canvases.First().worldCamera,
-                    coc.Icon.transform.position);
+                    hudView.Icon.transform.position);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Alsanor.Adv5.Hud
 
         private MasteryboxHudView view
         {
-            get { return coc as MasteryboxHudView; }
+            get { return hudView as MasteryboxHudView; }
         }
 
         private int cachedMasteryBoxes;

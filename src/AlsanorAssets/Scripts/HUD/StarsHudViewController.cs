@@ -25,15 +25,15 @@ namespace Alsanor.Adv5.Hud
                 Init();
             }
 
-            coc.AmountText.text = cachedStars.ToString();
+            hudView.AmountText.text = cachedStars.ToString();
         }
 
         protected override void TweenResource(float duration)
         {
-            if (coc == null) { return; }
+            if (hudView == null) { return; }
 
             tweener = DOTween.To(() => cachedStars, x => cachedStars = x, SceneStateService.TotalStars, duration)
-                .OnUpdate(() => { coc.AmountText.text = cachedStars.ToString(); });
+                .OnUpdate(() => { hudView.AmountText.text = cachedStars.ToString(); });
         }
 
         protected override void TweenResource(int addValue, float duration)
@@ -42,7 +42,7 @@ namespace Alsanor.Adv5.Hud
 
             int currentStars = cachedStars + addValue;
             tweener = DOTween.To(() => cachedStars, x => cachedStars = x, currentStars, duration)
-                .OnUpdate(() => { coc.AmountText.text = cachedStars.ToString(); });
+                .OnUpdate(() => { hudView.AmountText.text = cachedStars.ToString(); });
         }
     }
 }

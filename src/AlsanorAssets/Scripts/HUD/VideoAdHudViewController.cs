@@ -16,7 +16,7 @@ namespace Alsanor.Adv5.Hud
 
         private VideoAdHudView view
         {
-            get { return coc as VideoAdHudView; }
+            get { return hudView as VideoAdHudView; }
         }
 
         private IDisposable scheduledAction;

@@ -19,7 +19,7 @@ namespace Alsanor.Adv5.Hud
 
         private CoinsHudView view
         {
-            get { return coc as CoinsHudView; }
+            get { return hudView as CoinsHudView; }
         }
 
         public override void Init()

@@ -23,7 +23,7 @@ namespace Alsanor.Adv5.Island
         [Inject] public PopupLoader PopupLoader { private get; set; }
         [Inject] public IslandUIController IslandUiController { private get; set; }
         [Inject] public HudController HudController { private get; set; }
-        private SeasonalButtonView view { get { return coc as SeasonalButtonView; } }
+        private SeasonalButtonView view { get { return hudView as SeasonalButtonView; } }
 
         private NotificationBadgeViewController notificationBadgeViewController;
         private IDisposable scheduledTimerAction;
