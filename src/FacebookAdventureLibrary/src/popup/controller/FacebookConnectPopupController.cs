@@ -107,13 +107,13 @@ namespace Alsanor.Adv5.FacebookConnect
             TrackingService.Track(TrackingId.Facebook, data);
         }
 
-        private System.Collections.Generic.Dictionary<string, object> GetTrackingData(string fbAction, int ei1)
+        private System.Collections.Generic.Dictionary<string, object> GetTrackingData(string fbAction, int count)
         {
             return new System.Collections.Generic.Dictionary<string, object>
             {
                 {TrackingKeys.Facebook.Source, trackingSource},
                 {TrackingKeys.Facebook.FbAction, fbAction},
-                {TrackingKeys.Facebook.E1, ei1}
+                {TrackingKeys.Facebook.E1, count}
             };
         }
     }
