@@ -432,11 +432,11 @@ namespace Alsanor.Adv5.Core
 
         private RewardController ResolveCharacterCardReward(RewardConfig config, int cardIndexOffset = 0)
         {
-            var config2 = PhotobookStateService.PickPhotoConfig();
-            if (config2 != null)
+            var photoConfig = PhotobookStateService.PickPhotoConfig();
+            if (photoConfig != null)
             {
                 var controller = InjectionFactory.Create<CharacterCardRewardController>();
-                controller.Init(config, config2, PhotobookStateService.CollectedCards + cardIndexOffset + 1);
+                controller.Init(config, photoConfig, PhotobookStateService.CollectedCards + cardIndexOffset + 1);
                 return controller;
             }
 
