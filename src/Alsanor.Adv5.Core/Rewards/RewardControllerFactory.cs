@@ -189,8 +189,7 @@ namespace Alsanor.Adv5.Core
 
         private RewardController ResolveIsoReward(RewardConfig config)
         {
-            var result = IsoItemConfigService.GetConfig(config.Id);
-            var isoItemId = !result.HasValue ? PickIsoItemId() : config.Id;
+            var isoItemId = !IsoItemConfigService.GetConfig(config.Id).HasValue ? PickIsoItemId() : config.Id;
 
             var controller = InjectionFactory.Create<IsoItemRewardController>();
             controller.Init(config, isoItemId);
@@ -209,8 +208,7 @@ namespace Alsanor.Adv5.Core
 
             foreach (var kv in sortedConfigs)
             {
-                var result = IsoItemConfigService.GetConfig(kv.Value.Id);
-                var isoItemId = !result.HasValue ? PickIsoItemId(rewardResult) : kv.Value.Id;
+                var isoItemId = !IsoItemConfigService.GetConfig(kv.Value.Id).HasValue ? PickIsoItemId(rewardResult) : kv.Value.Id;
                 rewardResult.Add(new Tuple<RewardConfig, string, int>(kv.Value, isoItemId, kv.Key));
             }
 
