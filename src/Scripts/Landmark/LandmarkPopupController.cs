@@ -411,12 +411,12 @@ namespace Alsanor.Adv5.Landmark
 
         private void OnPressedWatchAd()
         {
-            string tmstp = Scheduler.UtcTimeStamp.ToUnixTimestampInTicks().ToString();
+            string videoId = Scheduler.UtcTimeStamp.ToUnixTimestampInTicks().ToString();
 
-            TrackingService.TrackLandmarkProgress(isoItem, TrackingValues.Landmark.WatchAd, tmstp);
+            TrackingService.TrackLandmarkProgress(isoItem, TrackingValues.Landmark.WatchAd, videoId);
             HudController.Hide();
 
-            InjectionFactory.Create<WatchLandmarkVideoAdCommand>(isoItem, tmstp)
+            InjectionFactory.Create<WatchLandmarkVideoAdCommand>(isoItem, videoId)
                             .Execute()
                             .ContinueWith(() =>
                              {
