@@ -35,15 +35,15 @@ namespace Alsanor.Adv5.Island
 
 		protected override void Display(IslandTooltipView view)
 		{
-			UpgradeAvailableTooltipView view2 = view as UpgradeAvailableTooltipView;
-			AddListeners(view2);
+			UpgradeAvailableTooltipView upgradeView = view as UpgradeAvailableTooltipView;
+			AddListeners(upgradeView);
 			if (isoItem.NeedsInitialConstruction() && !MaterialStateService.HasEnough(isoItem.CurrentLevelConfig().RequiredMaterials))
 			{
-				ShowFinishConstruction(view2);
+				ShowFinishConstruction(upgradeView);
 			}
 			else
 			{
-				ShowAllMaterialsAvailable(view2);
+				ShowAllMaterialsAvailable(upgradeView);
 			}
 			view.gameObject.SetActive(true);
 		}
