@@ -21,8 +21,7 @@ namespace Alsanor.Adv5.Island
 
 		protected override void Display(IslandTooltipView view)
 		{
-			VisitFriendsBoatTooltipView view2 = view as VisitFriendsBoatTooltipView;
-			AddListeners(view2);
+			AddListeners(view as VisitFriendsBoatTooltipView);
 			base.Display(view);
 		}
 
