@@ -40,8 +40,8 @@ public class DrawerViewContoller
 
 	public Vector2 GetWorldPosition()
 	{
-		Vector3 worldpos = HiddenObjectUIController.SceneRoot.Canvas.worldCamera.WorldToScreenPoint(view.DrawerContainer.transform.position);
-		Vector2 v2 = HiddenObjectSceneController.SceneRoot.Camera.ScreenToWorldPoint(worldpos);
+		Vector3 screenPoint = HiddenObjectUIController.SceneRoot.Canvas.worldCamera.WorldToScreenPoint(view.DrawerContainer.transform.position);
+		Vector2 v2 = HiddenObjectSceneController.SceneRoot.Camera.ScreenToWorldPoint(screenPoint);
 		return v2;
 	}
 
