@@ -41,8 +41,7 @@ public class DrawerViewContoller
 	public Vector2 GetWorldPosition()
 	{
 		Vector3 screenPoint = HiddenObjectUIController.SceneRoot.Canvas.worldCamera.WorldToScreenPoint(view.DrawerContainer.transform.position);
-		Vector2 v2 = HiddenObjectSceneController.SceneRoot.Camera.ScreenToWorldPoint(screenPoint);
-		return v2;
+		return HiddenObjectSceneController.SceneRoot.Camera.ScreenToWorldPoint(screenPoint);
 	}
 
 	public Tween PlayChestArrival(float duration) {
