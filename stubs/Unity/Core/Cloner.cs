@@ -90,7 +90,7 @@ namespace UnityEngine.StandIn
         {
             target.localRotationValue = source.localRotationValue;
             target.localScaleValue = source.localScaleValue;
-            target.position3 = source.position3;
+            target.localPositionValue = source.localPositionValue;
             if (source is RectTransform from && target is RectTransform to)
             {
                 to.anchorMin = from.anchorMin;

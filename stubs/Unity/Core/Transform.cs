@@ -11,14 +11,14 @@ namespace UnityEngine
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
-        internal Vector3 position3 = Vector3.zero;
+        internal Vector3 localPositionValue = Vector3.zero;
         internal Quaternion localRotationValue = Quaternion.identity;
         internal Vector3 localScaleValue = Vector3.one;
 
         public virtual Vector3 localPosition
         {
-            get { return position3; }
-            set { position3 = value; }
+            get { return localPositionValue; }
+            set { localPositionValue = value; }
         }
 
         public Quaternion localRotation
@@ -215,13 +215,13 @@ namespace UnityEngine
                 var p = ParentRect;
                 var x = p.x + p.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x) + anchoredPosition.x;
                 var y = p.y + p.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y) + anchoredPosition.y;
-                return new Vector3(x, y, position3.z);
+                return new Vector3(x, y, localPositionValue.z);
             }
             set
             {
                 var current = localPosition;
                 anchoredPosition = new Vector2(anchoredPosition.x + value.x - current.x, anchoredPosition.y + value.y - current.y);
-                position3 = new Vector3(0f, 0f, value.z);
+                localPositionValue = new Vector3(0f, 0f, value.z);
             }
         }
 
