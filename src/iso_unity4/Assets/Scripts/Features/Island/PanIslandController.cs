@@ -73,10 +73,10 @@ namespace Alsanor.Adv5.Island
             CancelMovement();
             
             Vector3 position = target;
-            Vector3 target1 = new Vector3(position.x, position.y, camera.transform.position.z );
-            target1 = CameraExtension.ClampToBounds(target1, camera, bounds);
+            Vector3 cameraPosition = new Vector3(position.x, position.y, camera.transform.position.z );
+            cameraPosition = CameraExtension.ClampToBounds(cameraPosition, camera, bounds);
 
-            moveToTweener = camera.transform.DOMove(target1, duration < 0 ? CenterSpeed : duration).SetEase(Ease.InOutSine);
+            moveToTweener = camera.transform.DOMove(cameraPosition, duration < 0 ? CenterSpeed : duration).SetEase(Ease.InOutSine);
             return moveToTweener.WaitForCompletion();
         }
         
