@@ -72,8 +72,7 @@ namespace Alsanor.Adv5.Island
         {
             CancelMovement();
             
-            Vector3 position = target;
-            Vector3 cameraPosition = new Vector3(position.x, position.y, camera.transform.position.z );
+            Vector3 cameraPosition = new Vector3(target.x, target.y, camera.transform.position.z );
             cameraPosition = CameraExtension.ClampToBounds(cameraPosition, camera, bounds);
 
             moveToTweener = camera.transform.DOMove(cameraPosition, duration < 0 ? CenterSpeed : duration).SetEase(Ease.InOutSine);
