@@ -160,9 +160,9 @@ namespace Alsanor.Adv5.Adventure
         {
             if (line != null)
             {
-                LineComponent tmp = line;
+                LineComponent completedLine = line;
                 line = setNext ? line.next : null;
-                tmp.Complete();
+                completedLine.Complete();
             }
         }
     }
