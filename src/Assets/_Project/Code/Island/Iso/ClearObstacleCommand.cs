@@ -137,13 +137,13 @@ namespace Alsanor.Adv5.Island
 
         private void SpawnDoober(IntVector spawnPosition, DooberResource resource)
         {
-            var wp = Grid.GridToWorldPosition(spawnPosition);
-            var sp = (Vector2)IslandIsometryController.SceneRoot.IsoCamera.WorldToScreenPoint(wp);
+            var worldPosition = Grid.GridToWorldPosition(spawnPosition);
+            var screenPosition = (Vector2)IslandIsometryController.SceneRoot.IsoCamera.WorldToScreenPoint(worldPosition);
             InjectionFactory.Create<ResourceDooberFlyCommand>(resource.Type, new DooberFlyConfig
             {
                 Direction = DooberFlyDirection.ToResource,
                 Resource = resource,
-                ScreenPos = sp,
+                ScreenPos = screenPosition,
                 SortingOrder = IslandUiController.SceneRoot.Canvas.sortingOrder,
                 ShowFlourish = false,
                 BlockInput = false
