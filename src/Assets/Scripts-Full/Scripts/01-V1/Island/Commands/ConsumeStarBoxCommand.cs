@@ -97,8 +97,7 @@ namespace Alsanor.Adv5.Island
                 }
                 if (pick == null || pick.Reward.IsInvalid())
                 {
-                    var wr = new WeightedRandom<StarBoxCardConfig>(dropTable);
-                    pick = wr.Next();
+                    pick = new WeightedRandom<StarBoxCardConfig>(dropTable).Next();
                 }
                 switch (pick.Reward.Type)
                 {
