@@ -107,8 +107,7 @@ namespace Alsanor.Adv5.Puzzle
 
         private Vector2 GetCenter()
         {
-            var wBounds = attachedPieces[0].Bounds;
-            var bounds = new Bounds(wBounds.center, attachedPieces[0].Bounds.size);
+            var bounds = attachedPieces[0].Bounds;
             foreach (var wPiece in attachedPieces)
                 bounds.Encapsulate(wPiece.Bounds);
             return bounds.center;
