@@ -108,8 +108,8 @@ namespace Alsanor.Adv5.Puzzle
         private Vector2 GetCenter()
         {
             var bounds = attachedPieces[0].Bounds;
-            foreach (var wPiece in attachedPieces)
-                bounds.Encapsulate(wPiece.Bounds);
+            foreach (var piece in attachedPieces)
+                bounds.Encapsulate(piece.Bounds);
             return bounds.center;
         }
         
