@@ -61,8 +61,7 @@ namespace Alsanor.Adv5.Island
                     FriendsListCardView>) GetActiveCells().ElementAt(0);
 
             var profileCardViewController =
-                ((CellContainer<FriendsListCardState, FriendsListCardController,
-                    FriendsListCardView>) topCardContainer).GetCellViewController() as ProfileCardViewController;
+                topCardContainer.GetCellViewController() as ProfileCardViewController;
             return profileCardViewController;
         }
 

@@ -111,7 +111,7 @@ namespace Alsanor.Adv5.HiddenObject
         public void ClampElementInViewport(int index)
         {
             var element = cellContainers[index];
-            var elementTransform = ((RectTransform) element.RectTransform);
+            var elementTransform = element.RectTransform;
             var minPosition = -elementTransform.localPosition.y - ViewPort.rect.height + element.RectTransform.rect.height / 2;
             var maxPosition = -elementTransform.localPosition.y - elementTransform.rect.height / 2;
 
@@ -184,7 +184,7 @@ namespace Alsanor.Adv5.HiddenObject
             var element = cellContainers[index];
             var minPosition = 0f;
             var maxPosition = Content.rect.height - ViewPort.rect.height;
-            var targetPosition = -((RectTransform) element.RectTransform).localPosition.y - ViewPort.rect.height / 2;
+            var targetPosition = -element.RectTransform.localPosition.y - ViewPort.rect.height / 2;
             return Mathf.Max(Mathf.Min(targetPosition, maxPosition), minPosition);
         }
     }

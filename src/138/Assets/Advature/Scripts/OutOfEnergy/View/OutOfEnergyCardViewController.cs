@@ -94,7 +94,7 @@ namespace Alsanor.Adv5.OutOfEnergy
 		private void OnBuyButton()
 		{
 			if(CurrencyStateService.CanBuy(config.Cost)) {
-				var spawnPosition = (Vector2)RectTransformUtility.WorldToScreenPoint(view.RootCanvas.worldCamera, view.Icon.transform.position);
+				var spawnPosition = RectTransformUtility.WorldToScreenPoint(view.RootCanvas.worldCamera, view.Icon.transform.position);
 				
 				InjectionFactory.Create<BuyEnergyOfferCommand>(config, spawnPosition, view.RootCanvas.sortingOrder)
 				                .Execute()

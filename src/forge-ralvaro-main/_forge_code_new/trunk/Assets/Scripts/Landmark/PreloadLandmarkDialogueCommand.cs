@@ -58,7 +58,7 @@ namespace Alsanor.Adv5.Landmark
             string assetBundle = string.Format(AssetBundleConstants.LandmarkDialoguesAssetBundleName, isoItem.Config.Id);
             string assetName = string.Format(AssetBundleConstants.LandmarkDialogueAssetNameFormat, LocalisationService.CurrentBundleLocale, isoItemId);
             return AssetBundleService.LoadLocalisation(assetBundle, assetName)
-                .ContinueWith(json => LocalisationService.ReplaceDialoguesLocales((JSONNode) json));
+                .ContinueWith(json => LocalisationService.ReplaceDialoguesLocales(json));
         }
     }
 }
