@@ -60,9 +60,7 @@ namespace Alsanor.Adv5.Island
                 topCardContainer = (CellContainer<FriendsListCardState, FriendsListCardController,
                     FriendsListCardView>) GetActiveCells().ElementAt(0);
 
-            var profileCardViewController =
-                topCardContainer.GetCellViewController() as ProfileCardViewController;
-            return profileCardViewController;
+            return topCardContainer.GetCellViewController() as ProfileCardViewController;
         }
 
         public void TryScrollToTop()

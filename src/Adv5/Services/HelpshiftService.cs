@@ -185,9 +185,7 @@ namespace Alsanor.Adv5.Services
 			}
 
 			tags.AddRange(customTags);
-			var metaData = new Dictionary<string, object> { { "hs-tags", tags.ToArray() } };
-
-			return metaData;
+			return new Dictionary<string, object> { { "hs-tags", tags.ToArray() } };
 		}
 
 		private void HandleNewNotification(int count)

@@ -407,10 +407,9 @@ namespace Alsanor.Adv5.Services
 
 		private Dictionary<string, string> JsonToDictionary(JSONNode json)
 		{
-			var result = json.AsDictionary(null).ToDictionary(
+			return json.AsDictionary(null).ToDictionary(
 				keySelector: dictionary => dictionary.Key, 
 				elementSelector: dictionary => dictionary.Value.AsString());
-			return result;
 		}
 	}
 }

@@ -62,10 +62,7 @@ namespace Alsanor.Adv5.HiddenObject {
       var bottom = -SceneRoot.BottomUI.rect.size.y / 2f;
       MoveUI(top, bottom, animate, false);
       hideFuture = Alsanor.Coroutines.Coroutines.ContinueWith(Alsanor.Coroutines.Coroutines.Empty().ContinueWith(() => { return AwaitConstants.WaitQuaterSecond; })
-                           .ContinueWith(() => WaitForTextAnimationComplete()), () => {
-        var value = SceneRoot.Canvas.enabled = false;
-        return value;
-      })
+                           .ContinueWith(() => WaitForTextAnimationComplete()), () => SceneRoot.Canvas.enabled = false)
       .StartAndCatch();
     }
 

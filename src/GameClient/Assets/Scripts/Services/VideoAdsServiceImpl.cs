@@ -96,8 +96,7 @@ namespace Alsanor.Adv5.Services
 
         public bool HasRewardedVideo()
         {
-            var result = MoPub.hasRewardedVideo(id);
-            return result;
+            return MoPub.hasRewardedVideo(id);
         }
 
         public VideoAdResult GetResult()

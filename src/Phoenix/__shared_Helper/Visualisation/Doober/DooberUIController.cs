@@ -165,8 +165,7 @@ namespace Alsanor.Adv5.Core
 
         private Vector3 ToWorld(Vector2 screen, Camera camera)
         {
-            var result = camera.ScreenToWorldPoint(screen);
-            return result;
+            return camera.ScreenToWorldPoint(screen);
         }
 
         private int GetParticleSystemSortingOrder(int sortingOrder)

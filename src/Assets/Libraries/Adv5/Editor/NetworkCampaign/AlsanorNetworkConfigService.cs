@@ -98,9 +98,7 @@ namespace Alsanor.Adv5.Services
 
 		private Sprite CreateSprite(Texture2D texture)
 		{
-			var result = Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), Vector2.zero);
-
-			return result;
+			return Sprite.Create(texture, new Rect(0,0, texture.width, texture.height), Vector2.zero);
 		}
 
 		private string AdId()

@@ -139,8 +139,7 @@ namespace Alsanor.Adv5.Island
 		private RewardController GetIsoRewardController()
 		{
 			var rewardConfig = GetIsoRewardConfig();
-			var rewardController = RewardControllerFactory.Create(rewardConfig);
-			return rewardController;
+			return RewardControllerFactory.Create(rewardConfig);
 		}
 
 		private RewardConfig GetIsoRewardConfig()

@@ -36,9 +36,7 @@ namespace Alsanor.Adv5.Services
 			const float avgScore = 615000;
 			const int offset = 100;
 			float fluctuation = Random.Range(-offset, offset) * 0.0002f;
-			var value = (long) avgScore + (long) (avgScore * fluctuation);
-
-			return value;
+			return (long) avgScore + (long) (avgScore * fluctuation);
 		}
 	}
 }

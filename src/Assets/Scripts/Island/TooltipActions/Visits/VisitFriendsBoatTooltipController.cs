@@ -39,8 +39,7 @@ namespace Alsanor.Adv5.Island
 		public override bool DoesRespond()
 		{
 			VisitFriendsStateService.RefreshShopState();
-			bool result = SceneStateService.IsIsoItemUnlocked(isoItem.Config) && VisitFriendsStateService.HasAvailableShrubs();
-			return result;
+			return SceneStateService.IsIsoItemUnlocked(isoItem.Config) && VisitFriendsStateService.HasAvailableShrubs();
 		}
 
 		public override Alignment GetAlignment()

@@ -55,8 +55,7 @@ namespace Alsanor.Adv5.Services
         {
             var json = JsonUtility.ToJson(state);
             Log.Info("Save SBS bucket: {0}, {1}", Bucket, json);
-            var operation = SBS.KeyValueStore.WriteJsonToBucket(Bucket, json, FormatVersion, (data, serverData) => serverData);
-            return operation;
+            return SBS.KeyValueStore.WriteJsonToBucket(Bucket, json, FormatVersion, (data, serverData) => serverData);
         }
         
         private static SbsRequest CreateReadBucketsSbsRequest(UserContext userContext, string bucket, string[] facebookUserIds, string[] sbsUserIds, int timeout) {

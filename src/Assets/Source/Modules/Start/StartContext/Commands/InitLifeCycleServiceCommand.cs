@@ -42,8 +42,7 @@ namespace Alsanor.Adv5.Start
 
         private TimeSpan BackgroundThreshold()
         {
-            var ofMinutes = TimeSpan.FromMinutes(1);
-            return ofMinutes;
+            return TimeSpan.FromMinutes(1);
         }
     }
 }
