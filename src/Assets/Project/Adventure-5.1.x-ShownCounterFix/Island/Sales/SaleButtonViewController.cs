@@ -130,9 +130,8 @@ namespace Alsanor.Adv5.Island
 			var rewardController = GetIsoRewardController();
 			return rewardController.GetSprite().ContinueWith(sprite =>
 			{
-				var spr = sprite;
-				view.Item.sprite = spr;
-				return spr;
+				view.Item.sprite = sprite;
+				return sprite;
 			});
 		}
 
