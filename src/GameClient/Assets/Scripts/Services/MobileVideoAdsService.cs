@@ -151,8 +151,7 @@ namespace Alsanor.Adv5.Services
 
         private bool CheckForNoInventory(string errorMessage)
         {
-            var re = new Regex("(No ads found)|(-1100)|(MPRewardedVideoAdErrorNoAdsAvailable)");
-            return re.IsMatch(errorMessage);
+            return Regex.IsMatch(errorMessage, "(No ads found)|(-1100)|(MPRewardedVideoAdErrorNoAdsAvailable)");
         }
 
         private void AbortAllAdUnitsRequesting(bool noInventory)
