@@ -177,8 +177,7 @@ namespace Alsanor.Adv5.Testing {
 				Amount = 7
 			};
 			return Coroutines.Empty().ContinueWith(() => {
-				var command = InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null);
-				command.Execute();
+				InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null).Execute();
 			});
 		}
 
@@ -189,8 +188,7 @@ namespace Alsanor.Adv5.Testing {
 				Amount = 800
 			};
 			return Coroutines.Empty().ContinueWith(() => {
-				var command = InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null);
-				command.Execute();
+				InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null).Execute();
 			});
 		}
 
@@ -201,8 +199,7 @@ namespace Alsanor.Adv5.Testing {
 				Amount = 7
 			};
 			return Coroutines.Empty().ContinueWith(() => {
-				var command = InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null);
-				command.Execute();
+				InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null).Execute();
 			});
 		}
 
@@ -213,8 +210,7 @@ namespace Alsanor.Adv5.Testing {
 				Amount = 800
 			};
 			return Coroutines.Empty().ContinueWith(() => {
-				var command = InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null);
-				command.Execute();
+				InjectionFactory.Create<OpenOutOfCurrencyPopupCommand>(cost, null).Execute();
 			});
 		}
 

@@ -132,8 +132,7 @@ namespace Alsanor.Adv5.Island
 
             var dooberResources = new System.Collections.Generic.List<DooberResource>();
             dooberResources.Add(isoItem.Config.Cost.ToDooberResourceNegated());
-            var cmd = InjectionFactory.Create<ShowFloatingNumberCommand>(dooberResources, isoItem);
-            cmd.Execute();
+            InjectionFactory.Create<ShowFloatingNumberCommand>(dooberResources, isoItem).Execute();
         }
     }
 }

@@ -216,8 +216,7 @@ namespace Alsanor.Adv5.HiddenObject {
     private void OnCheatButton() {
       if (SceneScoring.IsActive && !Session.ActiveItems.IsNullOrEmpty()) {
         var items = new List<Transform> { Session.ActiveItems[0].transform };
-        var command = InjectionFactory.Create<PointerClickCommand>(items, Vector2.zero);
-        command.Execute();
+        InjectionFactory.Create<PointerClickCommand>(items, Vector2.zero).Execute();
       }
     }
 
