@@ -83,12 +83,12 @@ namespace Alsanor.Adv5.Adventure
 
         public void Show()
         {
-            ((MonoBehaviour)SceneRoot).gameObject.SetActive(true);
+            SceneRoot.gameObject.SetActive(true);
         }
 
         public void Hide()
         {
-            ((MonoBehaviour)SceneRoot).gameObject.SetActive(false);
+            SceneRoot.gameObject.SetActive(false);
         }
     }
 }

@@ -229,7 +229,7 @@ namespace Alsanor.Adv5.Services
 
 		public GameState CreateDefaultGameState()
 		{
-			var defaultJson = ((JValue)defaultGameStateAsJson).ToString(CultureInfo.InvariantCulture);
+			var defaultJson = defaultGameStateAsJson.ToString(CultureInfo.InvariantCulture);
 			var defaultState = JsonConvert.DeserializeObject<GameState>(defaultJson);
 			return defaultState;
 		}

@@ -110,7 +110,7 @@ namespace Alsanor.Adv5.Tutorial
         
         private void HintDragObject()
         {
-            var key = (PickupComponent)(object)hintObjects[Key];
+            var key = (PickupComponent)hintObjects[Key];
             var keyWorldPos = gesturesController.SceneRoot.Canvas.WorldToCanvasWorldSpace(currentObjectToHint.position, AdventureSceneController.SceneRoot.Camera);
             gesturesController.ShowDrag(AdventureUIController.SlotsController.GetSlotPosition(key), keyWorldPos);
         }

@@ -17,8 +17,8 @@ namespace Alsanor.Adv5.Landmark
 		{
 			var viewControllerTypes = new System.Collections.Generic.Dictionary<System.Type, SequenceView>
 			{
-				{ typeof(DotSequenceController), (SequenceView) sequenceListView.DotSequenceView },
-				{ typeof(LevelSequenceController), (SequenceView) sequenceListView.LevelSequenceView }
+				{ typeof(DotSequenceController), sequenceListView.DotSequenceView },
+				{ typeof(LevelSequenceController), sequenceListView.LevelSequenceView }
 			};
 			
 			Init(sequenceListView.ScrollRect, viewControllerTypes);
