@@ -229,9 +229,7 @@ namespace Alsanor.Adv5.Services
 
 		public GameState CreateDefaultGameState()
 		{
-			var defaultJson = defaultGameStateAsJson.ToString(CultureInfo.InvariantCulture);
-			var defaultState = JsonConvert.DeserializeObject<GameState>(defaultJson);
-			return defaultState;
+			return JsonConvert.DeserializeObject<GameState>(defaultGameStateAsJson.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 }
