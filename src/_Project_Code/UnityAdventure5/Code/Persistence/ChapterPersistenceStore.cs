@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text;
 using UnityEngine;
 using Alsanor.Coroutines;
@@ -50,7 +51,7 @@ namespace Alsanor.Adv5.Services
 			var requestData = CreateReadBucketsSbsRequest(SBS.Authentication.GetUserContext(), bucket, sbsUserIds, 20);
 			return SBS.Networking.Send(requestData)
 				.ContinueWith(response => {
-					if ((int)response.StatusCode == 200 || (int)response.StatusCode == 304) { //200 OK, 304 NotModified
+					if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.NotModified) { //200 OK, 304 NotModified
 						var json = JSON.Deserialize(response.BodyString);
 						var stateJsonFromServer = json.GetCollection(bucket);
 						var chapterStateResponses = stateJsonFromServer

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
@@ -40,7 +41,7 @@ namespace Alsanor.Adv5.Services
             return SBS.Networking.Send(sbsRequest)
                 .ContinueWith(response =>
                 {
-                    if ((int)response.StatusCode == 200 || (int)response.StatusCode == 304)
+                    if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.NotModified)
                     {
                         var profileStates = JsonUtility.FromJson<ProfileStatesResponse>(response.BodyString);
                         return profileStates.Profiles;

@@ -1,6 +1,7 @@
 namespace Alsanor.Adv5.Services
 {
     using System.Collections.Generic;
+    using System.Net;
     using Coroutines;
     using UnityEngine;
     using Alsanor.Services.Core.Network;
@@ -33,7 +34,7 @@ namespace Alsanor.Adv5.Services
             var result = networking.Send(request)
                 .ContinueWith(response =>
                 {
-                    if ((int)response.StatusCode == 200 && !string.IsNullOrEmpty(response.BodyString))
+                    if (response.StatusCode == HttpStatusCode.OK && !string.IsNullOrEmpty(response.BodyString))
                     {
                         var locationResponse = JsonUtility.FromJson<LocationResponse>(response.BodyString);
                         if (string.IsNullOrEmpty(locationResponse.CountryCode))
