@@ -14,14 +14,14 @@ namespace Alsanor.Adv5.Island
         private void Start()
         {
             originPos = gameObject.transform.localPosition;
-            startAngle = UnityEngine.Random.Range(0, (float) Math.PI * 2);
+            startAngle = UnityEngine.Random.Range(0, Mathf.PI * 2);
         }
 
         private void Update()
         {
             t = (Time.time * Speed);
             pos.x = Mathf.Sin(2 * t) * size;
-            pos.y = Mathf.Cos(t) * size * (float) Math.PI;
+            pos.y = Mathf.Cos(t) * size * Mathf.PI;
             transform.localPosition = originPos + Rotate(pos, Vector2.zero, startAngle + t) * Mathf.Clamp01(fadeIn);
             fadeIn += Time.deltaTime;
         }
