@@ -41,7 +41,7 @@ namespace Alsanor.Adv5.Dialogues
 			GameObject characterGameObject = Object.Instantiate(prefab);
 			characterGameObject.layer = container.gameObject.layer;
 			characterGameObject.transform.SetParent(container.transform, true);
-			characterGameObject.transform.localPosition = new Vector3(0, 0, 0);
+			characterGameObject.transform.localPosition = Vector3.zero;
 			characterGameObject.transform.localScale = Vector3.one * Scale;
 			var skeleton = characterGameObject.GetComponent<SkeletonAnimation>();
 			AddAnimations(skeleton, name);

@@ -61,7 +61,7 @@ namespace Alsanor.Adv5.Adventure
         public void ResetTransform()
         {
             view.ItemImage.rectTransform.anchoredPosition = Vector3.zero;
-            view.ItemImage.transform.localScale = new Vector3(1f, 1f, 1f);
+            view.ItemImage.transform.localScale = Vector3.one;
         }
 
         public void Collect()

@@ -20,7 +20,7 @@ namespace Alsanor.Adv5.Loading
 		const float initialLoadingProgress = 0.05f;
 		const float doneLoadingValue = 0.98f;
 		private readonly Color loadingActiveColor = Color.black;
-		private readonly Color loadingInactiveColor = new Color(0, 0, 0, 0);
+		private readonly Color loadingInactiveColor = Color.clear;
 		const float loadingTransition = 0.2f;
 		const float loadingBasicTransition = 0.5f;
 

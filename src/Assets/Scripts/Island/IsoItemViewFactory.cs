@@ -51,7 +51,7 @@ namespace Alsanor.Adv5.Island
         {
             var isoItemView = UnityEngine.Object.Instantiate(prefab);
             isoItemView.transform.SetParent(container, false);
-            isoItemView.transform.localScale = new Vector3(1f, 1f, 1f);
+            isoItemView.transform.localScale = Vector3.one;
 
             return isoItemView;
         }
