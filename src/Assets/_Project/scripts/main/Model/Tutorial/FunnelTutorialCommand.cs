@@ -310,7 +310,7 @@ namespace Alsanor.Adv5.Tutorial
 			{
 				InjectionFactory
 					.Create<HideFunnelSpeechBubbleCommand>(SpeechBubbleArrowPosition.None).Execute();
-			}).ContinueWith(() => { InjectionFactory.Create<PlaceGardenChairsCommand>().Execute(); }).ContinueWith(() => { InjectionFactory.Create<RevertTutorialCustomisationCommand>().Execute(); }).ContinueWith(() => new WaitForSeconds(1f)).ContinueWith(() => { TrackingService.TrackFunnel(FunnelTrackingStep.FadeToBlack, false); });
+			}).ContinueWith(() => { InjectionFactory.Create<PlaceGardenChairsCommand>().Execute(); }).ContinueWith(() => { InjectionFactory.Create<RevertTutorialCustomisationCommand>().Execute(); }).ContinueWith(() => AwaitConstants.WaitOneSecond).ContinueWith(() => { TrackingService.TrackFunnel(FunnelTrackingStep.FadeToBlack, false); });
 		}
 
 		private IEnumerator ShowFunnelDialogue()
