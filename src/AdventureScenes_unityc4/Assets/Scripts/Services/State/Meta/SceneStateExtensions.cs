@@ -5,12 +5,13 @@ namespace Alsanor.Adv5.Services
 {
     using Alsanor.Adv5.Core;
     using Alsanor.Adv5.Data;
+    using Alsanor.Adv5.Tutorial;
 
     public static class SceneStateExtensions
     {
         public static bool WillFindClue(this SceneState scene)
         {
-            if (scene.Id == "001-02")
+            if (scene.Id == FunnelConstants.SecondSceneId)
             {
                 return scene.Clues < SceneConstants.StarThresholdsForClues.Length
                     && scene.Clues < scene.Config.TotalClues
@@ -56,7 +57,7 @@ namespace Alsanor.Adv5.Services
 
         public static int[] GetClueThreshold(this SceneState scene)
         {
-            return scene.Id == "001-02" ? SceneConstants.StarThresholdsForFunnelClues : SceneConstants.StarThresholdsForClues;
+            return scene.Id == FunnelConstants.SecondSceneId ? SceneConstants.StarThresholdsForFunnelClues : SceneConstants.StarThresholdsForClues;
         }
 
         public static bool ShouldShowClueHint(this SceneState scene)
