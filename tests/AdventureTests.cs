@@ -1,8 +1,8 @@
-// The adventure scenes (jobs.md #39), played from the scene browser on the returning player's island, to whom they
-// are unlocked and not yet played. In 001-06 a person taps the flower pot, picks up the key found under it and drags the
-// key from its slot onto the drawer, which finishes the scene; the scene state and the saved game state mark it
-// completed and the game returns to the island. In 002-06 June speaks, a letter shows as a note, a rope and a hook are
-// combined into a grappling hook that opens the hatch, and the chart's question ends the scene.
+// The adventure scenes, played from the scene browser on the returning player's island, to whom they are unlocked and
+// not yet played. In 001-06 a person taps the flower pot, picks up the key found under it and drags the key from its
+// slot onto the drawer, which finishes the scene; the scene state and the saved game state mark it completed and the
+// game returns to the island. In 002-06 June speaks, a letter shows as a note, a rope and a hook are combined into a
+// grappling hook that opens the hatch, and the chart's question ends the scene.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Adventure;

@@ -1,7 +1,7 @@
-// The settings debug panel of a CI build (jobs.md #61: reset user) and the material-rewards test screen reached from
-// it (#63). The test runs the program on its own copy of the shipped data whose Resources/config/client names the
-// "ci" environment (setting ADV5_SHIPPED). The developers' scenes of their own, the asset-bundle viewer on bundles of
-// the CDN and the high-score list's test, started as `dotnet run --project start -- <scene> [urls]` does.
+// The settings debug panel of a CI build (reset user) and the material-rewards test screen reached from it. The test
+// runs the program on its own copy of the shipped data whose Resources/config/client names the "ci" environment
+// (setting ADV5_SHIPPED). The developers' scenes of their own, the asset-bundle viewer on bundles of the CDN and the
+// high-score list's test, started as `dotnet run --project start -- <scene> [urls]` does.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,6 @@
 // Buying with diamonds and with real money on the returning player's island, acted out by clicks as a person would:
-// the welcome sale (jobs.md #22), the store (#32), out of energy (#30) and out of currency (#31). The billing stand-in
-// declines every payment unless the test itself asks it to deliver the next purchase of a product.
+// the welcome sale, the store, out of energy and out of currency. The billing stand-in declines every payment unless
+// the test itself asks it to deliver the next purchase of a product.
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.OutOfCurrency;

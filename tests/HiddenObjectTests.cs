@@ -1,7 +1,7 @@
-// Hidden-object scenes on the returning player's island (jobs.md #36-#38), whose scene 001-02 is unlocked and not yet
-// played (no stars, no clue): the Play button opens the scene browser, the card of scene 001-02 starts it for its energy; a person taps the items the scene lists where they show (the
-// game's own hit-testing finds them), and finding them all finishes the scene with its score, coins and stars; quick
-// misses bring the penalty's waiting screen.
+// Hidden-object scenes on the returning player's island, whose scene 001-02 is unlocked and not yet played (no stars,
+// no clue): the Play button opens the scene browser, the card of scene 001-02 starts it for its energy; a person taps
+// the items the scene lists where they show (the game's own hit-testing finds them), and finding them all finishes the
+// scene with its score, coins and stars; quick misses bring the penalty's waiting screen.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,6 +1,6 @@
-// The island shop (jobs.md #11: buy an iso item and place it; its tabs, also once the season is over) and collecting
-// coins from a building (#10), on the returning player's island, acted out by clicks as a person would; checks the
-// currencies, the iso item state, the grid, the shop's cards and the game state saved to the player's bucket.
+// The island shop (buy an iso item and place it; its tabs, also once the season is over) and collecting coins from a
+// building, on the returning player's island, acted out by clicks as a person would; checks the currencies, the iso
+// item state, the grid, the shop's cards and the game state saved to the player's bucket.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;

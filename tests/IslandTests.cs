@@ -1,8 +1,8 @@
-// Island jobs on the returning player's island, acted out by clicks and taps as a person would: clearing an obstacle
-// (jobs.md #17), unlocking a locked region (#18), opening a star box (#20) and the scene-unlock popup when the island's
-// flowers reach a new scene (#23), flowers past the last open scene, and zooming the island with two fingers and the
-// wheel. Each test starts from the saved game with what its job needs (a locked region, an obstacle, star boxes, a
-// finished construction); checks the state the job changes and the game state saved.
+// Island jobs on the returning player's island, acted out by clicks and taps as a person would: clearing an obstacle,
+// unlocking a locked region, opening a star box and the scene-unlock popup when the island's flowers reach a new scene,
+// flowers past the last open scene, and zooming the island with two fingers and the wheel. Each test starts from the
+// saved game with what its job needs (a locked region, an obstacle, star boxes, a finished construction); checks the
+// state the job changes and the game state saved.
 using System.Linq;
 using Adv5.Start;
 using Alsanor.Adv5.Core;

@@ -1,7 +1,7 @@
-// The player's iso items on the home island (jobs.md #12 move an item, #13 sell a decoration, #14 upgrade a building
-// with materials, #15 speed up and finish a construction), acted out on the returning player's island by taps on the
-// island, drags and clicks as a person would; checks the items, the grid, the currencies, the materials and the game
-// state saved to the player's bucket.
+// The player's iso items on the home island (move an item, sell a decoration, upgrade a building with materials, speed
+// up and finish a construction), acted out on the returning player's island by taps on the island, drags and clicks as
+// a person would; checks the items, the grid, the currencies, the materials and the game state saved to the player's
+// bucket.
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;

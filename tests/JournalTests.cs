@@ -1,7 +1,7 @@
 // The story of chapter 001 on the returning player's island: the journal opened from the scene browser's journal card
-// shows the clues found per scene and replays a clue's dialogue (jobs.md #42); June's story line before scene 001-02,
-// whose clue is still to find (#40); and the friends' highscores on the highscore screen after the scene (#46): the
-// tutorial friend Jack (an account the backend holds, with his chapter bucket, in data/sbs/kv) ranks with the player.
+// shows the clues found per scene and replays a clue's dialogue; June's story line before scene 001-02, whose clue is
+// still to find; and the friends' highscores on the highscore screen after the scene: the tutorial friend Jack (an
+// account the backend holds, with his chapter bucket, in data/sbs/kv) ranks with the player.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;

@@ -1,6 +1,6 @@
 // Meta jobs on the returning player's island, acted out by clicks and taps as a person would: renovating the landmark
-// (jobs.md #19) with an extra shift from a rewarded video (#35), the energy discount video in the scene browser (#34) and
-// the seasonal set (#21); checks the landmark, energy and seasonal state and the game state saved to the player's bucket.
+// with an extra shift from a rewarded video, the energy discount video in the scene browser and the seasonal set;
+// checks the landmark, energy and seasonal state and the game state saved to the player's bucket.
 using System;
 using System.Linq;
 using Alsanor.Adv5.Core;

@@ -1,5 +1,5 @@
-// Smaller jobs on the returning player's island, acted out as a person would: the partner network popup (jobs.md #26),
-// help / FAQ from the settings (#50) and Google Play Games sign-in from the settings (#47).
+// Smaller jobs on the returning player's island, acted out as a person would: the partner network popup, help / FAQ
+// from the settings and Google Play Games sign-in from the settings.
 using System;
 using System.Linq;
 using Alsanor.Adv5.ConnectionPopup;

@@ -1,7 +1,7 @@
-// The photobook and goldifying on the returning player's island (jobs.md #24 character cards from star boxes, #25 the
-// photo's puzzle, #58 the photobook tutorial, #16 a max-level building offered to be goldified), acted out by clicks
-// and drags as a person would; checks the photobook state, the energy, the tutorial state, the building and the game
-// state saved to the player's bucket.
+// The photobook and goldifying on the returning player's island (character cards from star boxes, the photo's puzzle,
+// the photobook tutorial, a max-level building offered to be goldified), acted out by clicks and drags as a person
+// would; checks the photobook state, the energy, the tutorial state, the building and the game state saved to the
+// player's bucket.
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;

@@ -1,7 +1,7 @@
 // Session jobs on the returning player's data folder, acted out as a person would: a support command from the admin
-// tool applied at boot (jobs.md #5), the hard reload after a minute in the background (#7), connecting Facebook from
-// the login screen (#43) and the merge offered to a second user of the same Facebook user (#4), a friend's shrub
-// received on the island and cleared for its reward (#45).
+// tool applied at boot, the hard reload after a minute in the background, connecting Facebook from the login screen and
+// the merge offered to a second user of the same Facebook user, a friend's shrub received on the island and cleared for
+// its reward.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;

@@ -1,6 +1,6 @@
 // Settings and the jobs around them on the returning player's island, acted out as a person would: the settings popup
-// (jobs.md #48: music volume, notification toggles), language selection (#49), the feedback / rating flow (#51), local
-// notifications scheduled when the app goes to the background (#52) and the quit popup on the back button (#27).
+// (music volume, notification toggles), language selection, the feedback / rating flow, local notifications scheduled
+// when the app goes to the background and the quit popup on the back button.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,8 +1,8 @@
 // Tutorials a returning player meets, acted out by clicks as a person would: the upgrade-building tutorial on landing
-// once scene 001-02's clues are found (jobs.md #55), the landmark tutorial on landing once scene 003-01 is open (#56),
-// the star-box tutorial when the tutorial season's first mastery box waits (#57), a hint in a hidden-object scene
-// with its cooldown (#60), the pinch and hint tutorials that scenes 001-04 and 001-05 show before they start, and the
-// energy-discount tutorial in the scene browser.
+// once scene 001-02's clues are found, the landmark tutorial on landing once scene 003-01 is open, the star-box
+// tutorial when the tutorial season's first mastery box waits, a hint in a hidden-object scene with its cooldown, the
+// pinch and hint tutorials that scenes 001-04 and 001-05 show before they start, and the energy-discount tutorial in
+// the scene browser.
 // Each test sets up its tutorial's trigger conditions in its own copy of the saved game.
 using System.Linq;
 using Adv5.Start;

@@ -1,6 +1,6 @@
-// The forced and the optional update popup (jobs.md #2). A person's game needs an update when the server's
-// supported_versions config names a minimum or store version above this client's (Resources/config/client): the test
-// runs the program on its own copy of the shipped data (setting ADV5_SHIPPED) whose config says so.
+// The forced and the optional update popup. A person's game needs an update when the server's supported_versions config
+// names a minimum or store version above this client's (Resources/config/client): the test runs the program on its own
+// copy of the shipped data (setting ADV5_SHIPPED) whose config says so.
 using System;
 using System.IO;
 using System.Linq;

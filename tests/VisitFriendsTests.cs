@@ -1,8 +1,8 @@
 // Visiting friends on the returning player's island, acted out by clicks as a person would: the visiting-friends
-// tutorial (jobs.md #59), a visit to a friend's island gifting a shrub from the shrub shop (#44) and going home from
-// the next friend's island and from a second visit. The friend is the tutorial friend, an account the backend holds
-// (data/sbs/kv), and a Facebook friend. Each test starts from the saved game with the stars that open visiting friends;
-// the coins decide whether the tutorial starts on landing.
+// tutorial, a visit to a friend's island gifting a shrub from the shrub shop and going home from the next friend's
+// island and from a second visit. The friend is the tutorial friend, an account the backend holds (data/sbs/kv), and a
+// Facebook friend. Each test starts from the saved game with the stars that open visiting friends; the coins decide
+// whether the tutorial starts on landing.
 using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;
