@@ -1,20 +1,12 @@
+// How showing or preloading a video ad ended (VideoAdResultExtension maps it to tracking values).
 namespace Alsanor.Adv5.Services
 {
-    public static class VideoAdResultExtension
+    public enum VideoAdResult
     {
-        public static string ToTrackingValue(this VideoAdResult result)
-        {
-            switch (result)
-            {
-                case VideoAdResult.Success:
-                    return TrackingValues.VideoAds.End;
-                case VideoAdResult.Cancelled:
-                    return TrackingValues.VideoAds.Cancel;
-                case VideoAdResult.Timeout:
-                    return TrackingValues.VideoAds.Timeout;
-                default:
-                    return TrackingValues.VideoAds.Fail;
-            }
-        }
+        Success,
+        Failure,
+        Cancelled,
+        Timeout,
+        NotNeeded
     }
 }
