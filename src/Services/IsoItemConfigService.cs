@@ -81,8 +81,9 @@ namespace Alsanor.Adv5.Services {
         public List<IsoItemConfig> GetConfigsBySeasonal (SeasonalConfig seasonalConfig)
         {
             return seasonalConfig.CollectionItems
-                .Where (collectionItem => !string.IsNullOrEmpty (collectionItem.IsoItemId) && configs.ContainsKey (collectionItem.IsoItemId))
-                .Select (collectionItem => GetConfig (collectionItem.IsoItemId).Value)
+                .Select (collectionItem => GetConfig (collectionItem.IsoItemId))
+                .Where (config => config.HasValue)
+                .Select (config => config.Value)
                 .ToList ();
         }
 
