@@ -15,7 +15,7 @@ namespace Alsanor.Adv5.Services
         }
 
         public bool HasPeerGroup() {
-            return state != null && state.GroupId.IsNotNull() && state.GroupId.Length > 0;
+            return state != null && !string.IsNullOrEmpty(state.GroupId);
         }
 
         public string GetPeerGroupId() {
