@@ -70,36 +70,26 @@ namespace Alsanor.Adv5.Hud
 
         void OnUpdateFlowersAndLevel(List<int> barAnimationThresholds, ref int barAnimationIndex)
         {
+            while (barAnimationThresholds.Count > barAnimationIndex + 1 && cachedFlowers >= barAnimationThresholds[barAnimationIndex + 1])
+            {
+                barAnimationIndex++;
+                view.Fill.fillAmount = 0f;
+
+                var nextLevel = SceneConfigService.GetUnlockedSceneNumber(cachedFlowers);
+                if (nextLevel > cachedLevel)
+                {
+                    cachedLevel = nextLevel;
+                    view.LevelText.text = cachedLevel.ToString();
+                }
+            }
+
             var currentBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex];
             if (barAnimationThresholds.Count > barAnimationIndex + 1)
             {
                 var nextBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex + 1];
-
-                while (barAnimationThresholds.Count > barAnimationIndex + 1 && cachedFlowers >= barAnimationThresholds[barAnimationIndex + 1])
-                {
-                    barAnimationIndex++;
-                    view.Fill.fillAmount = 0f;
-
-                    var nextLevel = SceneConfigService.GetUnlockedSceneNumber(cachedFlowers);
-                    if (nextLevel > cachedLevel)
-                    {
-                        cachedLevel = nextLevel;
-                        view.LevelText.text = cachedLevel.ToString();
-                    }
-                }
-
-                currentBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex];
-                if (barAnimationThresholds.Count > barAnimationIndex + 1)
-                {
-                    nextBarAnimationResourceThreshold = barAnimationThresholds[barAnimationIndex + 1];
-                    view.AmountText.text = LocalisationService.GetText("iso.top_ui.flowers_missing", "amount", Mathf.Abs(nextBarAnimationResourceThreshold - cachedFlowers));
-                    view.Fill.fillAmount = ((float)Mathf.Min(cachedFlowers, nextBarAnimationResourceThreshold) - (float)currentBarAnimationResourceThreshold)
-                        / (nextBarAnimationResourceThreshold - currentBarAnimationResourceThreshold);
-                }
-                else
-                {
-                    view.AmountText.text = (cachedFlowers - currentBarAnimationResourceThreshold).ToString();
-                }
+                view.AmountText.text = LocalisationService.GetText("iso.top_ui.flowers_missing", "amount", Mathf.Abs(nextBarAnimationResourceThreshold - cachedFlowers));
+                view.Fill.fillAmount = ((float)Mathf.Min(cachedFlowers, nextBarAnimationResourceThreshold) - (float)currentBarAnimationResourceThreshold)
+                    / (nextBarAnimationResourceThreshold - currentBarAnimationResourceThreshold);
             }
             else
             {
