@@ -50,11 +50,7 @@ namespace Alsanor.Adv5.Tests
             System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
             try
             {
-                Game.Boot();
-                Game.Click("StartButton", 5f);
-                for (var i = 0; i < 10 && Game.Find("FunnelCaptionText") != null; i++) Game.Click("TouchBlocker");
-                Player.Run(10f);
-                Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+                PlayToTheFirstScene();
 
                 Assert.NotNull(Game.Find("HiddenObjectTapToStartRoot"));
             }
@@ -62,6 +58,17 @@ namespace Alsanor.Adv5.Tests
             {
                 System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
             }
+        }
+
+        // A new player starts, taps through the captions and past June's story line before the first scene.
+        private static string PlayToTheFirstScene()
+        {
+            var data = Game.Boot();
+            Game.Click("StartButton", 5f);
+            for (var i = 0; i < 10 && Game.Find("FunnelCaptionText") != null; i++) Game.Click("TouchBlocker");
+            Player.Run(10f);
+            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            return data;
         }
 
         // The chairs' flowers (5, the estate's 20 so far) reach scene 001-02 (25 flowers): the funnel shows its unlock
@@ -72,12 +79,7 @@ namespace Alsanor.Adv5.Tests
         [InlineData(true)]
         public void PlayingTheFunnelPlacesAndFinishesTheGardenChairs(bool investigate)
         {
-            var data = Game.Boot();
-            Game.Click("StartButton", 5f);
-            for (var i = 0; i < 10 && Game.Find("FunnelCaptionText") != null; i++) Game.Click("TouchBlocker");
-            Player.Run(10f);
-            // June's story line before the scene, a tap.
-            Click(Game.Find("DialogueUIRoot").transform.Find("TouchBlocker").gameObject, 10f);
+            var data = PlayToTheFirstScene();
             Click(Game.Find("HiddenObjectTapToStartRoot").transform.Find("StartButton").gameObject, 5f);
             var session = StartBehaviour.Binder.GetInstance<HiddenObjectSession>();
             for (var i = 0; i < 40 && !session.FinishedScene; i++) Tap(ListedItems().First());
