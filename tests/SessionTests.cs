@@ -154,10 +154,7 @@ namespace Alsanor.Adv5.Tests
             Assert.Contains(Game.SavedUser(data)["iso_items"], item => (string)item["id"] == "700" && (string)item["senderId"] == friend);
             var coins = Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins);
 
-            var camera = Object.FindObjectOfType<IslandIsometryRoot>().IsoCamera;
-            Assert.True(Pointer.Click(Game.Find("TouchInteractionReceiver"), Grid.CenteredScreenPosition(shrub.Origin, shrub.Config.Size, camera)));
-            Player.Run(2f);
-            Click(Game.Find("ClearView").transform.Find("ClearButton").gameObject, 20f);
+            ClearShrub(shrub);
 
             var reward = shrub.Config.Shrub.RewardConfig;
             Assert.Equal(CurrencyType.Coins, reward.GetCurrencyType());
@@ -167,6 +164,35 @@ namespace Alsanor.Adv5.Tests
             var user = Game.SavedUser(data);
             Assert.Equal(coins + reward.Amount, (int)user["currency"]["coins"]);
             Assert.DoesNotContain(user["iso_items"], item => (string)item["id"] == "700");
+        }
+
+        // A shrub whose reward is energy, not a currency (a copy of the shipped data): clearing it gives the energy, and
+        // the HUD goes on showing what changes.
+        [Fact]
+        public void ClearingAShrubWithAnEnergyRewardLeavesTheHudUpdating()
+        {
+            var shipped = Game.CopyOf(Folders.Shipped);
+            var path = Path.Combine(shipped, "config", "iso_items.json");
+            var items = JObject.Parse(File.ReadAllText(path));
+            items["items"].Single(item => (string)item["id"] == "700")["shrub"]["reward"] = new JObject { ["type"] = "energy", ["id"] = "energy", ["amount"] = 5 };
+            File.WriteAllText(path, items.ToString());
+            System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                var data = Game.ReturningPlayer();
+                SendGifts(data, Gift(1, "700"));
+                Game.Land(data);
+                var energy = Get<EnergyStateService>().EnergyState.CurrentEnergy;
+
+                ClearShrub(Get<IsoItemStateService>().CurrentIsoItems.Single(item => item.Id == "700"));
+
+                Assert.Equal(energy + 5, Get<EnergyStateService>().EnergyState.CurrentEnergy);
+                Assert.Equal($"{energy + 5}", Game.Find("IslandHud").transform.Find("EnergyHud/AmountText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
         }
 
         // A gift of an item that the configs don't know is passed over: the gift after it is placed.
@@ -191,6 +217,15 @@ namespace Alsanor.Adv5.Tests
                 ["SenderUserId"] = SocialUserFactory.GetTutorialNpcSbsId(), ["TimestampInMicroSeconds"] = timestamp,
                 ["Content"] = new JObject { ["name"] = "place_shrub", ["id"] = shrub, ["x"] = 44, ["y"] = 56 }
             };
+        }
+
+        // A tap on the shrub, then Clear.
+        private static void ClearShrub(IsoItemState shrub)
+        {
+            var camera = Object.FindObjectOfType<IslandIsometryRoot>().IsoCamera;
+            Assert.True(Pointer.Click(Game.Find("TouchInteractionReceiver"), Grid.CenteredScreenPosition(shrub.Origin, shrub.Config.Size, camera)));
+            Player.Run(2f);
+            Click(Game.Find("ClearView").transform.Find("ClearButton").gameObject, 20f);
         }
 
         private static void SendGifts(string data, params JObject[] gifts)

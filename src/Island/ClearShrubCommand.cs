@@ -73,10 +73,10 @@ namespace Alsanor.Adv5.Island
             InjectionFactory.Create<DeselectionCommand>().Execute();
             GridMap.Remove(isoItem);
             IsoItemViewControllerService.Remove(isoItem);
-            HudViewControllerService.PreventUpdates();
 
             if (reward is CurrencyRewardController)
             {
+                HudViewControllerService.PreventUpdates();
                 ShowDooberAndFloatingText(reward as CurrencyRewardController);
             }
 
