@@ -120,6 +120,36 @@ namespace Alsanor.Adv5.Tests
             Assert.Equal(new DateTimeOffset(energy.EnergyState.SceneDiscount).ToUnixTimeSeconds(), (long)saved["scene_discount"]);
         }
 
+        // The garden season started an hour ago (a copy of the shipped data): landing opens the seasonal set by itself,
+        // once a day, and the next start that day lands on the welcome sale.
+        [Fact]
+        public void TheSeasonalSetOpensByItselfOnLandingOnceADayAtTheSeasonsStart()
+        {
+            var shipped = Game.CopyOf(Folders.Shipped);
+            var path = System.IO.Path.Combine(shipped, "config", "seasonals.json");
+            var seasonals = JArray.Parse(System.IO.File.ReadAllText(path));
+            seasonals.Single(season => (string)season["id"] == "garden")["start"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600;
+            System.IO.File.WriteAllText(path, seasonals.ToString());
+            Environment.SetEnvironmentVariable("ADV5_SHIPPED", shipped);
+            try
+            {
+                var data = Game.ReturningPlayer();
+                Game.Boot(data);
+                Game.Click("StartButton", 10f);
+                Assert.NotNull(Game.Find("SeasonalSetPopupRoot"));
+                Player.Run(15f);  // the game saves a quarter of a minute after a change
+
+                Game.Boot(data);
+                Game.Click("StartButton", 10f);
+                Assert.Null(Game.Find("SeasonalSetPopupRoot"));
+                Assert.NotNull(Game.Find("StoreView"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ADV5_SHIPPED", null);
+            }
+        }
+
         // The garden season collects its flower pot (iso item 800): one finished building on the island, its construction
         // done, and a tap on it finishes it and adds its seasonal currency to the set. The birdhouse (801) completes the
         // set; its prize, the gazebo (802), left in the inventory by the set's "Place", is placed from the shop once.

@@ -84,11 +84,11 @@ namespace Alsanor.Adv5.Shared
 				{
 					SeasonalStateService.CollectionCompleteShown();
 				}
+			}
 				
-				if ((Scheduler.UtcNow - state.NotificationShown).TotalDays > 1)
-				{
-					SeasonalStateService.NotificationShown();
-				}
+			if ((Scheduler.UtcNow - state.NotificationShown).TotalDays > 1)
+			{
+				SeasonalStateService.NotificationShown();
 			}
 		}
 		
