@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -10,12 +12,20 @@ namespace Alsanor.Adv5.Services
             LastResponseTime = Time.realtimeSinceStartup;
         }
 
+        private readonly List<byte> received = new List<byte>();
+
         public float LastResponseTime { get; private set; }
 
         protected override bool ReceiveData(byte[] data, int dataLength)
         {
             LastResponseTime = Time.realtimeSinceStartup;
+            received.AddRange(new ArraySegment<byte>(data, 0, dataLength));
             return base.ReceiveData(data, dataLength);
+        }
+
+        protected override byte[] GetData()
+        {
+            return received.ToArray();
         }
     }
 }
